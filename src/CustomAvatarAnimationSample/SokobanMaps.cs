@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+
+namespace CustomAvatarAnimationSample {
+    /// <summary>
+    /// Each map is indexed [column, row], so the first dimension is the width.
+    /// </summary>
+    public class SokobanMaps {
+
+        List<char[,]> _mapas = new List<char[,]>();
+        public List<char[,]> Mapas { get { return _mapas; } }
+
+        /// <summary>
+        /// Returns a copy so a level can be played without changing the loaded original.
+        /// </summary>
+        public char[,] GetCopy(int idMap) {
+            char[,] t = _mapas[idMap];
+            char[,] newA = new char[t.GetLength(0), t.GetLength(1)];
+
+            for (int i = 0; i < t.GetLength(0); i++)
+                for (int j = 0; j < t.GetLength(1); j++)
+                    newA[i, j] = t[i, j];
+
+            return newA;
+
+        }
+
+        /// <summary>
+        /// Reads line by line. The tag, its attributes and each row have to sit on single lines.
+        /// </summary>
+        public void LoadFromFile(string file) {
+            TextReader tr = new StreamReader(file);
+          
+            string curc;
+            
+            char[,] newLevel = new char[1,1];
+            int _coord = 0;
+            while ((curc = tr.ReadLine()) != null) {
+                if (curc.Contains("<Level ")) {
+                    int c1, c2;
+                    // Jumps to the third quote, skipping the first quoted attribute, so the width
+                    // is read from the second quoted value and the height from the third.
+                    c1 = curc.IndexOf('"', curc.IndexOf('"', curc.IndexOf('"') + 1) + 1);
+                    c2 = curc.IndexOf('"', c1 + 1);
+                    string ancho, alto;
+                    ancho = curc.Substring(c1 + 1, c2 - c1 - 1);
+                    c1 = curc.IndexOf('"', c2 + 1);
+                    c2 = curc.IndexOf('"', c1 + 1);
+                    alto = curc.Substring(c1 + 1, c2 - c1 - 1);
+                    newLevel = new char[int.Parse(ancho), int.Parse(alto)];
+                    // Cells are filled with spaces, so rows shorter than the width are padded with
+                    // blanks.
+                    for (int i = 0; i < newLevel.GetLength(1); i++)
+                        for (int j = 0; j < newLevel.GetLength(0); j++) newLevel[j, i] = ' ';
+                    _coord = 0;
+                }
+                if (curc.Contains("<L>")) {
+                    int c1, c2;
+                    c1 = curc.IndexOf("<L>") + 3;
+                    c2 = curc.IndexOf("</L>");
+                    for (int i = 0; i < c2 - c1; i++) {
+                        // Each <L> line fills the next row; a row longer than the width or extra
+                        // rows beyond the height throw IndexOutOfRangeException.
+                        newLevel[i, _coord] = curc[c1 + i];
+                    }
+                    _coord += 1;
+
+                }
+                if (curc.Contains("</Level>")) {
+                    // A level is only added when its closing tag is reached.
+                    _mapas.Add(newLevel);
+                }
+            }
+            tr.Close();
+        }
+
+    }
+}
