@@ -43,6 +43,11 @@ namespace CustomAvatarAnimationSample {
         static GamePadState _lastP1, _lastP2, _lastP3, _lastP4;
         public static bool VP1Asigned = false;
         public static bool VP2Asigned = false;
+        public static Avatar VP1Avatar, VP2Avatar;
+
+        public static void ResetAsignations() {
+            VP1Asigned = false; VP2Asigned = false;
+        }
 
         public static PadInfo P1, P2, P3, P4;
         public static PadInfo VP1, VP2;

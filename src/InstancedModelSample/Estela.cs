@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Media;
 using System;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
-using AvatarCustomAnimationSample;
 
 
 

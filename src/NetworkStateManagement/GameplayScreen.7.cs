@@ -1308,6 +1308,7 @@ namespace NetworkStateManagement
                     for (int w2 = perlon2; w2 < aleblas1; w2++)
                     {
                       int aleblas2 = 3000+kkk*500;
+                      areasflores(random2, numeroarboles2, listalagoacerolluvia, listalagoagualluvia, listabosquenocheini, listalagoacerolluvia2, listalagoagualluvia2, listabosquenocheini2, listabosquenocheini4, listabosquenocheini5, listabosquenocheini6, i, j, ref mirarsitocaposicion, ref mirarsitocaposicion2, w, w2);
                      
                       int aleblas33 = random2.Next(0, aleblas2);
                       if (ScreenManager.tipoterreno[i] == 9 && ScreenManager.numerojugadores != 2)

@@ -134,7 +134,7 @@ namespace NetworkStateManagement
         /// Event handler for when the user selects ok on the "are you sure
         /// you want to exit" message box.
         /// </summary>
-        void ConfirmQuitMessageBoxAccepted(object sender, PlayerIndexEventArgs e)
+        internal void ConfirmQuitMessageBoxAccepted(object sender, PlayerIndexEventArgs e)
         {
             // The music change is called before the loading screen is shown.
             this.ScreenManager.cambiomusica();

@@ -7,8 +7,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using EasyStorage;
-using AvatarCustomAnimation;
-using AvatarCustomAnimation.SceneItem;
 
 
 namespace NetworkStateManagement
@@ -380,7 +378,7 @@ namespace NetworkStateManagement
             string title = CustomAvatarAnimationSample.Resources.Lobby;
             Vector2 titlePosition = new Vector2(533, 80);
             Vector2 titleOrigin = font.MeasureString(title) / 2;
-            Color titleColor = new Color(192, 192, 192) * TransitionAlpha;
+            Color titleColor = new Color(192, 192, 192) * (TransitionAlpha / 255f);
             float titleScale = 1.25f;
 
             titlePosition.Y -= transitionOffset * 100;
@@ -410,7 +408,7 @@ namespace NetworkStateManagement
             // Draw the ready indicator.
             if (gamer.IsReady)
             {
-                spriteBatch.Draw(isReadyTexture, iconPosition2, Color.Lime * TransitionAlpha);
+                spriteBatch.Draw(isReadyTexture, iconPosition2, Color.Lime * (TransitionAlpha / 255f));
             }
 
             iconPosition2 = iconPosition2 + drawpuntos;
@@ -419,17 +417,17 @@ namespace NetworkStateManagement
             if (gamer.IsMutedByLocalUser)
             {
                 spriteBatch.Draw(voiceMutedTexture, iconPosition2,
-                                 Color.Red * TransitionAlpha);
+                                 Color.Red * (TransitionAlpha / 255f));
             }
             else if (gamer.IsTalking)
             {
                 spriteBatch.Draw(isTalkingTexture, iconPosition2,
-                                 Color.Yellow * TransitionAlpha);
+                                 Color.Yellow * (TransitionAlpha / 255f));
             }
             else if (gamer.HasVoice)
             {
                 spriteBatch.Draw(hasVoiceTexture, iconPosition2,
-                                 Color.White * TransitionAlpha);
+                                 Color.White * (TransitionAlpha / 255f));
             }
 
 
@@ -460,7 +458,7 @@ namespace NetworkStateManagement
 
 
             spriteBatch.DrawString(font, text, position + (drawpuntos * 2) + new Vector2(100,0),
-                                       textcolor * TransitionAlpha);
+                                       textcolor * (TransitionAlpha / 255f));
         }
 
 

@@ -71,7 +71,8 @@ namespace NetworkStateManagement
             }
             else
             {
-              // Only the player count is set here, and no screen is added.
+              // Opens the track select for one player, as multiplayer does for two.
+              ScreenManager.AddScreen(new nivel(), e.PlayerIndex);
               ScreenManager.numerojugadores = 1;
             }
 

@@ -67,7 +67,7 @@ namespace NetworkStateManagement
         {
             ContentManager content = ScreenManager.Game.Content;
 
-            gradientTexture = content.Load<Texture2D>("Screens//gradient");
+            gradientTexture = content.Load<Texture2D>("screens//gradient");
         }
 
 

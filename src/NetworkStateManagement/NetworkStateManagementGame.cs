@@ -11,7 +11,6 @@ using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Net;
 
-using AvatarCustomAnimation;
 using EasyStorage;
 #endregion
 
@@ -46,6 +45,9 @@ namespace NetworkStateManagement
             Components.Add(new MessageDisplayComponent(this));
 
             Components.Add(new GamerServicesComponent(this));
+
+            // The shared save device perfil saves and loads the profile through.
+            perfil.SaveDevice = new SharedSaveDevice();
 
             screenManager.AddScreen(new logoscreen(), null);
 

@@ -447,7 +447,7 @@ namespace NetworkStateManagement
 
             // The three XACT files must come from the same audio project. The first song starts
             // right away, and gestionmusica picks the next one when it stops.
-            engine = new AudioEngine("content\\efecto.xgs");
+            engine = new AudioEngine("Content\\efecto.xgs");
             soundBank = new SoundBank(engine, "Content\\Sound Bank.xsb");
             waveBank = new WaveBank(engine, "Content\\Wave Bank.xwb");
             musica = soundBank.GetCue("good-times-ahead-previewwav");
@@ -900,7 +900,7 @@ namespace NetworkStateManagement
             spriteBatch.Begin();
             spriteBatch.Draw(blankTexture,
                              new Rectangle(0, 0, viewport.Width, viewport.Height),
-                             new Color(0, 0, 0, (byte)alpha));
+                             new Color(0, 0, 0, (int)(byte)alpha));
             spriteBatch.End();
         }
         public void reiniciarperfil()

@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using MTDF2;
 
-using ReplayFramework; using EasyStorage; using System.IO.IsolatedStorage; using Microsoft.Xna.Framework.Storage; using System.IO; using System.Xml.Serialization; using System.Xml; using InstancedModelSample; using carrera;
+using EasyStorage; using System.IO.IsolatedStorage; using Microsoft.Xna.Framework.Storage; using System.IO; using System.Xml.Serialization; using System.Xml; using InstancedModelSample; using carrera;
 #endregion
 
 namespace NetworkStateManagement 

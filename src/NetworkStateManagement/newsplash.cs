@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
-using GameStateManagement;
 using Microsoft.Xna.Framework.GamerServices;
 
 namespace NetworkStateManagement

@@ -180,6 +180,7 @@ namespace NetworkStateManagement
 
 
                     }
+                    else estado = 1;
 
                 }
 
@@ -243,7 +244,7 @@ namespace NetworkStateManagement
 
                     // Each track id sets its own time limit and distance. An id outside 0..13
                     // would leave both values as they were.
-                    this.ScreenManager.nivel = numero[elegido];
+                    this.ScreenManager.nivel = numero[elegido] + 1;
                     if (numero[elegido] == 0)
                     {
                         this.ScreenManager.tiempo = 52;

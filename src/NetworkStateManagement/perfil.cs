@@ -109,6 +109,13 @@ namespace NetworkStateManagement
                         LoadAvatar(Gamer.SignedInGamers[jugador]);
                         jugadorbase = jugador;
                         cargandoperfil = false;
+                        // The save is loaded in GetDevice once a storage device is chosen; the
+                        // selector is asked for once until it answers.
+                        if (!ShowingStorageDeviceGuide)
+                        {
+                            ShowingStorageDeviceGuide = true;
+                            result = StorageDevice.BeginShowSelector(jugador, GetDevice, null);
+                        }
                     }
                     else
                     {

@@ -223,10 +223,10 @@ namespace carrera
             // 0 at the first edge, 1 at the second: with distances of 30 and 90 this gives 0.25.
             car.factorcamino = distancia1 / (distancia1 + distancia2);
 
-            if (distancia1 > anchura)
-                car.caida = true;
-            if (distancia2 > anchura)
-                car.caida = true;
+            // Off the road starts a 60-frame fall; fisica counts caida down while the car stays put.
+            bool fuera = distancia1 > anchura || distancia2 > anchura;
+            if (fuera && car.caida == 0)
+                car.caida = 60;
 
 
 
@@ -279,7 +279,8 @@ namespace carrera
 
             }
 
-            if (car.caida == true)
+            // On the last frame of a fall off the road the car is put back on it.
+            if (fuera && car.caida == 1)
             {
                 // The respawn goes five cross-sections back, but never before section 201. For
                 // example, from 300 the car is put at section 295 and turned to -angulos[294] +
@@ -289,14 +290,14 @@ namespace carrera
                     car.posicioncoche = (containedPolys[201].verts + containedPolys2[201].verts) / 2;
                     car.rotacion = -1 * angulos[201]+(((float)Math.PI)/2);
                     car.puntocercano = 201;
-                    car.caida = false;
+                    car.caida = 0;
                 }
                 else
                 {
                     car.posicioncoche = (containedPolys[car.puntocercano - 5].verts + containedPolys2[car.puntocercano - 5].verts) / 2;
                     car.rotacion = -1 * angulos[car.puntocercano - 6]+(((float)Math.PI)/2);
                     car.puntocercano = car.puntocercano - 5;
-                    car.caida = false;
+                    car.caida = 0;
                 }
             }
 
