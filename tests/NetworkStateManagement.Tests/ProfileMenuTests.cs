@@ -51,7 +51,7 @@ namespace NetworkStateManagement.Tests
             screenManager.AddScreen(new newsplash(), null);
             // What a Start press on pad One sets.
             screenManager.Datos.cargando = true;
-            TestGame.Instance.Frames(3);
+            ((TestGame)screenManager.Game).Frames(3);
 
             Assert.True(screenManager.Datos.partidacargada);
             Assert.Equal("Player1", screenManager.Datos.gamertag);
