@@ -1102,13 +1102,13 @@ namespace NetworkStateManagement
                 if (!(camera1.perspectiva == 3))
                 {
                     listener.Position = camera1.posicionactual;
-                    listener.Forward = Coche[posvector].posicioncoche - camera1.posicionactual;
+                    listener.Forward = Vector3.Normalize(Coche[posvector].posicioncoche - camera1.posicionactual);
                     listener.Velocity = camera1.velocidad;
                 }
                 else
                 {
                     listener.Position = camera1.definitiva;
-                    listener.Forward = Coche[posvector].posicioncoche - camera1.definitiva;
+                    listener.Forward = Vector3.Normalize(Coche[posvector].posicioncoche - camera1.definitiva);
                     listener.Velocity = Vector3.Zero;
                 }
                 if (replay == false)

@@ -493,6 +493,7 @@ namespace NetworkStateManagement
                 sceneRenderTarget.GraphicsDevice.SetRenderTarget(null);
 
                 this.ScreenManager.SpriteBatch.Begin();
+                this.ScreenManager.SpriteBatch.Draw(sceneRenderTarget, Vector2.Zero, Color.White);
                 this.ScreenManager.SpriteBatch.Draw(recuadro, new Rectangle(500, 500, 250, 100), new Rectangle(0, 0, recuadro.Width, recuadro.Height), Color.White);
                 // The labels follow the carousel index: 0 Hard, 1 Normal, 2 Easy, 3 Pro.
                 if (cocheelegido == 0)

@@ -46,7 +46,7 @@ namespace Microsoft.Xna.Framework.Storage
         public static IAsyncResult BeginShowSelector(AsyncCallback callback, object state)
         {
             string root = Path.Combine(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "NetworkStateManagement");
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "NetworkStateManagement");
             return CompletedResult.Complete(new StorageDevice(root), callback, state);
         }
 

@@ -61,6 +61,17 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
+        public void WithNobodySignedInAndNoControllerToSignInStartMustBePressedAgain()
+        {
+            perfil datos = new perfil();
+            datos.cargando = true;
+            datos.cargarperfil(PlayerIndex.One);
+
+            Assert.False(datos.cargando);
+            Assert.False(datos.perfilcargado);
+        }
+
+        [Fact]
         public void SavedOptionsAndProgressAreLoadedAgainByTheNextProfile()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
