@@ -38,16 +38,18 @@ namespace NetworkStateManagement
                 ScreenManager.cargarnivel(nivelactual);
 
             // Los bordes del circuito. Cada punto mira hacia el siguiente, así que hay un punto
-            // menos que en izquierda.
+            // menos que en izquierda. The race runs toward lower indices, so derecha is the
+            // rider's left: with it as the first edge the ground plane in fisicasuelo faces up
+            // and factorcamino grows to the rider's right, as the AI steering expects.
             izquierda = new List<Vector3>(ScreenManager.izquierda);
             derecha = new List<Vector3>(ScreenManager.derecha);
             colision = new colisiones();
             colision.iniciar(device, ScreenManager.direccion);
             for (int i = 0; i < izquierda.Count - 1; i++)
             {
-                colision.containedPolys.Add(new colisiones.Poly(izquierda[i], Vector3.Up));
-                colision.containedPolys2.Add(new colisiones.Poly(derecha[i], Vector3.Up));
-                Vector2 tramo = new Vector2(izquierda[i].X - izquierda[i + 1].X, izquierda[i].Z - izquierda[i + 1].Z);
+                colision.containedPolys.Add(new colisiones.Poly(derecha[i], Vector3.Up));
+                colision.containedPolys2.Add(new colisiones.Poly(izquierda[i], Vector3.Up));
+                Vector2 tramo = new Vector2(derecha[i].X - derecha[i + 1].X, derecha[i].Z - derecha[i + 1].Z);
                 float angulo = (float)Math.Atan2(tramo.X, tramo.Y);
                 if (angulo < 0) angulo += MathHelper.TwoPi;
                 colision.angulos.Add(angulo);
@@ -95,6 +97,7 @@ namespace NetworkStateManagement
             // Terreno, objetos, árboles, agua y las listas de las cámaras.
             calculararboles();
 
+            { string dbg = "DBGARB"; for (int q = 0; q < arboles.Length; q++) dbg += " " + q + ":" + arboles[q].Count; for (int q = 0; q < instances.Length; q++) dbg += " i" + q + ":" + instances[q].Count; System.Console.WriteLine(dbg + " lista " + listaarboles.Count + " polys " + colision.containedPolys.Count + " d11 " + densidadtipo11); }
             // Los corredores: los jugadores llevan el avatar y el nombre de su perfil y el resto
             // los lleva la IA. En pantalla partida hay ScreenManager.bicis corredores.
             if (ScreenManager.numerojugadores == 2)
