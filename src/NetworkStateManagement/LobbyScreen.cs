@@ -470,8 +470,8 @@ namespace NetworkStateManagement
 
         /// <summary>
         /// Sends this machine's avatar description once per change in gamer count and, on the host,
-        /// the level and time of day. The counter i counts the local gamers met so far in AllGamers
-        /// and selects the LocalGamers entry that sends.
+        /// the level, time of day and obstacles. The counter i counts the local gamers met so far in
+        /// AllGamers and selects the LocalGamers entry that sends.
         /// </summary>
         public void envio()
         {
@@ -507,14 +507,15 @@ namespace NetworkStateManagement
                     if (networkSession.AllGamers[j].IsHost)
                     {
 
-                        // Level layout: type, nivel, tipocielo. Resetting pausaenvio makes the
-                        // host wait before starting.
+                        // Level layout: type, nivel, tipocielo, obstaculos. Resetting pausaenvio
+                        // makes the host wait before starting.
                         if (ScreenManager.cambionivel) // envía el nivel actual a los demás
                         {
                             pausaenvio = 30;
                             packetWriter.Write(PaqueteNivel);
                             packetWriter.Write(ScreenManager.nivel);
                             packetWriter.Write(ScreenManager.tipocielo);
+                            packetWriter.Write(ScreenManager.obstaculos);
                             ((LocalNetworkGamer)networkSession.LocalGamers[i]).SendData(packetWriter, SendDataOptions.Reliable);
 
                             ScreenManager.cambionivel = false;
@@ -591,6 +592,7 @@ namespace NetworkStateManagement
                             {
                                 int nive = packetReader.ReadInt32();
                                 int time = packetReader.ReadInt32();
+                                bool obstaculos = packetReader.ReadBoolean();
 
                                 // Both values must be in range, or the whole level packet is
                                 // ignored and the current level stays.
@@ -598,6 +600,7 @@ namespace NetworkStateManagement
                                 {
                                     ScreenManager.nivel = nive;
                                     ScreenManager.tipocielo = time;
+                                    ScreenManager.obstaculos = obstaculos;
                                 }
 
 

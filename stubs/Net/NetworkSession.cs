@@ -105,9 +105,13 @@ namespace Microsoft.Xna.Framework.Net
             SessionState = NetworkSessionState.Playing;
         }
 
+        /// <summary>
+        /// Back to the lobby; every gamer has to mark ready again for the next game.
+        /// </summary>
         public void EndGame()
         {
             SessionState = NetworkSessionState.Lobby;
+            allGamers.ForEach(g => g.IsReady = false);
         }
 
         /// <summary>
