@@ -489,7 +489,7 @@ namespace InstancedModelSample
                 {
                     pass.Apply();
                     // Exceptions from the draw are swallowed, so the remaining passes still run.
-                    try { Graphics.DrawUserIndexedPrimitives<VertexPositionNormalTexture>(PrimitiveType.TriangleList, cubeVertices, inicio, cuanto, Indices, 0, lineasfinal); } catch (System.Exception ex) { System.Console.WriteLine("TERRENO " + inicio + " " + cuanto + " " + cubeVertices.Length + " " + Indices.Length + " " + ex.Message); }
+                    try { Graphics.DrawUserIndexedPrimitives<VertexPositionNormalTexture>(PrimitiveType.TriangleList, cubeVertices, inicio, cuanto, Indices, 0, lineasfinal); }
                     catch { }
                 }
             }
@@ -513,7 +513,7 @@ namespace InstancedModelSample
                     effect.Parameters["WorldViewProj"].SetValue(mundo[a] * view * proyeccion);
                     effect.CurrentTechnique.Passes[0].Apply();
                     // Exceptions are swallowed here too, so the remaining ghosts still draw.
-                    try { Graphics.DrawUserIndexedPrimitives<VertexPositionNormalTexture>(PrimitiveType.TriangleList, cubeVertices, inicio, cuanto, Indices, 0, lineasfinal); } catch (System.Exception ex) { System.Console.WriteLine("TERRENO " + inicio + " " + cuanto + " " + cubeVertices.Length + " " + Indices.Length + " " + ex.Message); }
+                    try { Graphics.DrawUserIndexedPrimitives<VertexPositionNormalTexture>(PrimitiveType.TriangleList, cubeVertices, inicio, cuanto, Indices, 0, lineasfinal); }
                     catch { }
                     #endregion
                 }

@@ -337,7 +337,6 @@ namespace NetworkStateManagement
                 if (tam < 0)
                     tam = 0;
 
-                if (frameCounter % 60 == 0) { int ii=(int)(cull*5.45f); System.Console.WriteLine("DBG car " + Coche[pantalla].posicioncoche + " p " + Coche[pantalla].puntocercano + " cull " + cull + " nv " + terrenohierba.cubeVertices.Length + " v " + (ii < terrenohierba.cubeVertices.Length ? terrenohierba.cubeVertices[ii].Position.ToString() : "out") + " cam " + camera1.posicionactual + " def " + camera1.definitiva + " persp " + camera1.perspectiva); }
                 poster = new List<Matrix>();
                 poster2 = new List<int>();
                 // Base ground layer at its own height, followed by a second copy 10 units lower.

@@ -97,11 +97,13 @@ namespace NetworkStateManagement
             // Terreno, objetos, árboles, agua y las listas de las cámaras.
             calculararboles();
 
-            { string dbg = "DBGARB"; for (int q = 0; q < arboles.Length; q++) dbg += " " + q + ":" + arboles[q].Count; for (int q = 0; q < instances.Length; q++) dbg += " i" + q + ":" + instances[q].Count; System.Console.WriteLine(dbg + " lista " + listaarboles.Count + " polys " + colision.containedPolys.Count + " d11 " + densidadtipo11); }
             // Los corredores: los jugadores llevan el avatar y el nombre de su perfil y el resto
             // los lleva la IA. En pantalla partida hay ScreenManager.bicis corredores.
             if (ScreenManager.numerojugadores == 2)
                 Coche = new carrera.coche[MathHelper.Clamp(ScreenManager.bicis, 2, 12)];
+            // En red corren solo los jugadores de la sesión, así que el coche local es el de esta máquina.
+            if (networkSession != null)
+                Coche = new carrera.coche[networkSession.AllGamers.Count];
             for (int i = 0; i < listaA.Length; i++)
             {
                 listaA[i] = new List<Vector3>();
@@ -130,11 +132,6 @@ namespace NetworkStateManagement
                     Coche[i].local = networkSession.AllGamers[i].IsLocal;
                     Coche[i].avatarDescription = ScreenManager.avataresonline[i];
                     Coche[i].nombre = networkSession.AllGamers[i].Gamertag;
-                }
-                else
-                {
-                    // Los corredores de la IA solo se simulan en la máquina que hospeda.
-                    Coche[i].local = networkSession.IsHost;
                 }
 
                 // Igual que al reiniciar la repetición en Update: uno por punto detrás de la

@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using carrera;
+using InstancedModelSample;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+namespace NetworkStateManagement.Tests
+{
+    /// <summary>
+    /// The race: a GameplayScreen on a loaded track run to its standings, then the rules it rests
+    /// on (walls and riders, falls and respawn, finish and standings, timing). Tracks are straight
+    /// and downhill, laid like the editor lays them: points 600 apart toward -Z, raced from the
+    /// last point down to the finish at point 200.
+    /// </summary>
+    public class RaceTests
+    {
+        static readonly GameTime paso = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 15.0));
+
+        static ScreenManager.OrderedItem Pista(int puntos)
+        {
+            ScreenManager.OrderedItem pista = new ScreenManager.OrderedItem();
+            pista.punterreno = new List<int>(); pista.posicterreno = new List<float>();
+            pista.puntarbol = new List<int>(); pista.factarbol = new List<float>();
+            pista.puntrampa = new List<int>(); pista.punttronco = new List<int>(); pista.puntsalto = new List<int>();
+            pista.izquierda = new List<Vector3>(); pista.derecha = new List<Vector3>(); pista.tipoterreno = new List<int>();
+            for (int i = 0; i < puntos; i++)
+            {
+                pista.izquierda.Add(new Vector3(-500, 45000 + 40 * i, -600 * i));
+                pista.derecha.Add(new Vector3(500, 45000 + 40 * i, -600 * i));
+                pista.tipoterreno.Add(0);
+            }
+            return pista;
+        }
+
+        /// <summary>The road edges the way GameplayScreen.LoadContent builds them.</summary>
+        static colisiones Bordes(ScreenManager.OrderedItem pista)
+        {
+            colisiones colision = new colisiones();
+            for (int i = 0; i < pista.izquierda.Count - 1; i++)
+            {
+                colision.containedPolys.Add(new colisiones.Poly(pista.derecha[i], Vector3.Up));
+                colision.containedPolys2.Add(new colisiones.Poly(pista.izquierda[i], Vector3.Up));
+                colision.angulos.Add(0);
+                colision.carretera.Add(Vector3.Backward);
+            }
+            return colision;
+        }
+
+        static coche Corredor(colisiones colision, int i, int punto, int jugadores)
+        {
+            coche corredor = new coche();
+            corredor.cargar(TestGame.Instance.Content, i, colision.containedPolys[punto].verts, colision.containedPolys2[punto].verts,
+                punto, TestGame.Instance.GraphicsDevice, jugadores);
+            return corredor;
+        }
+
+        [Fact]
+        public void RidersOnALoadedTrackRaceDownItToTheStandings()
+        {
+            TestGame game = TestGame.Instance;
+            // A small back buffer keeps the software renderer's frames short.
+            game.Graphics.PreferredBackBufferWidth = 320;
+            game.Graphics.PreferredBackBufferHeight = 180;
+            game.Graphics.ApplyChanges();
+            ScreenManager manager = new ScreenManager(game);
+            manager.Initialize();
+            // Leader mode: the first rider across the finish ends the race for everyone, so the AI
+            // riders take it to its end while the player's rider waits on the grid.
+            manager.numerojugadores = 1;
+            manager.tipocarrera = 5;
+            manager.nivel = 1;
+
+            string carpeta = Path.Combine(Path.GetTempPath(), "carrera-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(carpeta, "Content", "terreno"));
+            using (FileStream fichero = File.Create(Path.Combine(carpeta, "Content", "terreno", "track1.ter")))
+                new XmlSerializer(typeof(ScreenManager.OrderedItem)).Serialize(fichero, Pista(520));
+            GameplayScreen carrera = new GameplayScreen(null);
+            string anterior = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = carpeta;
+            try
+            {
+                manager.AddScreen(carrera, PlayerIndex.One);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = anterior;
+                Directory.Delete(carpeta, true);
+            }
+            Assert.Equal(520, manager.izquierda.Count);
+
+            int frames = 0;
+            try
+            {
+                while (manager.clasificacion.All(puntos => puntos == 0) && frames < 1500)
+                {
+                    carrera.Update(paso, false, false);
+                    carrera.Draw(paso);
+                    frames++;
+                    // The 9 s countdown holds everyone on the grid.
+                    if (frames == 130) Assert.All(manager.clasificacion, puntos => Assert.Equal(0, puntos));
+                }
+            }
+            finally
+            {
+                carrera.UnloadContent();
+                game.Graphics.PreferredBackBufferWidth = 1280;
+                game.Graphics.PreferredBackBufferHeight = 720;
+                game.Graphics.ApplyChanges();
+            }
+
+            Assert.True(frames < 1500, "no rider reached the finish");
+            // One place each: 20, 16, 12, 10, then 14 - place. The player never pedalled, so an AI
+            // rider won.
+            Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8, 9, 10, 12, 16, 20 }, manager.clasificacion.OrderBy(p => p).ToArray());
+            Assert.True(manager.clasificacion[0] < 20);
+        }
+
+        [Fact]
+        public void WallsTurnGlancingHitsAndStopHeadOnOnesAndRidersKeepApart()
+        {
+            colisiones colision = Bordes(Pista(60));
+            coche corredor = Corredor(colision, 0, 30, 1);
+
+            // Drifting into the first edge at a shallow angle: slides on along the road, pushed off the wall.
+            corredor.posicioncoche = colision.containedPolys[30].verts + new Vector3(-40, 0, 0);
+            corredor.totalfuerzas = new Vector3(20, 0, 100);
+            colision.fisicasuelo(corredor.posicioncoche, corredor, false, TimeSpan.Zero, false);
+            Assert.Equal(0, corredor.caida);
+            Assert.True(corredor.posicioncoche.X < 500 - 40);
+            Assert.True(corredor.totalfuerzas.X < 0 && corredor.totalfuerzas.Z > 50);
+            Assert.InRange(corredor.posicioncoche.Y, colision.containedPolys[30].verts.Y - 50, colision.containedPolys[30].verts.Y + 50);
+
+            // Straight into it fast: the rider falls.
+            corredor.posicioncoche = colision.containedPolys[30].verts + new Vector3(-40, 0, 0);
+            corredor.totalfuerzas = new Vector3(150, 0, 10);
+            colision.fisicasuelo(corredor.posicioncoche, corredor, false, TimeSpan.Zero, false);
+            Assert.Equal(60, corredor.caida);
+
+            // Two riders closer than 80 are pushed at least 100 apart.
+            coche uno = Corredor(colision, 0, 30, 1), dos = Corredor(colision, 1, 30, 1);
+            uno.orientation = dos.orientation = Matrix.Identity;
+            uno.posicioncoche = new Vector3(0, 0, 0);
+            dos.posicioncoche = new Vector3(30, 0, 0);
+            uno.colisionentrecoches(dos);
+            Assert.True(Vector3.Distance(uno.posicioncoche, dos.posicioncoche) >= 100);
+        }
+
+        [Fact]
+        public void ARiderOffTheRoadFallsAndIsPutBackFivePointsEarlierOnTheRoad()
+        {
+            colisiones colision = Bordes(Pista(400));
+            coche corredor = Corredor(colision, 0, 300, 1);
+            Vector3 fuera = colision.containedPolys[300].verts + new Vector3(2000, 0, 0);
+
+            corredor.posicioncoche = fuera;
+            colision.fisicasuelo(corredor.posicioncoche, corredor, false, TimeSpan.Zero, false);
+            Assert.Equal(60, corredor.caida);
+
+            // Last frame of the fall, still off the road: back on the road, centred, five points back.
+            corredor.caida = 1;
+            corredor.posicioncoche = fuera;
+            colision.fisicasuelo(corredor.posicioncoche, corredor, false, TimeSpan.Zero, false);
+            Assert.Equal(0, corredor.caida);
+            Assert.Equal(295, corredor.puntocercano);
+            Assert.Equal((colision.containedPolys[295].verts + colision.containedPolys2[295].verts) / 2, corredor.posicioncoche);
+
+            // Never behind point 201.
+            corredor.caida = 1;
+            corredor.posicioncoche = colision.containedPolys[203].verts + new Vector3(2000, 0, 0);
+            corredor.puntocercano = 203;
+            colision.fisicasuelo(corredor.posicioncoche, corredor, false, TimeSpan.Zero, false);
+            Assert.Equal(201, corredor.puntocercano);
+        }
+
+        [Fact]
+        public void RidersAcrossTheFinishArePlacedInArrivalOrderAndThePlayerEndsTheRace()
+        {
+            colisiones colision = Bordes(Pista(400));
+            coche jugador = Corredor(colision, 0, 260, 1), rival = Corredor(colision, 1, 260, 1);
+            interfaz Interfaz = new interfaz();
+            Plane salida = new Plane(Vector3.Forward, -Vector3.Dot(Vector3.Forward, colision.containedPolys[380].verts));
+            Plane meta = new Plane(Vector3.Forward, -Vector3.Dot(Vector3.Forward, colision.containedPolys[200].verts));
+            Interfaz.cargar(TestGame.Instance.Content, new Vector3[2], new float[2], new[] { Vector3.Up, Vector3.Up }, new[] { 380, 200 },
+                380, 200, 2, salida, meta, 0, 1);
+            coche[] coches = { jugador, rival };
+
+            Interfaz.actualizar(paso, coches, false, 260, 1, 0, null);
+            Assert.False(jugador.llegada || rival.llegada);
+            Assert.Equal(0, Interfaz.finalcuentaatras);
+
+            rival.posicioncoche = colision.containedPolys[200].verts;
+            rival.puntocercano = 200;
+            Interfaz.actualizar(paso, coches, false, 260, 1, 0, null);
+            Assert.True(rival.llegada);
+            Assert.Equal(1, rival.ranking);
+            Assert.Equal(0, Interfaz.finalcuentaatras);
+
+            jugador.posicioncoche = colision.containedPolys[200].verts;
+            jugador.puntocercano = 200;
+            Interfaz.actualizar(paso, coches, false, 200, 1, 0, null);
+            Assert.Equal(2, jugador.ranking);
+            Assert.Equal(150, Interfaz.XP);
+            // The player's rider is handed to the AI and the end countdown runs down to 1.
+            Assert.True(jugador.IA);
+            Assert.Equal(250, Interfaz.finalcuentaatras);
+            for (int i = 0; i < 300; i++)
+                Interfaz.actualizar(paso, coches, false, 200, 1, 0, null);
+            Assert.Equal(1, Interfaz.finalcuentaatras);
+        }
+
+        [Fact]
+        public void RaceTimeRunsPastTheStartOnlyAndTheClockOnlyWhileThePlayerRides()
+        {
+            colisiones colision = Bordes(Pista(400));
+            coche jugador = Corredor(colision, 0, 260, 1);
+            TimeSpan antes = jugador.tiemporraly;
+            jugador.actualizartiempo(paso);
+            Assert.Equal(antes + paso.ElapsedGameTime, jugador.tiemporraly);
+            jugador.puntocercano = 199;
+            jugador.actualizartiempo(paso);
+            Assert.Equal(antes + paso.ElapsedGameTime, jugador.tiemporraly);
+
+            interfaz Interfaz = new interfaz();
+            Interfaz.cargar(TestGame.Instance.Content, new Vector3[2], new float[2], new[] { Vector3.Up, Vector3.Up }, new[] { 380, 200 },
+                380, 200, 2, new Plane(Vector3.Forward, 1e9f), new Plane(Vector3.Forward, 1e9f), 0, 1);
+            coche[] coches = { jugador };
+            Interfaz.actualizar(paso, coches, false, 260, 1, 0, null);
+            Assert.Equal(paso.ElapsedGameTime, Interfaz.tiempototal);
+            jugador.IA = true;
+            Interfaz.actualizar(paso, coches, false, 260, 1, 0, null);
+            Assert.Equal(paso.ElapsedGameTime, Interfaz.tiempototal);
+        }
+    }
+}
