@@ -202,7 +202,3 @@ namespace Microsoft.Xna.Framework.GamerServices
     }
 }
 
-// The avatar sample's menus import this namespace from an early avatar API; nothing in it is used.
-namespace Microsoft.Xna.Framework.Avatar
-{
-}
