@@ -128,10 +128,10 @@ namespace NetworkStateManagement
             else if (Guide.IsVisible == false)
             {
                 // The sign-in guide is opened only when no other guide is showing, because opening
-                // a guide while one is visible throws. Unless the sign-in is already done, cargando
-                // is cleared so the caller can retry after sign-in.
+                // a guide while one is visible throws. cargando is cleared so the caller can retry
+                // after sign-in.
                 Guide.ShowSignIn(1, false);
-                cargando = Gamer.SignedInGamers[jugador] != null;
+                cargando = false;
                 
             }
         }

@@ -15,15 +15,12 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public static class Guide
     {
-        static bool isTrialMode = true;
-
         /// <summary>
-        /// The game has not been bought. Only a test may change this.
+        /// The game has not been bought.
         /// </summary>
         public static bool IsTrialMode
         {
-            get { return isTrialMode; }
-            internal set { isTrialMode = value; }
+            get { return true; }
         }
 
         /// <summary>
@@ -61,11 +58,6 @@ namespace Microsoft.Xna.Framework.GamerServices
             int focusButton, MessageBoxIcon icon, AsyncCallback callback, object state)
         {
             return CompletedResult.Complete((int?)focusButton, callback, state);
-        }
-
-        public static int? EndShowMessageBox(IAsyncResult result)
-        {
-            return (int?)CompletedResult.ValueOf(result);
         }
 
         /// <summary>

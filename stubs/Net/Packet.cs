@@ -11,10 +11,6 @@ namespace Microsoft.Xna.Framework.Net
         {
         }
 
-        public int Length { get { return (int)BaseStream.Length; } }
-
-        public int Position { get { return (int)BaseStream.Position; } }
-
         public void Write(Vector3 value)
         {
             Write(value.X);

@@ -77,8 +77,6 @@ namespace Microsoft.Xna.Framework.Storage
             Directory.CreateDirectory(folder);
         }
 
-        public bool IsDisposed { get; private set; }
-
         public bool FileExists(string file)
         {
             return File.Exists(Path.Combine(folder, file));
@@ -104,7 +102,6 @@ namespace Microsoft.Xna.Framework.Storage
         /// </summary>
         public void Dispose()
         {
-            IsDisposed = true;
         }
     }
 }

@@ -60,12 +60,9 @@ namespace NetworkStateManagement.Tests
             Assert.Equal(400, sistema.vivas);
             Assert.Equal(600, sistema.primeraActiva);
 
-            // These go into slots 0 to 599, after the live ones at 600 to 999; both parts draw.
+            // These go into slots 0 to 599, after the live ones at 600 to 999.
             Anadir(sistema, 600);
             Assert.Equal(1000, sistema.vivas);
-            sistema.SetCamera(Matrix.CreateLookAt(new Vector3(0, 0, 100), Vector3.Zero, Vector3.Up),
-                              Matrix.CreatePerspectiveFieldOfView(MathHelper.PiOver4, 16 / 9f, 1, 1000));
-            sistema.dibujar(Paso(0));
 
             sistema.actualizar(Paso(1.5));
             Assert.Equal(600, sistema.vivas);

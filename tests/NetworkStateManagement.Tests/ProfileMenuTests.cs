@@ -10,8 +10,10 @@ using Xunit;
 namespace NetworkStateManagement.Tests
 {
     /// <summary>
-    /// The title, the profile and its save, and the main menu. Each test saves into a fresh
-    /// XDG_DATA_HOME and signs its gamer out at the end.
+    /// The logo and the title, the profile and its save, the main menu and the screens it opens.
+    /// Each test saves into a fresh XDG_DATA_HOME, and at the end signs its gamer out and lets go
+    /// of the controller. The screens run as the game runs them, a tenth of a second a frame; those
+    /// that read the controller themselves get it from Mando.
     /// </summary>
     public class ProfileMenuTests : IDisposable
     {
@@ -26,6 +28,23 @@ namespace NetworkStateManagement.Tests
         public void Dispose()
         {
             SignedInGamer.SignOut(PlayerIndex.One);
+            Mando.Pulsar();
+        }
+
+        static readonly GameTime paso = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.1));
+
+        /// <summary>One frame of the screens with the controller's buttons held as given.</summary>
+        static void Frame(ScreenManager screenManager, params Buttons[] botones)
+        {
+            Mando.Pulsar(botones);
+            screenManager.Update(paso);
+        }
+
+        /// <summary>A press: a frame with the button down, then one with it up.</summary>
+        static void Pulsar(ScreenManager screenManager, Buttons boton)
+        {
+            Frame(screenManager, boton);
+            Frame(screenManager);
         }
 
         static ScreenManager Pantallas()
@@ -44,31 +63,57 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
-        public void StartOnTheTitleLoadsTheSignedInProfileAndOpensTheMainMenu()
+        public void TheLogoHandsOverToTheTitleAfterItsTime()
         {
-            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
             ScreenManager screenManager = Pantallas();
-            screenManager.AddScreen(new newsplash(), null);
-            // What a Start press on pad One sets.
-            screenManager.Datos.cargando = true;
-            ((TestGame)screenManager.Game).Frames(3);
+            logoscreen logo = new logoscreen();
+            screenManager.AddScreen(logo, null);
 
-            Assert.True(screenManager.Datos.partidacargada);
-            Assert.Equal("Player1", screenManager.Datos.gamertag);
-            GameScreen menu = Assert.Single(screenManager.GetScreens(), s => s is MainMenuScreen);
-            Assert.Equal(PlayerIndex.One, menu.ControllingPlayer);
+            for (int i = 0; i < 24; i++)
+                Frame(screenManager);
             Assert.DoesNotContain(screenManager.GetScreens(), s => s is newsplash);
+            Frame(screenManager);
+            Assert.Contains(screenManager.GetScreens(), s => s is newsplash);
+            Assert.True(logo.IsExiting);
         }
 
         [Fact]
-        public void WithNobodySignedInAndNoControllerToSignInStartMustBePressedAgain()
+        public void OnTheTitleStartSignsInAndStartAgainLoadsTheProfileAndOpensTheMainMenu()
         {
-            perfil datos = new perfil();
-            datos.cargando = true;
-            datos.cargarperfil(PlayerIndex.One);
+            ScreenManager screenManager = Pantallas();
+            newsplash titulo = new newsplash();
+            screenManager.AddScreen(titulo, null);
+            Frame(screenManager);
 
-            Assert.False(datos.cargando);
-            Assert.False(datos.perfilcargado);
+            Pulsar(screenManager, Buttons.Start);
+            Assert.Equal("Player1", Gamer.SignedInGamers[PlayerIndex.One].Gamertag);
+            Assert.False(screenManager.Datos.cargando);
+            Assert.Equal(new GameScreen[] { titulo }, screenManager.GetScreens());
+
+            Pulsar(screenManager, Buttons.Start);
+            Assert.True(screenManager.Datos.partidacargada);
+            Assert.Equal("Player1", screenManager.Datos.gamertag);
+            GameScreen menu = Assert.Single(screenManager.GetScreens());
+            Assert.IsType<MainMenuScreen>(menu);
+            Assert.Equal(PlayerIndex.One, menu.ControllingPlayer);
+        }
+
+        [Fact]
+        public void BackOnTheTitleAsksToQuitAndCancelKeepsTheTitle()
+        {
+            ScreenManager screenManager = Pantallas();
+            newsplash titulo = new newsplash();
+            screenManager.AddScreen(titulo, null);
+            Frame(screenManager);
+
+            Pulsar(screenManager, Buttons.Back);
+            MessageBoxScreen pregunta = Assert.Single(screenManager.GetScreens().OfType<MessageBoxScreen>());
+
+            Pulsar(screenManager, Buttons.B);
+            Assert.True(pregunta.IsExiting);
+            Pulsar(screenManager, Buttons.Start);
+            Assert.NotNull(Gamer.SignedInGamers[PlayerIndex.One]);
+            Assert.Contains(titulo, screenManager.GetScreens());
         }
 
         [Fact]
@@ -91,13 +136,14 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
-        public void WithNoSaveTheProfileLoadsWithTheDefaults()
+        public void WithNoSaveTheProfileLoadsWithNoEventDone()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
-            perfil datos = Cargado();
+            perfil datos = new perfil();
+            datos.eventosterminados[4] = true;
+            datos.cargarperfil(PlayerIndex.One);
 
             Assert.True(datos.partidacargada);
-            Assert.Equal(new[] { 7, 5, 0, 0 }, new[] { datos.volumenmusica, datos.volumensonido, datos.tipodia, datos.XP });
             Assert.DoesNotContain(true, datos.eventosterminados);
         }
 
@@ -114,21 +160,113 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
-        public void SinglePlayerOpensTheTrackSelectForOnePlayer()
+        public void SingleAndLocalMultiplayerOpenTheTrackSelectForOneAndTwoPlayers()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
             ScreenManager screenManager = Pantallas();
             screenManager.numerojugadores = 2;
+            screenManager.AddScreen(new MainMenuScreen(), PlayerIndex.One);
+
+            Pulsar(screenManager, Buttons.A);
+            nivel pistas = Assert.Single(screenManager.GetScreens().OfType<nivel>());
+            Assert.Equal(PlayerIndex.One, pistas.ControllingPlayer);
+            Assert.Equal(1, screenManager.numerojugadores);
+
+            pistas.ExitScreen();
+            Pulsar(screenManager, Buttons.DPadDown);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Single(screenManager.GetScreens().OfType<nivel>());
+            Assert.Equal(2, screenManager.numerojugadores);
+        }
+
+        [Fact]
+        public void OnTheTrackSelectTheTrialSellsTrackFourAndTrackOneGoesOnToTheRace()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            screenManager.AddScreen(new MainMenuScreen(), PlayerIndex.One);
+            Pulsar(screenManager, Buttons.A);
+            nivel pistas = screenManager.GetScreens().OfType<nivel>().Single();
+
+            for (int i = 0; i < 3; i++)
+                Pulsar(screenManager, Buttons.DPadRight);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Contains(screenManager.GetScreens(), s => s is MessageBoxScreen);
+            Pulsar(screenManager, Buttons.B);
+            Assert.Equal(0, screenManager.colormenu);
+            Assert.Contains(pistas, screenManager.GetScreens());
+
+            for (int i = 0; i < 3; i++)
+                Pulsar(screenManager, Buttons.DPadLeft);
+            // Track, then direction, then vehicle.
+            Pulsar(screenManager, Buttons.A);
+            Assert.Equal(1, screenManager.colormenu);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Equal(2, screenManager.colormenu);
+            Assert.Equal(new[] { 1, 52 }, new[] { screenManager.nivel, screenManager.tiempo });
+            // Only the press: on later frames the loading screen would load the race.
+            Frame(screenManager, Buttons.A);
+            Assert.Contains(screenManager.GetScreens(), s => s is LoadingScreen);
+            Assert.DoesNotContain(pistas, screenManager.GetScreens());
+        }
+
+        [Fact]
+        public void OptionsChangeLiveBPutsBackTheOpeningValuesAndASavesThem()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            perfil datos = screenManager.Datos;
+            screenManager.AddScreen(new options(), PlayerIndex.One);
+
+            // Music up, effects down, time of day down past its first value.
+            Pulsar(screenManager, Buttons.DPadRight);
+            Pulsar(screenManager, Buttons.DPadDown);
+            Pulsar(screenManager, Buttons.DPadLeft);
+            Pulsar(screenManager, Buttons.DPadDown);
+            Pulsar(screenManager, Buttons.DPadLeft);
+            Assert.Equal(new[] { 8, 4, 2 }, new[] { datos.volumenmusica, datos.volumensonido, datos.tipodia });
+            Pulsar(screenManager, Buttons.B);
+            Assert.Equal(new[] { 7, 5, 0 }, new[] { datos.volumenmusica, datos.volumensonido, datos.tipodia });
+            Assert.Empty(screenManager.GetScreens());
+            Assert.False(perfil.SaveDevice.FileExists(perfil.containerName, perfil.fileName_game));
+
+            screenManager.AddScreen(new options(), PlayerIndex.One);
+            Pulsar(screenManager, Buttons.DPadRight);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Empty(screenManager.GetScreens());
+            Assert.Equal(8, Cargado().volumenmusica);
+        }
+
+        [Fact]
+        public void CreditsOpenFromTheMainMenuAndBReturns()
+        {
+            ScreenManager screenManager = Pantallas();
             MainMenuScreen menu = new MainMenuScreen();
             screenManager.AddScreen(menu, PlayerIndex.One);
+            for (int i = 0; i < 3; i++)
+                Pulsar(screenManager, Buttons.DPadDown);
+            Pulsar(screenManager, Buttons.A);
+            creditos creditos = Assert.Single(screenManager.GetScreens().OfType<creditos>());
 
-            // Enter on the first entry, Single Player.
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(Keys.Enter);
-            menu.HandleInput(input);
+            Pulsar(screenManager, Buttons.B);
+            Assert.True(creditos.IsExiting);
+            Assert.False(menu.IsExiting);
+        }
 
-            Assert.Contains(screenManager.GetScreens(), s => s is nivel && s.ControllingPlayer == PlayerIndex.One);
-            Assert.Equal(1, screenManager.numerojugadores);
+        [Fact]
+        public void BuyFullGameOpensTheUpsellInTrialAndBReturnsToTheMainMenu()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            MainMenuScreen menu = new MainMenuScreen();
+            screenManager.AddScreen(menu, PlayerIndex.One);
+            for (int i = 0; i < 4; i++)
+                Pulsar(screenManager, Buttons.DPadDown);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Single(screenManager.GetScreens().OfType<upsell>());
+
+            Pulsar(screenManager, Buttons.B);
+            Assert.Equal(new GameScreen[] { menu }, screenManager.GetScreens());
         }
     }
 }

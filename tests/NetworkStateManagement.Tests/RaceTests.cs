@@ -6,6 +6,7 @@ using System.Xml.Serialization;
 using carrera;
 using InstancedModelSample;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace NetworkStateManagement.Tests
@@ -58,6 +59,38 @@ namespace NetworkStateManagement.Tests
             return corredor;
         }
 
+        /// <summary>
+        /// A race on a straight track of the given points (as track 1), added for player One as
+        /// the loading screen adds it.
+        /// </summary>
+        static GameplayScreen Carrera(ScreenManager manager, int puntos)
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "carrera-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(carpeta, "Content", "terreno"));
+            using (FileStream fichero = File.Create(Path.Combine(carpeta, "Content", "terreno", "track1.ter")))
+                new XmlSerializer(typeof(ScreenManager.OrderedItem)).Serialize(fichero, Pista(puntos));
+            GameplayScreen carrera = new GameplayScreen(null);
+            string anterior = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = carpeta;
+            try
+            {
+                manager.AddScreen(carrera, PlayerIndex.One);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = anterior;
+                Directory.Delete(carpeta, true);
+            }
+            return carrera;
+        }
+
+        static InputState Pulsar(Keys tecla)
+        {
+            InputState input = new InputState();
+            input.CurrentKeyboardStates[0] = new KeyboardState(tecla);
+            return input;
+        }
+
         [Fact]
         public void RidersOnALoadedTrackRaceDownItToTheStandings()
         {
@@ -74,22 +107,7 @@ namespace NetworkStateManagement.Tests
             manager.tipocarrera = 5;
             manager.nivel = 1;
 
-            string carpeta = Path.Combine(Path.GetTempPath(), "carrera-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(carpeta, "Content", "terreno"));
-            using (FileStream fichero = File.Create(Path.Combine(carpeta, "Content", "terreno", "track1.ter")))
-                new XmlSerializer(typeof(ScreenManager.OrderedItem)).Serialize(fichero, Pista(520));
-            GameplayScreen carrera = new GameplayScreen(null);
-            string anterior = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = carpeta;
-            try
-            {
-                manager.AddScreen(carrera, PlayerIndex.One);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = anterior;
-                Directory.Delete(carpeta, true);
-            }
+            GameplayScreen carrera = Carrera(manager, 520);
             Assert.Equal(520, manager.izquierda.Count);
 
             int frames = 0;
@@ -117,6 +135,42 @@ namespace NetworkStateManagement.Tests
             // rider won.
             Assert.Equal(new[] { 2, 3, 4, 5, 6, 7, 8, 9, 10, 12, 16, 20 }, manager.clasificacion.OrderBy(p => p).ToArray());
             Assert.True(manager.clasificacion[0] < 20);
+        }
+
+        [Fact]
+        public void StartPausesTheRaceResumeGoesBackAndQuitAsksThenLeadsToTheMainMenu()
+        {
+            ScreenManager manager = new ScreenManager(TestGame.Instance);
+            manager.Initialize();
+            GameplayScreen carrera = Carrera(manager, 400);
+            InputState start = new InputState();
+            start.CurrentGamePadStates[0] = new GamePadState(new GamePadThumbSticks(), new GamePadTriggers(),
+                                                             new GamePadButtons(Buttons.Start), new GamePadDPad());
+
+            carrera.HandleInput(start);
+            PauseMenuScreen pausa = Assert.Single(manager.GetScreens().OfType<PauseMenuScreen>());
+            pausa.HandleInput(Pulsar(Keys.Enter));
+            Assert.True(pausa.IsExiting);
+            Assert.False(carrera.IsExiting);
+
+            // Quit, the second entry, asks first; OK loads the backdrop, which brings back the main menu.
+            carrera.HandleInput(start);
+            pausa = manager.GetScreens().OfType<PauseMenuScreen>().Last();
+            pausa.HandleInput(Pulsar(Keys.Down));
+            pausa.HandleInput(Pulsar(Keys.Enter));
+            Assert.False(carrera.IsExiting);
+            manager.GetScreens().OfType<MessageBoxScreen>().Single().HandleInput(Pulsar(Keys.Enter));
+            Assert.True(carrera.IsExiting);
+
+            GameTime cuarto = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.25));
+            for (int i = 0; i < 5; i++)
+            {
+                manager.Update(cuarto);
+                manager.Draw(cuarto);
+            }
+            Assert.DoesNotContain(carrera, manager.GetScreens());
+            Assert.Contains(manager.GetScreens(), s => s is BackgroundScreen);
+            Assert.Contains(manager.GetScreens(), s => s is MainMenuScreen && s.ControllingPlayer == PlayerIndex.One);
         }
 
         [Fact]
