@@ -35,17 +35,9 @@ namespace NetworkStateManagement.Tests
             return screenManager;
         }
 
-        /// <summary>A new press of Enter (the A of the menus) or Escape (B) on one pad.</summary>
-        static InputState Pulsar(PlayerIndex jugador, Keys tecla)
-        {
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[(int)jugador] = new KeyboardState(tecla);
-            return input;
-        }
-
         static void Aceptar(ScreenManager screenManager, PlayerIndex jugador)
         {
-            screenManager.GetScreens().OfType<MessageBoxScreen>().Last().HandleInput(Pulsar(jugador, Keys.Enter));
+            screenManager.GetScreens().OfType<MessageBoxScreen>().Last().HandleInput(TestGame.Pulsar(jugador, Keys.Enter));
         }
 
         [Fact]
@@ -63,14 +55,14 @@ namespace NetworkStateManagement.Tests
                 .GetField("networkSession", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lobby);
             LocalNetworkGamer host = session.LocalGamers[0];
 
-            lobby.HandleInput(Pulsar(PlayerIndex.One, Keys.Enter));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             Assert.True(host.IsReady);
-            lobby.HandleInput(Pulsar(PlayerIndex.One, Keys.Escape));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Escape));
             Assert.False(host.IsReady);
             Assert.False(session.IsDisposed);
 
             // Not ready: B asks first, and only OK leaves for the menus.
-            lobby.HandleInput(Pulsar(PlayerIndex.One, Keys.Escape));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Escape));
             Aceptar(screenManager, PlayerIndex.One);
             Assert.True(session.IsDisposed);
             Assert.DoesNotContain(componente, screenManager.Game.Components);
@@ -89,21 +81,21 @@ namespace NetworkStateManagement.Tests
             screenManager.AddScreen(lobby, null);
 
             // The host alone is ready: a second A asks whether to force the start.
-            lobby.HandleInput(Pulsar(PlayerIndex.One, Keys.Enter));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             for (int i = 0; i < 40; i++)
                 lobby.Update(frame, false, false);
             Assert.Equal(NetworkSessionState.Lobby, session.SessionState);
-            lobby.HandleInput(Pulsar(PlayerIndex.One, Keys.Enter));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             Aceptar(screenManager, PlayerIndex.One);
             Assert.Equal(NetworkSessionState.Playing, session.SessionState);
 
             // Back from the race the host has to mark ready again; once both are, it starts.
             session.EndGame();
-            lobby.HandleInput(Pulsar(PlayerIndex.Two, Keys.Enter));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.Two, Keys.Enter));
             for (int i = 0; i < 40; i++)
                 lobby.Update(frame, false, false);
             Assert.Equal(NetworkSessionState.Lobby, session.SessionState);
-            lobby.HandleInput(Pulsar(PlayerIndex.One, Keys.Enter));
+            lobby.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             lobby.Update(frame, false, false);
             Assert.Equal(NetworkSessionState.Playing, session.SessionState);
             session.Dispose();

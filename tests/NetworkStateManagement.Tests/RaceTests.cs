@@ -84,13 +84,6 @@ namespace NetworkStateManagement.Tests
             return carrera;
         }
 
-        static InputState Pulsar(Keys tecla)
-        {
-            InputState input = new InputState();
-            input.CurrentKeyboardStates[0] = new KeyboardState(tecla);
-            return input;
-        }
-
         [Fact]
         public void RidersOnALoadedTrackRaceDownItToTheStandings()
         {
@@ -149,17 +142,17 @@ namespace NetworkStateManagement.Tests
 
             carrera.HandleInput(start);
             PauseMenuScreen pausa = Assert.Single(manager.GetScreens().OfType<PauseMenuScreen>());
-            pausa.HandleInput(Pulsar(Keys.Enter));
+            pausa.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             Assert.True(pausa.IsExiting);
             Assert.False(carrera.IsExiting);
 
             // Quit, the second entry, asks first; OK loads the backdrop, which brings back the main menu.
             carrera.HandleInput(start);
             pausa = manager.GetScreens().OfType<PauseMenuScreen>().Last();
-            pausa.HandleInput(Pulsar(Keys.Down));
-            pausa.HandleInput(Pulsar(Keys.Enter));
+            pausa.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Down));
+            pausa.HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             Assert.False(carrera.IsExiting);
-            manager.GetScreens().OfType<MessageBoxScreen>().Single().HandleInput(Pulsar(Keys.Enter));
+            manager.GetScreens().OfType<MessageBoxScreen>().Single().HandleInput(TestGame.Pulsar(PlayerIndex.One, Keys.Enter));
             Assert.True(carrera.IsExiting);
 
             GameTime cuarto = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.25));

@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 // Tests share one Game (SDL allows one window per process); xunit runs them one at a time.
@@ -37,6 +38,17 @@ namespace NetworkStateManagement.Tests
                 instance.Components.Clear();
                 return instance;
             }
+        }
+
+        /// <summary>
+        /// Input with a new press of one key on one player's keyboard, such as Enter (the A of the
+        /// menus) or Escape (B).
+        /// </summary>
+        public static InputState Pulsar(PlayerIndex jugador, Keys tecla)
+        {
+            InputState input = new InputState();
+            input.CurrentKeyboardStates[(int)jugador] = new KeyboardState(tecla);
+            return input;
         }
 
         /// <summary>Runs the components for the given number of frames.</summary>
