@@ -222,11 +222,11 @@ namespace NetworkStateManagement
                                 }
                                 else
                                 {
-                                    // Once a passed rival gets more than 10 points ahead again, it
-                                    // is put back 150 points behind the player on the road
-                                    // centreline. This needs Coche[0].puntocercano >= 150 to keep
-                                    // the index valid.
-                                    if (Coche[0].puntocercano + 10 < Coche[i].puntocercano)
+                                    // Once a passed rival drops more than 10 points behind, it is
+                                    // put back 150 points ahead of the player on the road
+                                    // centreline. Below point 150 (past the finish) there is no
+                                    // road that far ahead, so the rival is left where it is.
+                                    if (Coche[0].puntocercano >= 150 && Coche[0].puntocercano + 10 < Coche[i].puntocercano)
                                     {
                                         Coche[i].adelantado = false;
                                         Coche[i].puntocercano = Coche[0].puntocercano - 150;
@@ -1143,7 +1143,8 @@ namespace NetworkStateManagement
                                 pitido.Play();
                             }
                         }
-                        else
+                        // Not while the timed modes' own last-10-seconds beep above is due.
+                        else if (!(ScreenManager.tipocarrera == 2 || ScreenManager.tipocarrera == 4) || Interfaz.cuentaatras.TotalMilliseconds >= 10000)
                         {
                             if (pitido.IsPlaying == true)
                             {

@@ -48,9 +48,8 @@ namespace NetworkStateManagement
                     GamePad.SetVibration(jugador, 0, 0);
 
                 }
-                // Reads pad1 whatever jugador is, so in split-screen the second player's rumble
-                // also follows the first pad's X button.
-                if (pad1.Buttons.X == ButtonState.Pressed)
+                // Reads the pad of jugador: pad1 for the first player, pad2 for the second.
+                if ((jugador == ScreenManager.Datos.jugadorbase ? pad1 : pad2).Buttons.X == ButtonState.Pressed)
                 {
                     if (Coche[bici].stamina > 10)
                     {

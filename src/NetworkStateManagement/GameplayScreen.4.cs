@@ -309,9 +309,9 @@ namespace NetworkStateManagement
                 else
                 {
                     camera2.pun = puntosterreno[puntosterreno.Count - Coche[pantalla].puntocercano];
-                    // This tests camera1.tiporeplay even though camera2 is the one in use, and the
-                    // index below subtracts an extra 1 that the camera1 path does not.
-                    if (camera2.perspectiva == 3 && camera1.tiporeplay == 0)
+                    // The same for camera2, though the index below subtracts an extra 1 that the
+                    // camera1 path does not.
+                    if (camera2.perspectiva == 3 && camera2.tiporeplay == 0)
                     {
                         cull = (puntosterreno[puntosterreno.Count - 1 - camera2.puntoculling]) * 10;
                     }

@@ -59,7 +59,7 @@ namespace NetworkStateManagement {
                     if (ScreenManager.tipocarrera == 2||ScreenManager.tipocarrera == 4) {
                         spriteBatch.DrawString(ScreenManager.Font,CustomAvatarAnimationSample.Resources.congratulations, new Vector2(340, 240), color);
                     }
-                    else if (ScreenManager.tipocarrera == 2|| ScreenManager.tipocarrera == 4) {
+                    if (ScreenManager.tipocarrera == 2|| ScreenManager.tipocarrera == 4) {
                         int m = Interfaz.tiempototal.Minutes;
                         int s = Interfaz.tiempototal.Seconds;
                         int ms = Interfaz.tiempototal.Milliseconds;
@@ -602,7 +602,7 @@ namespace NetworkStateManagement {
                             }
                             else if (ScreenManager.tipocarrera == 3) {
 
-                                if (Coche[0].tiemporraly.Seconds > 9) {
+                                if (Coche[cc].tiemporraly.Seconds > 9) {
                                     spriteBatch.DrawString(ScreenManager.Font, System.Convert.ToString(Coche[cc].tiemporraly.Minutes) + ":" + System.Convert.ToString(Coche[cc].tiemporraly.Seconds) + "." + System.Convert.ToString(Coche[cc].tiemporraly.Milliseconds), new Vector2(80 + x, 120 + y), azul, 0, new Vector2(0, 0), 1.6f, SpriteEffects.None, 1);
                                 }
                                 else {

@@ -35,7 +35,7 @@ namespace NetworkStateManagement
                      if (Coche[0].puntocercano + masdelante < 0)
                             position += colision.containedPolys2[Coche[0].puntocercano + masdelante + colision.containedPolys.Count].verts;
                         else if (Coche[0].puntocercano + masdelante >= colision.containedPolys.Count)
-                            position += colision.containedPolys2[Coche[0].puntocercano + masdelante - colision.containedPolys.Count + 1].verts / 2f;
+                            position += colision.containedPolys2[Coche[0].puntocercano + masdelante - colision.containedPolys.Count + 1].verts;
                         else
                             position += colision.containedPolys2[Coche[0].puntocercano + masdelante].verts;
                  }

@@ -441,7 +441,7 @@ namespace NetworkStateManagement
             }
           }
         }
-        if (i < izquierda.Count - 1)
+        if (i > 0)
         {
           // Entry of a type-8 stretch while walking backwards: current sample is type 8 and the
           // earlier one is not.
@@ -456,10 +456,11 @@ namespace NetworkStateManagement
             listaquitar3.Add(i);
           }
         }
-        if (i < izquierda.Count - 1)
+        if (i == izquierda.Count - 1 || ScreenManager.tipoterreno[i + 1] != 8)
         {
-          // Exit of a type-8 stretch: the next sample is not type 8 but this one is.
-          if (ScreenManager.tipoterreno[i + 1] != 8 && ScreenManager.tipoterreno[i] == 8)
+          // Exit of a type-8 stretch: this sample is type 8 and the next one is not, or this is
+          // the final sample.
+          if (ScreenManager.tipoterreno[i] == 8)
           {
 
             Vector3 derperspec2;
@@ -999,8 +1000,18 @@ namespace NetworkStateManagement
                         instances[5].Add(new Edificios(parbol, 7));
                         numeroarboles[5]++;
                       }
-                      
+                      else if (aleator < densidadtipo5)
+                      {
+                        arboles[4].Add(new Edificios(parbol, 4));
+                        numeroarboles2[4]++;
 
+                      }
+                      else if (aleator < densidadtipo6)
+                      {
+                        arboles[5].Add(new Edificios(parbol, 3));
+                        numeroarboles2[5]++;
+
+                      }
                       else if (aleator < densidadtipo7)
                       {
                         arboles[6].Add(new Edificios(parbol, 5));
@@ -1337,7 +1348,7 @@ namespace NetworkStateManagement
                             int tipo = random.Next(0, 2);
                             float asd = random.Next(30, 170);
                             Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                            aletvv /= (float)random2.Next(-10, 10);
+                            aletvv /= (float)(random2.Next(2) * 2 - 1) * random2.Next(1, 11);
                             Vector3 mirarpos = Vector3.Cross(mirarsitocaposicion, mirarsitocaposicion2);
                             mirarpos.Normalize();
                             asd /= 100;
@@ -1413,7 +1424,7 @@ namespace NetworkStateManagement
                       {
                         float asd = random.Next(80, 200);
                         Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                        aletvv /= (float)random2.Next(0, 50);
+                        aletvv /= (float)random2.Next(1, 50);
                         asd /= 100;
                         float regr = MathHelper.ToRadians(random.Next(0, 360));
                         arboles[15].Add(new Edificios(asd, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + aletvv, regr, metiriniciospuntosx));
@@ -1431,7 +1442,7 @@ namespace NetworkStateManagement
                       int tipo = random.Next(0, 2);
                       float asd = random.Next(60, 140);
                       Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                      aletvv /= (float)random2.Next(0, 50);
+                      aletvv /= (float)random2.Next(1, 50);
                       asd /= 100;
                       float regr = MathHelper.ToRadians(random.Next(0, 360));
 
@@ -1448,7 +1459,7 @@ namespace NetworkStateManagement
                     {
                       float asd = random.Next(80, 120);
                       Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                      aletvv /= (float)random2.Next(0, 50);
+                      aletvv /= (float)random2.Next(1, 50);
 
                       asd /= 100;
                       float regr = MathHelper.ToRadians(random.Next(0, 360));
@@ -1470,7 +1481,7 @@ namespace NetworkStateManagement
                         float regr = MathHelper.ToRadians(random.Next(0, 360));
                         float perf = random.Next(80, 240);
                         Vector3 jjj = mirarsitocaposicion + mirarsitocaposicion2;
-                        jjj /= (float)random2.Next(0, 50);
+                        jjj /= (float)random2.Next(1, 50);
 
                         // Scale 80 to 240 over 1200 gives 0.067 to 0.2. perlx is that times 15,
                         // and the collision radius is 22*perlx. Example: 120 gives scale 0.1,
@@ -1495,7 +1506,7 @@ namespace NetworkStateManagement
                         float regr = MathHelper.ToRadians(random.Next(0, 360));
                         float perf = random.Next(80, 240);
                         Vector3 jjj = mirarsitocaposicion + mirarsitocaposicion2;
-                        jjj /= (float)random2.Next(0, 50);
+                        jjj /= (float)random2.Next(1, 50);
                         perf = perf / 1200;
                         float perlx = perf * 1200 / 80;
                         arboles[12].Add(new Edificios(perf, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + jjj, regr, metiriniciospuntosx));

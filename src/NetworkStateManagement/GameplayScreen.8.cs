@@ -51,10 +51,10 @@ namespace NetworkStateManagement
                         // on X and Z with height kept at 1.
                         float tamaño = random.Next(50, 120);
                         Vector3 movimiento = factor1 + factor2;
-                        // The divisor comes from -10..9 and can be zero; a non-zero value pushes
-                        // the point back or forward along the diagonal, e.g. a divisor of 5 shifts
-                        // it by a fifth of (factor1 + factor2).
-                        movimiento /= aleatorio.Next(-10, 10);
+                        // The divisor is -10..-1 or 1..10, never zero; it pushes the point back or
+                        // forward along the diagonal, e.g. a divisor of 5 shifts it by a fifth of
+                        // (factor1 + factor2).
+                        movimiento /= (aleatorio.Next(2) * 2 - 1) * aleatorio.Next(1, 11);
                         // The cross product of the two step vectors is passed to each placed
                         // object as its perpendicular.
                         Vector3 perpendicular = Vector3.Cross(factor1, factor2);
@@ -77,7 +77,7 @@ namespace NetworkStateManagement
                     {
                         float tamaño = random.Next(50, 120);
                         Vector3 movimiento = factor1 + factor2;
-                        movimiento /= aleatorio.Next(-10, 10);
+                        movimiento /= (aleatorio.Next(2) * 2 - 1) * aleatorio.Next(1, 11);
                         Vector3 perpendicular = Vector3.Cross(factor1, factor2);
                         tamaño /= 100;
                         float giro = MathHelper.ToRadians(random.Next(0, 360));
@@ -100,7 +100,7 @@ namespace NetworkStateManagement
                     {
                         float tamaño = random.Next(50, 200);
                         Vector3 movimiento = factor1 + factor2;
-                        movimiento /= aleatorio.Next(-10, 10);
+                        movimiento /= (aleatorio.Next(2) * 2 - 1) * aleatorio.Next(1, 11);
                         Vector3 perpendicular = Vector3.Cross(factor1, factor2);
                         tamaño /= 100;
                         float giro = MathHelper.ToRadians(random.Next(0, 360));

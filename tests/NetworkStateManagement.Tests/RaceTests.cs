@@ -281,5 +281,135 @@ namespace NetworkStateManagement.Tests
             Interfaz.actualizar(paso, coches, false, 260, 1, 0, null);
             Assert.Equal(paso.ElapsedGameTime, Interfaz.tiempototal);
         }
+
+        // ---- The race screen itself (GameplayScreen): scenery, water, mode 4 rivals, results panel ----
+
+        const System.Reflection.BindingFlags privado = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+
+        /// <summary>A private field of the race screen.</summary>
+        static T Campo<T>(GameplayScreen carrera, string nombre)
+        {
+            return (T)typeof(GameplayScreen).GetField(nombre, privado).GetValue(carrera);
+        }
+
+        /// <summary>Carrera on a given track instead of a plain one.</summary>
+        static GameplayScreen Carrera(ScreenManager manager, ScreenManager.OrderedItem pista)
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "carrera-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(carpeta, "Content", "terreno"));
+            using (FileStream fichero = File.Create(Path.Combine(carpeta, "Content", "terreno", "track1.ter")))
+                new XmlSerializer(typeof(ScreenManager.OrderedItem)).Serialize(fichero, pista);
+            GameplayScreen carrera = new GameplayScreen(null);
+            string anterior = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = carpeta;
+            try
+            {
+                manager.AddScreen(carrera, PlayerIndex.One);
+            }
+            finally
+            {
+                Environment.CurrentDirectory = anterior;
+                Directory.Delete(carpeta, true);
+            }
+            return carrera;
+        }
+
+        [Fact]
+        public void FlowersRocksAndGrassAreAllPlacedAtFinitePositions()
+        {
+            ScreenManager manager = new ScreenManager(TestGame.Instance);
+            manager.Initialize();
+            GameplayScreen carrera = Carrera(manager, 520);
+            try
+            {
+                // Rocks (11, 12), flowers (13, 14) and grass (15) are offset by random divisors.
+                List<Edificios>[] arboles = Campo<List<Edificios>[]>(carrera, "arboles");
+                for (int i = 11; i < 16; i++)
+                    Assert.DoesNotContain(arboles[i], a => !float.IsFinite(a.Transform.Translation.Length()));
+            }
+            finally
+            {
+                carrera.UnloadContent();
+            }
+        }
+
+        [Fact]
+        public void AWaterStretchRunningToTheLastRoadSampleGetsItsWater()
+        {
+            ScreenManager manager = new ScreenManager(TestGame.Instance);
+            manager.Initialize();
+            ScreenManager.OrderedItem pista = Pista(400);
+            // Water (type 8) from point 370 to the last point, behind the start.
+            for (int i = 370; i < 400; i++)
+                pista.tipoterreno[i] = 8;
+            GameplayScreen carrera = Carrera(manager, pista);
+            try
+            {
+                MTDF2.WaterI agua = Assert.Single(Campo<MTDF2.WaterI[]>(carrera, "water"));
+                Assert.Equal(399, agua.punto);
+            }
+            finally
+            {
+                carrera.UnloadContent();
+            }
+        }
+
+        [Fact]
+        public void InMode4APassedRivalFallingBackAfterTheFinishIsNotPutOffTheRoad()
+        {
+            ScreenManager manager = new ScreenManager(TestGame.Instance);
+            manager.Initialize();
+            manager.tipocarrera = 4;
+            GameplayScreen carrera = Carrera(manager, 520);
+            try
+            {
+                typeof(GameplayScreen).GetField("inicio", privado).SetValue(carrera, TimeSpan.Zero);
+                colisiones colision = Campo<colisiones>(carrera, "colision");
+                coche[] coches = Campo<coche[]>(carrera, "Coche");
+                // The player is past the finish, at point 120; a rival it passed is back at 300.
+                coches[0].puntocercano = 120;
+                coches[0].posicioncoche = (colision.containedPolys[120].verts + colision.containedPolys2[120].verts) / 2;
+                coches[1].adelantado = true;
+                coches[1].puntocercano = 300;
+                coches[1].posicioncoche = (colision.containedPolys[300].verts + colision.containedPolys2[300].verts) / 2;
+                carrera.Update(paso, false, false);
+                Assert.InRange(coches[1].puntocercano, 0, colision.containedPolys.Count - 1);
+            }
+            finally
+            {
+                carrera.UnloadContent();
+            }
+        }
+
+        [Fact]
+        public void TheResultsPanelOfACountdownRaceShowsTheTotalTime()
+        {
+            ScreenManager manager = new ScreenManager(TestGame.Instance);
+            manager.Initialize();
+            manager.tipocarrera = 2;
+            GameplayScreen carrera = Carrera(manager, 520);
+            Microsoft.Xna.Framework.Graphics.GraphicsDevice device = TestGame.Instance.GraphicsDevice;
+            Microsoft.Xna.Framework.Graphics.RenderTarget2D destino = new Microsoft.Xna.Framework.Graphics.RenderTarget2D(device, 1280, 720);
+            try
+            {
+                Campo<interfaz>(carrera, "Interfaz").fin = true;
+                typeof(GameplayScreen).GetField("interfazon", privado).SetValue(carrera, true);
+                device.SetRenderTarget(destino);
+                device.Clear(Color.Black);
+                typeof(GameplayScreen).GetMethod("dibujar2d", privado)
+                    .Invoke(carrera, new object[] { new Microsoft.Xna.Framework.Graphics.SpriteBatch(device), paso });
+                device.SetRenderTarget(null);
+                // The total time line, "Total time  m:ss.mmm", is written in yellow at (330, 300).
+                Color[] linea = new Color[600 * 40];
+                destino.GetData(0, new Rectangle(330, 300, 600, 40), linea, 0, linea.Length);
+                Assert.Contains(linea, c => c.R > 200 && c.G > 200 && c.B < 80);
+            }
+            finally
+            {
+                device.SetRenderTarget(null);
+                destino.Dispose();
+                carrera.UnloadContent();
+            }
+        }
     }
 }
