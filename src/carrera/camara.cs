@@ -130,7 +130,7 @@ namespace carrera
                 }
                 else
                 {
-                    if (perspectiva == 3) perspectiva = 0;
+                    if (perspectiva >= 3) perspectiva = 0;
                 }
             }
 

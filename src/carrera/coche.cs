@@ -1009,7 +1009,7 @@ namespace carrera
                 dirfuerzas.Normalize();
                 h = Vector3.Dot(normal, dirfuerzas);
                 float velocidad = totalfuerzas.Length();
-                if (h > 0.65f || h < -0.65f && velocidad > 100)
+                if ((h > 0.65f || h < -0.65f) && velocidad > 100)
                 {
                     caida = 60;
                     fuerzaavatar = totalfuerzas / 4;
@@ -1051,7 +1051,7 @@ namespace carrera
                     // A computer rider is always treated as moving at speed 150 when it hits a
                     // tree.
                     if (IA) velocidad = 150;
-                    if (h > 0.15f || h < -0.15f && velocidad > 100)
+                    if ((h > 0.15f || h < -0.15f) && velocidad > 100)
                     {
                         caida = 60;
                         fuerzaavatar = totalfuerzas / 4;

@@ -257,7 +257,7 @@ namespace carrera
             planosuelo = new Plane(containedPolys[punto1].verts, containedPolys2[punto1].verts, containedPolys2[punto2].verts);
             planosuelo.Normalize();
             if (planosuelo.Normal.Y < 0)
-                planosuelo.Normal = planosuelo.Normal * -1;
+                planosuelo = new Plane(planosuelo.Normal * -1, planosuelo.D * -1);
             tipo = planosuelo.Intersects(esfera);
             Dis = planosuelo.DotCoordinate(car.posicioncoche);
 
