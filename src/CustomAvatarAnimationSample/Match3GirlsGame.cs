@@ -89,10 +89,10 @@ namespace CustomAvatarAnimationSample
 
         public int StartLevel
         {
-            get { return _currentLevel; }
+            get { return _nivel; }
             set
             {
-                _currentLevel = value;
+                _nivel = value;
             }
         }
         #endregion

@@ -49,8 +49,9 @@ namespace CustomAvatarAnimationSample {
             }
             if (XNAInput.VP1.A) {
                 _curImg--;
+                // Wraps to the last picture, index 4 or Level - 1, whichever comes first.
                 if (_curImg < 0)
-                    _curImg = (SaveGameClass.Level - 1);
+                    _curImg = System.Math.Min(4, SaveGameClass.Level - 1);
             }
             if (XNAInput.VP1.Back) {
                 Return = true;

@@ -218,7 +218,7 @@ namespace CustomAvatarAnimationSample
             _estela[0].Position.Y = 0;
 
             _direccion = enumDirections.Right;
-            _nextMovement = _TimeToNextMovement;
+            _nextMovement = _dificultades[CurrentDifficulty].WaitingTime;
             _proxDireccion = _direccion;
 
             // First pickup is _avatares[1]; index 0 is the player. The random cell may lie on the

@@ -31,7 +31,7 @@ namespace CustomAvatarAnimationSample {
         /// Reads line by line. The tag, its attributes and each row have to sit on single lines.
         /// </summary>
         public void LoadFromFile(string file) {
-            TextReader tr = new StreamReader(file);
+            using TextReader tr = new StreamReader(file);
           
             string curc;
             

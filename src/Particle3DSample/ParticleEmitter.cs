@@ -73,8 +73,8 @@ namespace Particle3DSample
                 // Starts behind by the time left over, so the first spawn lands one interval after
                 // the previous one even across frames.
                 float currentTimeDiff = -this.timeLeftOver;
-                // Position of the last particle spawned.
-                Vector3 posanterior = Vector3.Zero;
+                // Position of the last particle spawned this frame; none yet.
+                Vector3? posanterior = null;
 
                 // Create particles backwards from the previous position,
                 // so if we moved a lot, they will be spread out realisticly.
@@ -91,8 +91,8 @@ namespace Particle3DSample
                     Vector3 pos = Vector3.Lerp(this.previousPosition,
                                                newPosition, mu);
                     // Spawns closer than 30 units to the last one are skipped but still use up
-                    // their time; the first check is against the origin.
-                    if (Vector3.Distance(posanterior, pos) > 30)
+                    // their time; the first one of a frame is always spawned.
+                    if (posanterior == null || Vector3.Distance(posanterior.Value, pos) > 30)
                     {
                         // Above 4500 units/s, particle velocity is scaled by mu, so earlier spawns
                         // along the path move slower.

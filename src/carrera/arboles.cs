@@ -43,7 +43,7 @@ namespace carrera
 
         public void limpiar(List<Vector3> circuito)
         {
-            for (int i = 1; i < posicionarboles.Count; i++)
+            for (int i = 0; i < posicionarboles.Count; i++)
             {
                 if (posicionarboles[i].X < 100 && posicionarboles[i].X > -100)
                 {
@@ -53,7 +53,7 @@ namespace carrera
                 }
 
             }
-            for (int i = 1; i < posicionarboles.Count; i++)
+            for (int i = 0; i < posicionarboles.Count; i++)
             {
                 if (posicionarboles[i].Z < 100 && posicionarboles[i].Z > -100)
                 {
@@ -63,7 +63,7 @@ namespace carrera
 
             }
 
-            for (int i = 1; i <posicionarboles.Count; i++)
+            for (int i = 0; i <posicionarboles.Count; i++)
             {
                 for (int j = 0; j < circuito.Count; j++)
                 {
@@ -80,7 +80,7 @@ namespace carrera
 
             }
 
-            for (int i = 1; i < posicionarboles.Count; i++)
+            for (int i = 0; i < posicionarboles.Count; i++)
             {
 
 
@@ -93,7 +93,7 @@ namespace carrera
 
             // A wider band of 200 units around each axis is cleared, on top of the 100-unit
             // passes.
-            for (int i = 1; i < posicionarboles.Count; i++)
+            for (int i = 0; i < posicionarboles.Count; i++)
             {
                 if (posicionarboles[i].X < 200 && posicionarboles[i].X > -200)
                 {
@@ -101,7 +101,7 @@ namespace carrera
                     i--;
                 }
             }
-            for (int i = 1; i < posicionarboles.Count; i++)
+            for (int i = 0; i < posicionarboles.Count; i++)
             {
                 if (posicionarboles[i].Z < 200 && posicionarboles[i].Z > -200)
                 {

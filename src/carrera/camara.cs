@@ -374,7 +374,7 @@ namespace carrera
                 else if (tiporeplay == 2)
                 {
                     aereo--;
-                    if (aereo <= 1)
+                    if (aereo < 1)
                     {
                         if (camarareplay != camrep)
                         {

@@ -660,12 +660,13 @@ namespace carrera
                 rotacionfuerzas += MathHelper.PiOver2;
                 if (rotacionfuerzas < 0)rotacionfuerzas += MathHelper.TwoPi;
 
-                // Heading is wrapped into [0, 2π] before the comparison, so the 0.01-per-frame
-                // drift toward the travel direction does not turn the long way round.
+                // Heading is wrapped into [0, 2π] and the comparison uses the difference wrapped
+                // into [-π, π], so the 0.01-per-frame drift toward the travel direction does not
+                // turn the long way round.
                 if (rotacion > MathHelper.TwoPi) rotacion -= MathHelper.TwoPi;
                 if (rotacion < 0) rotacion += MathHelper.TwoPi;
-                if (rotacionfuerzas > rotacion) rotacion += 0.01f;
-                if (rotacionfuerzas < rotacion) rotacion -= 0.01f;
+                if (MathHelper.WrapAngle(rotacionfuerzas - rotacion) > 0) rotacion += 0.01f;
+                if (MathHelper.WrapAngle(rotacionfuerzas - rotacion) < 0) rotacion -= 0.01f;
 
                 if (!IA)
                 {
