@@ -130,7 +130,7 @@ namespace carrera
                 }
                 else
                 {
-                    if (perspectiva == 3) perspectiva = 0;
+                    if (perspectiva >= 3) perspectiva = 0;
                 }
             }
 
@@ -374,7 +374,7 @@ namespace carrera
                 else if (tiporeplay == 2)
                 {
                     aereo--;
-                    if (aereo <= 1)
+                    if (aereo < 1)
                     {
                         if (camarareplay != camrep)
                         {

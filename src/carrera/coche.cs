@@ -660,12 +660,13 @@ namespace carrera
                 rotacionfuerzas += MathHelper.PiOver2;
                 if (rotacionfuerzas < 0)rotacionfuerzas += MathHelper.TwoPi;
 
-                // Heading is wrapped into [0, 2π] before the comparison, so the 0.01-per-frame
-                // drift toward the travel direction does not turn the long way round.
+                // Heading is wrapped into [0, 2π] and the comparison uses the difference wrapped
+                // into [-π, π], so the 0.01-per-frame drift toward the travel direction does not
+                // turn the long way round.
                 if (rotacion > MathHelper.TwoPi) rotacion -= MathHelper.TwoPi;
                 if (rotacion < 0) rotacion += MathHelper.TwoPi;
-                if (rotacionfuerzas > rotacion) rotacion += 0.01f;
-                if (rotacionfuerzas < rotacion) rotacion -= 0.01f;
+                if (MathHelper.WrapAngle(rotacionfuerzas - rotacion) > 0) rotacion += 0.01f;
+                if (MathHelper.WrapAngle(rotacionfuerzas - rotacion) < 0) rotacion -= 0.01f;
 
                 if (!IA)
                 {
@@ -1009,7 +1010,7 @@ namespace carrera
                 dirfuerzas.Normalize();
                 h = Vector3.Dot(normal, dirfuerzas);
                 float velocidad = totalfuerzas.Length();
-                if (h > 0.65f || h < -0.65f && velocidad > 100)
+                if ((h > 0.65f || h < -0.65f) && velocidad > 100)
                 {
                     caida = 60;
                     fuerzaavatar = totalfuerzas / 4;
@@ -1051,7 +1052,7 @@ namespace carrera
                     // A computer rider is always treated as moving at speed 150 when it hits a
                     // tree.
                     if (IA) velocidad = 150;
-                    if (h > 0.15f || h < -0.15f && velocidad > 100)
+                    if ((h > 0.15f || h < -0.15f) && velocidad > 100)
                     {
                         caida = 60;
                         fuerzaavatar = totalfuerzas / 4;
