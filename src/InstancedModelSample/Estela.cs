@@ -126,6 +126,7 @@ namespace InstancedModelSample
                     triangleStripIndices = new short[cuadrante1.Count + cuadrante2.Count];
 
                     // inicializar Vertex Buffer y dar datos
+                    vertexBuffer?.Dispose();
                     vertexBuffer = new VertexBuffer(graphics, vertexDeclaration, pointList.Length, BufferUsage.None);
                     vertexBuffer.SetData<VertexPositionColor>(pointList);
 
@@ -153,8 +154,8 @@ namespace InstancedModelSample
                     graphics.BlendState = BlendState.AlphaBlend;
 
                     // Winding alternates along a strip, so with culling off every triangle stays
-                    // visible.
-                    graphics.RasterizerState.CullMode = CullMode.None;
+                    // visible. A bound state cannot be changed, so a state is assigned.
+                    graphics.RasterizerState = RasterizerState.CullNone;
 
 
                     //dibujado del triangulo
@@ -162,8 +163,8 @@ namespace InstancedModelSample
                 }
 
 
-                // restaurar modo relleno
-                    graphics.RasterizerState.FillMode = FillMode.Solid;
+                // restaurar modo relleno (y el culling por defecto)
+                    graphics.RasterizerState = RasterizerState.CullCounterClockwise;
                 }
         }
 

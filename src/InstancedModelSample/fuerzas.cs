@@ -116,10 +116,14 @@ namespace InstancedModelSample
                 pass.Apply();
 
                 lineStripIndices = new short[2];
+                triangleStripIndices = new short[cuadrante1.Count + cuadrante2.Count];
+                // The trail has its own vertices, so the line's two endpoints below stay as set.
+                VertexPositionColor[] puntosestela = new VertexPositionColor[cuadrante1.Count + cuadrante2.Count];
                 // Both endpoints are lifted 70 units on Y before drawing.
                 pointList[0] = new VertexPositionColor(inicio + new Vector3(0, 70, 0), Kolor);
                 pointList[1] = new VertexPositionColor(fin + new Vector3(0, 70, 0), Kolor);
 
+                vertexBuffer?.Dispose();
                 vertexBuffer = new VertexBuffer(graphics, vertexDeclaration, pointList.Length, BufferUsage.None);
                 vertexBuffer.SetData(pointList);
 
@@ -135,9 +139,9 @@ namespace InstancedModelSample
 
                 for (int i = 0; i < cuadrante1.Count; i++)
                 {
-                    pointList[i * 2] = new VertexPositionColor(cuadrante1[i], Kolor);
-                    pointList[i * 2+1] = new VertexPositionColor(cuadrante2[i], Kolor);
-                    lineStripIndices[i] = (short)i;
+                    puntosestela[i * 2] = new VertexPositionColor(cuadrante1[i], Kolor);
+                    puntosestela[i * 2+1] = new VertexPositionColor(cuadrante2[i], Kolor);
+                    triangleStripIndices[i] = (short)i;
                 }
                 
                 // Draws one line segment from the first two vertices: 2 vertices, 1 primitive.
