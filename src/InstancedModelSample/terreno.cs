@@ -133,7 +133,7 @@ namespace InstancedModelSample
                 {
                     if (fila < 3 || fila > 5)
                     {
-                        cubeVertices[6 * i] = new VertexPositionNormalTexture(posiciones[punto], normal, new Vector2(.6f, .0f));
+                        cubeVertices[6 * i] = new VertexPositionNormalTexture(posiciones[punto], normal, new Vector2(.6f, .4f));
                         cubeVertices[6 * i + 1] = new VertexPositionNormalTexture(posiciones[punto + anchura], normal, new Vector2(.6f, 0.6f));
                         cubeVertices[6 * i + 2] = new VertexPositionNormalTexture(posiciones[punto + 1], normal, new Vector2(.4f, 0.4f));
                         cubeVertices[6 * i + 3] = new VertexPositionNormalTexture(posiciones[punto + 1 + anchura], normal, new Vector2(.4f, .6f));
@@ -261,7 +261,7 @@ namespace InstancedModelSample
             }
             vertexBuffer = new VertexBuffer(Graphics, cubeVertexDeclaration, cubeVertices.Length, BufferUsage.None);
             vertexBuffer.SetData(cubeVertices);
-            int todo = posiciones.Count*6-150;
+            int todo = cubeVertices.Length;
             Indices = new int[todo];
 
      
@@ -305,7 +305,7 @@ namespace InstancedModelSample
                     cubeVertices = new VertexPositionNormalTexture[posiciones.Count];
                     for (int i = 0; i < cubeVertices.Length / 6; i++)
                     {
-                        Vector3 normal = Vector3.Cross(posiciones[i * 6 + 1] - posiciones[i * 6], posiciones[i * 6 + 10] - posiciones[i * 6]);
+                        Vector3 normal = Vector3.Cross(posiciones[i * 6 + 1] - posiciones[i * 6], posiciones[i * 6 + 3] - posiciones[i * 6]);
                         cubeVertices[i * 6] = new VertexPositionNormalTexture(posiciones[i * 6], normal, new Vector2(topLeftTexture.X,topLeftTexture.Y));
                         cubeVertices[i * 6 + 1] = new VertexPositionNormalTexture(posiciones[i * 6 + 1], normal, new Vector2(topMidTexture.X, topMidTexture.Y));
                         cubeVertices[i * 6 + 2] = new VertexPositionNormalTexture(posiciones[i * 6 + 2], normal, new Vector2(topRightTexture.X, topRightTexture.Y));
@@ -418,8 +418,8 @@ namespace InstancedModelSample
             int cuanto = 4000;
             if (inicio + cuanto > cubeVertices.Length)
                 cuanto = cubeVertices.Length - inicio;
-            // 4000 vertices hold 1333 whole triangles, 4000 / 3 rounded down.
-            int lineasfinal = 1333;
+            // The window holds cuanto / 3 whole triangles, 1333 for the full 4000 vertices.
+            int lineasfinal = cuanto / 3;
             #endregion
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
                 {
@@ -479,8 +479,8 @@ namespace InstancedModelSample
             int cuanto = 3000;
             if (inicio + cuanto > cubeVertices.Length)
                 cuanto = cubeVertices.Length - inicio;
-            // 3000 vertices give 1000 triangles.
-            int lineasfinal = 1000;
+            // 3000 vertices give 1000 triangles, fewer where the window is clipped at the end.
+            int lineasfinal = cuanto / 3;
             #endregion
             #endregion
             if (i.Count == 1)
@@ -507,7 +507,7 @@ namespace InstancedModelSample
                     cuanto = 2100 + i[a] * 60;
                     if (inicio + cuanto > cubeVertices.Length)
                         cuanto = cubeVertices.Length - inicio;
-                    lineasfinal = 700 + i[a] * 20;
+                    lineasfinal = cuanto / 3;
                     #region varios fantasmas
                     effect.Parameters["CurrentLayer"].SetValue(i[a] / capas);
                     effect.Parameters["WorldViewProj"].SetValue(mundo[a] * view * proyeccion);
