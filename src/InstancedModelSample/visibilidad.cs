@@ -228,8 +228,8 @@ namespace InstancedModelSample
             if (tipo == 2)
             {
                 // The distance of the object at a decides the band for up to five consecutive
-                // entries starting at a.
-                for (int a = 0; a < cajas.Count; a++)
+                // entries starting at a. The inner loops move a past them.
+                for (int a = 0; a < cajas.Count;)
                 {
                     // Near band: visible. Up to distancia + 150000: the far flag. Beyond that:
                     // neither.
@@ -302,7 +302,8 @@ namespace InstancedModelSample
                 {
                     // Runs are decided by their first entry. Within 39 points, up to 12 entries
                     // are shown. Within 99, up to 12 are hidden. Otherwise up to 60 are hidden.
-                    for (int a = 0; a < punto.Count; a++)
+                    // The inner loops move a past the run.
+                    for (int a = 0; a < punto.Count;)
                     {
                         int resta = punto[a] - pospunto;
                         if (resta < 40 && resta > -40)
