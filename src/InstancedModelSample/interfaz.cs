@@ -304,6 +304,8 @@ namespace InstancedModelSample
                     }
                 }
             }
+            // Cars ranked from here on cross the finish during this update.
+            int llegadosantes = ordenllegada;
             for (int a = 0; a < coche.Length; a++)//colision meta
             {
                 // The finish plane is infinite, so a crossing only counts while the car's nearest
@@ -433,7 +435,10 @@ namespace InstancedModelSample
                             }
                             if (a != 0)
                             {
-                                posicion++;
+                                // Counted only on the update the car crosses, not while it
+                                // stays near the finish plane.
+                                if (coche[a].ranking >= llegadosantes)
+                                    posicion++;
                             }
                             else
                             {
