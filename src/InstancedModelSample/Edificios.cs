@@ -72,10 +72,12 @@ namespace InstancedModelSample
         { 
             posicion = Posicion;
             rotacionrueda = rotacion;
-            // Crossing twice gives a horizontal axis perpendicular to arriba's tilt. If arriba is
-            // parallel to Up, both crosses give zero and the axis is degenerate.
+            // Crossing twice gives an axis perpendicular to arriba's tilt, normalized because
+            // rotar turns about it. If arriba is parallel to Up, both crosses give zero and the
+            // axis is degenerate (NaN once normalized).
             angulocaida = Vector3.Cross(Vector3.Up, arriba);
             angulocaida = Vector3.Cross(angulocaida, arriba);
+            angulocaida.Normalize();
 
             
             // Keeps the yaw from rotacion but replaces Up with arriba, then rebuilds Right and
@@ -194,9 +196,8 @@ namespace InstancedModelSample
             angulocaida.Normalize();
 
             
-            // Stored size differs from the matrix scale below (Z is 0.02 versus 0.025), so methods
-            // that rebuild from tamano give a slightly thinner Z than the initial pose.
-            tamano = new Vector3(tamano2 / 54000f, 0.02f, 0.02f);
+            // Stored size matches the matrix scale below, so girarpuertasb keeps the initial size.
+            tamano = new Vector3(tamano2 / 54000f, 0.02f, 0.025f);
             orientacion = auxit;
             posicion = posicion2;
 
@@ -519,7 +520,7 @@ namespace InstancedModelSample
         public void girarpuertasb()
         {
             rotacionrueda -= 0.1f;
-            transform = Matrix.CreateScale(0.02f) * orientacion* Matrix.CreateFromAxisAngle(angulocaida,rotacionrueda) * Matrix.CreateTranslation(posicion);
+            transform = Matrix.CreateScale(tamano) * orientacion* Matrix.CreateFromAxisAngle(angulocaida,rotacionrueda) * Matrix.CreateTranslation(posicion);
 
         }
         //Update del movimiento de las ruedas (provisional) ,esta sería una clase igual pero para enemgios aereos si hubiera
