@@ -284,10 +284,10 @@ namespace InstancedModelSample
                         // two points. For example, AB = (10,0,0) and AC = (0,0,3) give 30 / 10 =
                         // 3. The ±6 point window is what keeps far parts of the line out.
                         AB = linea1[a] - linea2[a];
-                        AC = linea1[a] - Coche.posicioncoche + Coche.altura;
+                        AC = linea1[a] - Coche.posicioncoche - Coche.altura;
                         // The same point 5 units further forward. dis2 < dis means the car is
                         // moving toward the line.
-                        AC2 = linea1[a] - Coche.posicioncoche + Coche.altura + Coche.orientation.Forward * 5;
+                        AC2 = linea1[a] - Coche.posicioncoche - Coche.altura + Coche.orientation.Forward * 5;
                         dis = (Vector3.Cross(AB, AC).Length()) / ((float)Math.Sqrt(Vector3.Dot(AB, AB)));
                         dis2 = (Vector3.Cross(AB, AC2).Length()) / ((float)Math.Sqrt(Vector3.Dot(AB, AB)));
 
