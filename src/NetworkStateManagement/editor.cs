@@ -31,7 +31,7 @@ namespace NetworkStateManagement
         private List<Vector3> posicionesterrenocambio = new List<Vector3>();
         /// <summary>
         /// Tree markers for each course point. -10 means empty; any other value turns the marker
-        /// on. Draw treats the stored value as an index into colision.containedPolys.
+        /// on. Draw places a marker at its list index, as the race does.
         /// </summary>
         private List<int> parbol = new List<int>();
         private List<int> ptronco = new List<int>();
@@ -272,9 +272,10 @@ namespace NetworkStateManagement
             Modelinstancedarbol[17] = content.Load<Model>("edificios//arbustos");
             Modelinstancedarbol[18] = content.Load<Model>("edificios//barrerab");
             Modelinstancedarbol[19] = content.Load<Model>("edificios//salto");
-            // Saved tracks live in a fixed subfolder of the working directory.
-            // GetFileSystemEntries throws if that folder does not exist.
+            // Saved tracks live in a fixed subfolder of the working directory, made here if it
+            // does not exist yet.
             path = Directory.GetCurrentDirectory() + "/270512";
+            Directory.CreateDirectory(path);
             niveles = Directory.GetFileSystemEntries(path, "*.ter");
 
             float ult = 0; float us = 0;
@@ -305,6 +306,8 @@ namespace NetworkStateManagement
                 izquierda.Add(new Vector3(-anchura / 2, 45000+(300-i), -150000 + (500 * i)));
                 derecha.Add(new Vector3(anchura / 2, 45000 + (300 - i), -150000 + (500 * i)));
                 tipoterreno.Add(0);
+                parbol.Add(-10); farbol.Add(-10); prampa.Add(-10); ptronco.Add(-10);
+                psalto.Add(-10);
             }
 
 
@@ -379,26 +382,31 @@ namespace NetworkStateManagement
                         derecha.Insert(0, izquierda[0] +
                             Vector3.Transform(Vector3.Forward, Matrix.CreateRotationY(angulonuevo + MathHelper.PiOver2))
                             * (anchura) + new Vector3(0, alturanueva + peralte, 0));
+                        // tipoterreno must be inserted in step with izquierda and derecha.
+                        // Everything downstream indexes all three by the same course point.
+                        tipoterreno.Insert(0, terrenoselecciondado);
+                        // So must the marker lists, so each marker keeps to its point.
+                        parbol.Insert(0, -10); farbol.Insert(0, -10); prampa.Insert(0, -10);
+                        ptronco.Insert(0, -10); psalto.Insert(0, -10);
                         // The full scenery rebuild runs on every new segment. calculararboles
                         // sizes and rebuilds collision, objetos and puntoterreno from scratch.
                         calculararboles();
                         poseditor--;
                         margenmov = 0;
-                        // tipoterreno must be inserted in step with izquierda and derecha.
-                        // Everything downstream indexes all three by the same course point.
-                        tipoterreno.Insert(0, terrenoselecciondado);
                     }
                     margenmov += pad1.Triggers.Right;
                 }
                 // Holding the left trigger removes one head segment per frame, not once per press.
-                // It does not check Count, so repeated removal can empty the lists.
-                if (pad1.Triggers.Left > .5f)
+                // It stops at 100 points, the least that mode 2's 50-point margins need.
+                if (pad1.Triggers.Left > .5f && izquierda.Count > 100)
                 {
                     poseditor--;
                     anguloanterior = roteditor;
                     izquierda.RemoveAt(0);
                     derecha.RemoveAt(0);
                     tipoterreno.RemoveAt(0);
+                    parbol.RemoveAt(0); farbol.RemoveAt(0); prampa.RemoveAt(0); ptronco.RemoveAt(0);
+                    psalto.RemoveAt(0);
                     calculararboles();
              
                 }
@@ -649,14 +657,15 @@ namespace NetworkStateManagement
                 if (pad1.IsButtonDown(Buttons.Back) && oldpad1.IsButtonUp(Buttons.Back))
                 {
                     // Back cycles through the saved tracks and wraps at niveles.Length. With no
-                    // saved files, select never returns to 0 and cargar would index out of range.
+                    // saved files, select stays 0.
                     select++;
-                    if (select == niveles.Length) { select = 0; }
+                    if (select >= niveles.Length) { select = 0; }
 
                 }
                 if (pad1.IsButtonDown(Buttons.Start) && oldpad1.IsButtonUp(Buttons.Start))
                 {
-                    cargar();
+                    // Start loads nothing while no track is saved.
+                    if (select < niveles.Length) cargar();
                 }
             }
             if (pad1.IsButtonDown(Buttons.Y) && oldpad1.IsButtonUp(Buttons.Y))
@@ -759,17 +768,21 @@ namespace NetworkStateManagement
 
             i.izquierda = izquierda;
             i.derecha = derecha;
-            i.ladoderecho = terder;
-            i.ladoizquierdo = terizq;
+            // The race seeds its left side from ladoderecho and its right side from
+            // ladoizquierdo, as cargar does.
+            i.ladoderecho = terizq;
+            i.ladoizquierdo = terder;
             i.tipohierba = tipohierba;
             i.tipocielo = tipocielo;
             i.tipocircuito = tipocircuito;
             i.tipobosque = tipobosque;
             i.tipoterreno = tipoterreno;
 
-            // EndShowKeyboardInput returns null if the prompt was cancelled, so the file name
-            // would then be just ".ter".
-            string filename = Path.Combine(path, Guide.EndShowKeyboardInput(r) + ".ter");
+            // EndShowKeyboardInput returns null if the prompt was cancelled, and then nothing is
+            // saved.
+            string nombre = Guide.EndShowKeyboardInput(r);
+            if (nombre == null) return;
+            string filename = Path.Combine(path, nombre + ".ter");
 
 
                 Stream f = new FileStream(filename, FileMode.Create);
@@ -945,15 +958,15 @@ namespace NetworkStateManagement
             }
             else if (menu == 2)
             {
-                // Sculpt-mode markers: each active prop is drawn at its stored collision index,
-                // between the left edge (containedPolys) and right edge (containedPolys2) of that
-                // course point.
+                // Sculpt-mode markers: each active prop is drawn at its own course point, the list
+                // index, as the race places it, between the left edge (containedPolys) and right
+                // edge (containedPolys2) of that point.
                 for (int i = 0; i < parbol.Count; i++)
                 {
                     if (parbol[i] != -10)
                     {
                         float a = (farbol[i] + 1) / 2;
-                         dibujareditor(vista, proyeccion, ed1, colision.containedPolys[parbol[i]].verts + ((colision.containedPolys2[parbol[i]].verts - colision.containedPolys[parbol[i]].verts) * a), 0);
+                         dibujareditor(vista, proyeccion, ed1, colision.containedPolys[i].verts + ((colision.containedPolys2[i].verts - colision.containedPolys[i].verts) * a), 0);
                     }
 
                 }
@@ -961,7 +974,7 @@ namespace NetworkStateManagement
                 {
                     if (prampa[i] != -10)
                     {
-                        dibujareditor(vista, proyeccion, ed2, (colision.containedPolys2[prampa[i]].verts + colision.containedPolys[prampa[i]].verts) / 2, 0);
+                        dibujareditor(vista, proyeccion, ed2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2, 0);
                     }
 
                 }
@@ -969,7 +982,7 @@ namespace NetworkStateManagement
                 {
                     if (ptronco[i] != -10)
                     {
-                        dibujareditor(vista, proyeccion, ed3, (colision.containedPolys2[ptronco[i]].verts + colision.containedPolys[ptronco[i]].verts) / 2, colision.angulos[ptronco[i]]);
+                        dibujareditor(vista, proyeccion, ed3, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2, colision.angulos[i]);
                     }
 
                 }
@@ -977,7 +990,7 @@ namespace NetworkStateManagement
                 {
                     if (psalto[i] != -10)
                     {
-                        dibujareditor(vista, proyeccion, ed4, (colision.containedPolys2[psalto[i]].verts + colision.containedPolys[psalto[i]].verts) / 2, colision.angulos[psalto[i]]);
+                        dibujareditor(vista, proyeccion, ed4, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2, colision.angulos[i]);
                     }
 
                 }
@@ -1827,8 +1840,8 @@ namespace NetworkStateManagement
 
                     Vector3 pos = (posrock - colision.containedPolys2[i].verts);
                     contador = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
-                    arboles[17].Add(new Edificios(colision.containedPolys2[i].verts, contador, normal, Vector3.Distance(posrock, colision.containedPolys2[i].verts) * 1.67f));
-                    conta[17]++;
+                    arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, contador, normal, Vector3.Distance(posrock, colision.containedPolys2[i].verts) * 1.67f));
+                    conta[18]++;
                     posrock = colision.containedPolys2[i].verts;
                 }
                 if (Vector3.Distance(pto2, colision.containedPolys[i].verts) > 600)
@@ -1837,8 +1850,8 @@ namespace NetworkStateManagement
 
                     Vector3 pos = (pto2 - colision.containedPolys[i].verts);
                     contador = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
-                    arboles[17].Add(new Edificios(colision.containedPolys[i].verts, contador, normal, Vector3.Distance(pto2, colision.containedPolys[i].verts) * 1.67f));
-                    conta[17]++;
+                    arboles[18].Add(new Edificios(colision.containedPolys[i].verts, contador, normal, Vector3.Distance(pto2, colision.containedPolys[i].verts) * 1.67f));
+                    conta[18]++;
                     pto2 = colision.containedPolys[i].verts;
                 }
                 #endregion
@@ -1891,10 +1904,9 @@ namespace NetworkStateManagement
                                                 int rand2 = random.Next(0, 2);
                                                 float altura = random.Next(30, 170);
                                                 Vector3 relleno = dx + dz;
-                                                // random5.Next(-10, 10) can return 0. Dividing a
-                                                // float vector by 0 gives infinities rather than an
-                                                // exception.
-                                                relleno /= random5.Next(-10, 10);
+                                                // The divisor is never 0: a float vector divided
+                                                // by 0 would give infinities, not an exception.
+                                                relleno /= (random5.Next(2) * 2 - 1) * random5.Next(1, 11);
                                                 Vector3 normalplanta = Vector3.Cross(dx, dz);
                                                 altura /= 100;
                                                 float angulo1 = MathHelper.ToRadians(random.Next(0, 360));
@@ -1924,7 +1936,7 @@ namespace NetworkStateManagement
                                                 int rand2 = random.Next(2, 4);
                                                 float altura = random.Next(80, 120);
                                                 Vector3 relleno = dx + dz;
-                                                relleno /= random5.Next(0, 25);
+                                                relleno /= random5.Next(1, 25);
                                                 Vector3 normalplanta = Vector3.Cross(dx, dz);
                                                 altura /= 100;
                                                 float angulo1 = MathHelper.ToRadians(random.Next(0, 360));
@@ -1986,7 +1998,7 @@ namespace NetworkStateManagement
                                             int rand2 = random.Next(0, 2);
                                             float altura = random.Next(60, 140);
                                             Vector3 precalc2 = relleno + relleno2;
-                                            precalc2 /= random5.Next(0, 50);
+                                            precalc2 /= random5.Next(1, 50);
 
                                             altura /= 100;
                                             float angulo1 = MathHelper.ToRadians(random.Next(0, 360));
@@ -2011,7 +2023,7 @@ namespace NetworkStateManagement
                                         {
                                             float altura = random.Next(80, 120);
                                             Vector3 precalc2 = relleno + relleno2;
-                                            precalc2 /= random5.Next(0, 50);
+                                            precalc2 /= random5.Next(1, 50);
 
                                             altura /= 100;
                                             float angulo1 = MathHelper.ToRadians(random.Next(0, 360));
@@ -2032,7 +2044,7 @@ namespace NetworkStateManagement
                                                 float angulo1 = MathHelper.ToRadians(random.Next(0, 360));
                                                 float altura = random.Next(80, 240);
                                                 Vector3 precalc2 = relleno + relleno2;
-                                                precalc2 /= random5.Next(0, 50);
+                                                precalc2 /= random5.Next(1, 50);
                                                 altura /= 1200;
                                                 float factoraltura = (altura * 1200 / 80);
                                                 arboles[11].Add(new Edificios(altura, colision.containedPolys[i].verts + relleno * o + relleno2 * d + precalc2, angulo1, normal));
@@ -2053,7 +2065,7 @@ namespace NetworkStateManagement
                                                 float angulo1 = MathHelper.ToRadians(random.Next(0, 360));
                                                 float altura = random.Next(80, 240);
                                                 Vector3 precalc2 = relleno + relleno2;
-                                                precalc2 /= random5.Next(0, 50);
+                                                precalc2 /= random5.Next(1, 50);
 
                                                 altura /= 1200;
                                                 float factoraltura = (altura * 1200 / 80);
@@ -2194,8 +2206,8 @@ namespace NetworkStateManagement
             derecha = new List<Vector3>();
             izquierda = i.izquierda;
             derecha = i.derecha;
-            // The saved ladoderecho is copied into terizq and ladoizquierdo into terder. Save
-            // writes them crosswise too, so the values round-trip.
+            // The saved ladoderecho is copied into terizq and ladoizquierdo into terder, as the
+            // race reads them. Save writes them crosswise too, so the values round-trip.
             terizq = i.ladoderecho;
             terder = i.ladoizquierdo;
             tipohierba = i.tipohierba;
