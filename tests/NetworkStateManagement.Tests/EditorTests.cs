@@ -122,8 +122,12 @@ namespace NetworkStateManagement.Tests
             Assert.Empty(Directory.GetFiles(Path.Combine(carpeta, "270512")));
 
             Pulsar(Buttons.A);
-            Pulsar(Buttons.Start);
-            Assert.Single(Directory.GetFiles(Path.Combine(carpeta, "270512")));
+            List<Vector3> suelo = new List<Vector3>(Campo<List<Vector3>>("posiciones"));
+            // In mode 0 the left shoulder changes the left side's seed and so the ground.
+            Pulsar(Buttons.Y, Buttons.LeftShoulder);
+            Assert.NotEqual(suelo, Campo<List<Vector3>>("posiciones"));
+            Pulsar(Buttons.Y, Buttons.Y, Buttons.Y, Buttons.Start);
+            Assert.Equal(suelo, Campo<List<Vector3>>("posiciones"));
         }
 
         [Fact]
