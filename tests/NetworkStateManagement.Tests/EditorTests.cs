@@ -94,6 +94,7 @@ namespace NetworkStateManagement.Tests
         [Fact]
         public void PropsPlacedOnTheStartCourseAreSavedAndLoadBackWithTheSameGroundAndMarkers()
         {
+            // Mode 2 on the 300-point start course: the camera is on point 150, props go on 155.
             Pulsar(Buttons.Y, Buttons.Y);
             Pulsar(Buttons.X, Buttons.A, Buttons.B, Buttons.RightShoulder);
             Vector3[] puestos = Marcadores();
