@@ -95,8 +95,9 @@ namespace NetworkStateManagement
             if (perfilcargado)
             {
                 
-                    // Guests get no gamertag, controller defaults or avatar. They are marked
-                    // partidacargada straight away and skip loading a save.
+                    // Guests get no controller defaults or avatar, only their gamertag, which
+                    // cambioperfil compares. They are marked partidacargada straight away and skip
+                    // loading a save.
                     if (Gamer.SignedInGamers[jugador].IsGuest == false)
                     {
                         gamertag = Gamer.SignedInGamers[jugador].Gamertag;
@@ -119,6 +120,7 @@ namespace NetworkStateManagement
                     }
                     else
                     {
+                        gamertag = Gamer.SignedInGamers[jugador].Gamertag;
                         cargandoperfil = false;
                         partidacargada = true;
                         jugadorbase = jugador;
@@ -409,8 +411,8 @@ namespace NetworkStateManagement
                 avatarRenderer = new AvatarRenderer(descripcion);
                 renderizadoron = true;
             }
-            // "not signed" is the sentinel set by the initialiser and by reiniciar. Guests never
-            // overwrite it, so their avatar is never updated or drawn.
+            // "not signed" is the sentinel set by the initialiser and by reiniciar. Guests load no
+            // avatar description, so theirs is never drawn.
             if (gamertag != "not signed")
             {
                 // All three animations advance every frame, not only the one drawn. Switching

@@ -148,10 +148,14 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
-        public void AGuestIsLoadedAtOnceAndNeverSaved()
+        public void AGuestIsLoadedAtOnceKeptByTheRaceAndNeverSaved()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Guest", true);
             perfil datos = Cargado();
+            Assert.True(datos.partidacargada);
+            // The race checks every frame that the same gamer is still signed in.
+            datos.cambioperfil();
+            Assert.False(datos.perfilcambiado);
             Assert.True(datos.partidacargada);
 
             datos.volumenmusica = 1;
