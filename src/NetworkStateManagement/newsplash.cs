@@ -64,8 +64,9 @@ namespace NetworkStateManagement
 
                 int i;
                 // The first frame's state is copied into oldpad, so a button already held on entry
-                // does not count.
-                if (inicio)
+                // does not count. So is every frame another screen, such as the quit box, has the
+                // focus, so its presses do not count here.
+                if (inicio || otherScreenHasFocus)
                 {
                     for (i = 0; i < pad.Length; i++)
                     {

@@ -117,6 +117,20 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
+        public void BackAlsoCancelsTheQuitBoxOnTheTitle()
+        {
+            ScreenManager screenManager = Pantallas();
+            screenManager.AddScreen(new newsplash(), null);
+            Frame(screenManager);
+
+            Pulsar(screenManager, Buttons.Back);
+            MessageBoxScreen pregunta = Assert.Single(screenManager.GetScreens().OfType<MessageBoxScreen>());
+            Pulsar(screenManager, Buttons.Back);
+            Assert.True(pregunta.IsExiting);
+            Assert.DoesNotContain(screenManager.GetScreens(), s => s is MessageBoxScreen && !s.IsExiting);
+        }
+
+        [Fact]
         public void SavedOptionsAndProgressAreLoadedAgainByTheNextProfile()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
