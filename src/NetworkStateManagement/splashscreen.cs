@@ -57,7 +57,8 @@ namespace NetworkStateManagement
 
 
         /// <summary>
-        /// Checks each controller for a new press of A.
+        /// Checks each controller for a new press of A while no other screen, such as the main
+        /// menu it opens, has the focus.
         /// </summary>
         public override void Update(GameTime gameTime, bool otherScreenHasFocus,
                                                        bool coveredByOtherScreen)
@@ -72,7 +73,7 @@ namespace NetworkStateManagement
                         pad[i] = GamePad.GetState(PlayerIndex.One);
                         // oldpad starts as default states with no buttons down. An A already held
                         // when this screen first updates therefore counts as a new press.
-                        if (pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
+                        if (!otherScreenHasFocus && pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
                         {
 
                             // If a game is already loaded, the menu opens for the controller that
@@ -90,7 +91,7 @@ namespace NetworkStateManagement
                     if (i == 1)
                     {
                         pad[i] = GamePad.GetState(PlayerIndex.Two);
-                        if (pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
+                        if (!otherScreenHasFocus && pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
                         {
                             
                             if (this.ScreenManager.Datos.partidacargada)
@@ -106,7 +107,7 @@ namespace NetworkStateManagement
                     if (i == 2)
                     {
                         pad[i] = GamePad.GetState(PlayerIndex.Three);
-                        if (pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
+                        if (!otherScreenHasFocus && pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
                         {
 
                             if (this.ScreenManager.Datos.partidacargada)
@@ -122,7 +123,7 @@ namespace NetworkStateManagement
                     if (i == 3)
                     {
                         pad[i] = GamePad.GetState(PlayerIndex.Four);
-                        if (pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
+                        if (!otherScreenHasFocus && pad[i].IsButtonDown(Buttons.A) && oldpad[i].IsButtonUp(Buttons.A))
                         {
 
                             if (this.ScreenManager.Datos.partidacargada)

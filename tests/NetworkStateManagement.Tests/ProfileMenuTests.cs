@@ -131,6 +131,21 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
+        public void TheOlderTitleLeavesTheAOfItsMainMenuToTheMenu()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            screenManager.Datos.partidacargada = true;
+            screenManager.AddScreen(new splashscreen(), null);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Single(screenManager.GetScreens().OfType<MainMenuScreen>());
+
+            Pulsar(screenManager, Buttons.A);
+            Assert.Single(screenManager.GetScreens().OfType<nivel>());
+            Assert.Single(screenManager.GetScreens().OfType<MainMenuScreen>());
+        }
+
+        [Fact]
         public void SavedOptionsAndProgressAreLoadedAgainByTheNextProfile()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
