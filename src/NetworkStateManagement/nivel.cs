@@ -65,7 +65,7 @@ namespace NetworkStateManagement
             oldpad = GamePad.GetState(ControllingPlayer.Value);
 
             PresentationParameters pp = ScreenManager.GraphicsDevice.PresentationParameters;
-            this.sceneRenderTarget = new RenderTarget2D(ScreenManager.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight);
+            this.sceneRenderTarget = new RenderTarget2D(ScreenManager.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight, false, pp.BackBufferFormat, DepthFormat.Depth24);
 
             this.normalDepthRenderTarget = new RenderTarget2D(ScreenManager.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight); 
         }
@@ -475,9 +475,10 @@ namespace NetworkStateManagement
                 ScreenManager.SpriteBatch.Begin(SpriteSortMode.BackToFront, null);
                 ScreenManager.SpriteBatch.Draw(backgroundTexture, new Rectangle(0, 0, 1280, 720), Color.White);
                 ScreenManager.SpriteBatch.End();
-                // SpriteBatch.End leaves its own blend state set, so alpha blending is set
-                // explicitly before the models are drawn.
+                // SpriteBatch.End leaves its own blend and depth states set, so alpha blending and
+                // depth testing are set explicitly before the models are drawn.
                 ScreenManager.GraphicsDevice.BlendState = BlendState.AlphaBlend;
+                ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
                 for (int i = 0; i < coches.Length; i++)
                 {

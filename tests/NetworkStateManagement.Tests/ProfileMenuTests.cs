@@ -244,6 +244,27 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
+        public void OnTheVehicleStepTheChosenVehicleIsDrawnInFrontOfThePedestals()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            screenManager.AddScreen(new MainMenuScreen(), PlayerIndex.One);
+            Pulsar(screenManager, Buttons.A);
+            nivel pistas = screenManager.GetScreens().OfType<nivel>().Single();
+            Pulsar(screenManager, Buttons.A);
+            Pulsar(screenManager, Buttons.A);
+
+            pistas.Draw(paso);
+            // Points where the front vehicle (red) hides its own pedestal and the one behind it.
+            foreach (Point punto in new[] { new Point(640, 150), new Point(800, 250) })
+            {
+                Color[] color = new Color[1];
+                screenManager.GraphicsDevice.GetBackBufferData(new Rectangle(punto, new Point(1, 1)), color, 0, 1);
+                Assert.True(color[0].R > color[0].B + 60, punto + " " + color[0]);
+            }
+        }
+
+        [Fact]
         public void OptionsChangeLiveBPutsBackTheOpeningValuesAndASavesThem()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
