@@ -334,10 +334,9 @@ namespace NetworkStateManagement
             partidacargada = false;
             gamertag = "not signed";
             eventosterminados=new bool[100];
-            // Reset puts sound at 7 and music at 5, the reverse of the field initialisers (sound
-            // 5, music 7).
-            volumensonido = 7;
-            volumenmusica = 5;
+            // Reset puts sound at 5 and music at 7, the same as the field initialisers.
+            volumensonido = 5;
+            volumenmusica = 7;
             XP = 0;
             tipodia = 0;
             ShowingStorageDeviceGuide = false;
