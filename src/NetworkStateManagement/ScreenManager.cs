@@ -629,6 +629,7 @@ namespace NetworkStateManagement
             // Puts drawing back on the back buffer; without this, later frames would render into
             // the last card.
             GraphicsDevice.SetRenderTarget(null);
+            sprite.Dispose();
         }
         /// <summary>
         /// Draws the event label four times in black, offset one pixel diagonally in each
