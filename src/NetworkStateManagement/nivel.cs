@@ -70,6 +70,13 @@ namespace NetworkStateManagement
             this.normalDepthRenderTarget = new RenderTarget2D(ScreenManager.GraphicsDevice, pp.BackBufferWidth, pp.BackBufferHeight); 
         }
 
+        public override void UnloadContent()
+        {
+            content.Unload();
+            sceneRenderTarget.Dispose();
+            normalDepthRenderTarget.Dispose();
+        }
+
 
         /// <summary>
         /// Each distinct original effect gets one clone of the replacement, so mesh parts that
