@@ -116,8 +116,10 @@ namespace NetworkStateManagement
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
         {
             // Publishing the selection every frame lets ScreenManager show the highlighted track
-            // while this screen is active.
-            this.ScreenManager.elegido = elegido;
+            // while the track list is drawn (the track and direction steps). The vehicle step
+            // keeps the 100 written on entering it.
+            if (estado != 2)
+                this.ScreenManager.elegido = elegido;
             pad = GamePad.GetState(ControllingPlayer.Value);
 
             if (estado == 0)
