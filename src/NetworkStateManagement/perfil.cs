@@ -244,11 +244,13 @@ namespace NetworkStateManagement
         }
     
         /// <summary>
-        /// Any exception while opening, deleting or writing is swallowed, so a failed save leaves
-        /// no trace and the caller cannot tell it failed.
+        /// Any exception while opening, deleting or writing closes the file and the container and
+        /// then reaches the caller, so a failed save is not taken for a done one.
         /// </summary>
         static void DoSaveGame(StorageDevice device, bool[] eventos, int musica, int sonido, string gamertag, int exp, int tipo,int cam)
         {
+            StorageContainer container = null;
+            Stream stream = null;
             try
             {
                 // Create the data to save.
@@ -265,7 +267,7 @@ namespace NetworkStateManagement
                 // Wait for the WaitHandle to become signaled.
                 result.AsyncWaitHandle.WaitOne();
 
-                StorageContainer container = device.EndOpenContainer(result);
+                container = device.EndOpenContainer(result);
 
                 // Close the wait handle.
                 result.AsyncWaitHandle.Close();
@@ -280,7 +282,7 @@ namespace NetworkStateManagement
                     container.DeleteFile(filename);
 
                 // Create the file.
-                Stream stream = container.CreateFile(filename);
+                stream = container.CreateFile(filename);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
                 serializer.Serialize(stream, dataToSave);
@@ -292,7 +294,14 @@ namespace NetworkStateManagement
                 container.Dispose();
                 
             }
-            catch{}
+            catch
+            {
+                if (stream != null)
+                    stream.Close();
+                if (container != null)
+                    container.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
