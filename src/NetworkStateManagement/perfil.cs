@@ -95,8 +95,9 @@ namespace NetworkStateManagement
             if (perfilcargado)
             {
                 
-                    // Guests get no gamertag, controller defaults or avatar. They are marked
-                    // partidacargada straight away and skip loading a save.
+                    // Guests get no controller defaults or avatar, only their gamertag, which
+                    // cambioperfil compares. They are marked partidacargada straight away and skip
+                    // loading a save.
                     if (Gamer.SignedInGamers[jugador].IsGuest == false)
                     {
                         gamertag = Gamer.SignedInGamers[jugador].Gamertag;
@@ -119,6 +120,7 @@ namespace NetworkStateManagement
                     }
                     else
                     {
+                        gamertag = Gamer.SignedInGamers[jugador].Gamertag;
                         cargandoperfil = false;
                         partidacargada = true;
                         jugadorbase = jugador;
@@ -242,11 +244,13 @@ namespace NetworkStateManagement
         }
     
         /// <summary>
-        /// Any exception while opening, deleting or writing is swallowed, so a failed save leaves
-        /// no trace and the caller cannot tell it failed.
+        /// Any exception while opening, deleting or writing closes the file and the container and
+        /// then reaches the caller, so a failed save is not taken for a done one.
         /// </summary>
         static void DoSaveGame(StorageDevice device, bool[] eventos, int musica, int sonido, string gamertag, int exp, int tipo,int cam)
         {
+            StorageContainer container = null;
+            Stream stream = null;
             try
             {
                 // Create the data to save.
@@ -263,7 +267,7 @@ namespace NetworkStateManagement
                 // Wait for the WaitHandle to become signaled.
                 result.AsyncWaitHandle.WaitOne();
 
-                StorageContainer container = device.EndOpenContainer(result);
+                container = device.EndOpenContainer(result);
 
                 // Close the wait handle.
                 result.AsyncWaitHandle.Close();
@@ -278,7 +282,7 @@ namespace NetworkStateManagement
                     container.DeleteFile(filename);
 
                 // Create the file.
-                Stream stream = container.CreateFile(filename);
+                stream = container.CreateFile(filename);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGameData));
                 serializer.Serialize(stream, dataToSave);
@@ -290,7 +294,14 @@ namespace NetworkStateManagement
                 container.Dispose();
                 
             }
-            catch{}
+            catch
+            {
+                if (stream != null)
+                    stream.Close();
+                if (container != null)
+                    container.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
@@ -332,10 +343,9 @@ namespace NetworkStateManagement
             partidacargada = false;
             gamertag = "not signed";
             eventosterminados=new bool[100];
-            // Reset puts sound at 7 and music at 5, the reverse of the field initialisers (sound
-            // 5, music 7).
-            volumensonido = 7;
-            volumenmusica = 5;
+            // Reset puts sound at 5 and music at 7, the same as the field initialisers.
+            volumensonido = 5;
+            volumenmusica = 7;
             XP = 0;
             tipodia = 0;
             ShowingStorageDeviceGuide = false;
@@ -409,8 +419,8 @@ namespace NetworkStateManagement
                 avatarRenderer = new AvatarRenderer(descripcion);
                 renderizadoron = true;
             }
-            // "not signed" is the sentinel set by the initialiser and by reiniciar. Guests never
-            // overwrite it, so their avatar is never updated or drawn.
+            // "not signed" is the sentinel set by the initialiser and by reiniciar. Guests load no
+            // avatar description, so theirs is never drawn.
             if (gamertag != "not signed")
             {
                 // All three animations advance every frame, not only the one drawn. Switching

@@ -117,6 +117,35 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
+        public void BackAlsoCancelsTheQuitBoxOnTheTitle()
+        {
+            ScreenManager screenManager = Pantallas();
+            screenManager.AddScreen(new newsplash(), null);
+            Frame(screenManager);
+
+            Pulsar(screenManager, Buttons.Back);
+            MessageBoxScreen pregunta = Assert.Single(screenManager.GetScreens().OfType<MessageBoxScreen>());
+            Pulsar(screenManager, Buttons.Back);
+            Assert.True(pregunta.IsExiting);
+            Assert.DoesNotContain(screenManager.GetScreens(), s => s is MessageBoxScreen && !s.IsExiting);
+        }
+
+        [Fact]
+        public void TheOlderTitleLeavesTheAOfItsMainMenuToTheMenu()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            screenManager.Datos.partidacargada = true;
+            screenManager.AddScreen(new splashscreen(), null);
+            Pulsar(screenManager, Buttons.A);
+            Assert.Single(screenManager.GetScreens().OfType<MainMenuScreen>());
+
+            Pulsar(screenManager, Buttons.A);
+            Assert.Single(screenManager.GetScreens().OfType<nivel>());
+            Assert.Single(screenManager.GetScreens().OfType<MainMenuScreen>());
+        }
+
+        [Fact]
         public void SavedOptionsAndProgressAreLoadedAgainByTheNextProfile()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
@@ -148,10 +177,14 @@ namespace NetworkStateManagement.Tests
         }
 
         [Fact]
-        public void AGuestIsLoadedAtOnceAndNeverSaved()
+        public void AGuestIsLoadedAtOnceKeptByTheRaceAndNeverSaved()
         {
             SignedInGamer.SignIn(PlayerIndex.One, "Guest", true);
             perfil datos = Cargado();
+            Assert.True(datos.partidacargada);
+            // The race checks every frame that the same gamer is still signed in.
+            datos.cambioperfil();
+            Assert.False(datos.perfilcambiado);
             Assert.True(datos.partidacargada);
 
             datos.volumenmusica = 1;
@@ -208,6 +241,27 @@ namespace NetworkStateManagement.Tests
             Frame(screenManager, Buttons.A);
             Assert.Contains(screenManager.GetScreens(), s => s is LoadingScreen);
             Assert.DoesNotContain(pistas, screenManager.GetScreens());
+        }
+
+        [Fact]
+        public void OnTheVehicleStepTheChosenVehicleIsDrawnInFrontOfThePedestals()
+        {
+            SignedInGamer.SignIn(PlayerIndex.One, "Player1", false);
+            ScreenManager screenManager = Pantallas();
+            screenManager.AddScreen(new MainMenuScreen(), PlayerIndex.One);
+            Pulsar(screenManager, Buttons.A);
+            nivel pistas = screenManager.GetScreens().OfType<nivel>().Single();
+            Pulsar(screenManager, Buttons.A);
+            Pulsar(screenManager, Buttons.A);
+
+            pistas.Draw(paso);
+            // Points where the front vehicle (red) hides its own pedestal and the one behind it.
+            foreach (Point punto in new[] { new Point(640, 150), new Point(800, 250) })
+            {
+                Color[] color = new Color[1];
+                screenManager.GraphicsDevice.GetBackBufferData(new Rectangle(punto, new Point(1, 1)), color, 0, 1);
+                Assert.True(color[0].R > color[0].B + 60, punto + " " + color[0]);
+            }
         }
 
         [Fact]
