@@ -416,6 +416,7 @@ namespace NetworkStateManagement
             // profile's avatar gets its own renderer.
             if ((descripcion != null)&&(renderizadoron==false))
             {
+                if (avatarRenderer != null) avatarRenderer.Dispose();
                 avatarRenderer = new AvatarRenderer(descripcion);
                 renderizadoron = true;
             }

@@ -1652,6 +1652,7 @@ namespace carrera
                 if (avatarDescription != des)
                 {
                     avatarDescription = des;
+                    if (avatarRenderer != null) avatarRenderer.Dispose();
                     avatarRenderer = new AvatarRenderer(avatarDescription);
                     avatarrecibido = true;
                 }

@@ -178,7 +178,7 @@ namespace Microsoft.Xna.Framework.GamerServices
     /// <summary>
     /// Holds what the game sets; drawing an avatar is not supported on the PC.
     /// </summary>
-    public class AvatarRenderer
+    public class AvatarRenderer : IDisposable
     {
         public const int BoneCount = 71;
 
@@ -193,6 +193,11 @@ namespace Microsoft.Xna.Framework.GamerServices
         public Matrix Projection { get; set; }
 
         public void Draw(IAvatarAnimation animation)
+        {
+        }
+
+        /// <summary>Holds no device resources here, so there is nothing to release.</summary>
+        public void Dispose()
         {
         }
 
