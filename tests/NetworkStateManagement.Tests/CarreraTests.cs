@@ -32,10 +32,7 @@ namespace NetworkStateManagement.Tests
         /// <summary>A human rider (index 0 of one player) at road point 30.</summary>
         static coche Jugador(colisiones colision)
         {
-            coche corredor = new coche();
-            corredor.cargar(TestGame.Instance.Content, 0, colision.containedPolys[30].verts, colision.containedPolys2[30].verts,
-                30, TestGame.Instance.GraphicsDevice, 1);
-            return corredor;
+            return RaceTests.Corredor(colision, 0, 30, 1);
         }
 
         [Fact]

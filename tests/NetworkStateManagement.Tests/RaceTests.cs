@@ -51,7 +51,7 @@ namespace NetworkStateManagement.Tests
             return colision;
         }
 
-        static coche Corredor(colisiones colision, int i, int punto, int jugadores)
+        internal static coche Corredor(colisiones colision, int i, int punto, int jugadores)
         {
             coche corredor = new coche();
             corredor.cargar(TestGame.Instance.Content, i, colision.containedPolys[punto].verts, colision.containedPolys2[punto].verts,
@@ -65,23 +65,7 @@ namespace NetworkStateManagement.Tests
         /// </summary>
         static GameplayScreen Carrera(ScreenManager manager, int puntos)
         {
-            string carpeta = Path.Combine(Path.GetTempPath(), "carrera-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(carpeta, "Content", "terreno"));
-            using (FileStream fichero = File.Create(Path.Combine(carpeta, "Content", "terreno", "track1.ter")))
-                new XmlSerializer(typeof(ScreenManager.OrderedItem)).Serialize(fichero, Pista(puntos));
-            GameplayScreen carrera = new GameplayScreen(null);
-            string anterior = Environment.CurrentDirectory;
-            Environment.CurrentDirectory = carpeta;
-            try
-            {
-                manager.AddScreen(carrera, PlayerIndex.One);
-            }
-            finally
-            {
-                Environment.CurrentDirectory = anterior;
-                Directory.Delete(carpeta, true);
-            }
-            return carrera;
+            return Carrera(manager, Pista(puntos));
         }
 
         [Fact]
@@ -292,7 +276,7 @@ namespace NetworkStateManagement.Tests
             return (T)typeof(GameplayScreen).GetField(nombre, privado).GetValue(carrera);
         }
 
-        /// <summary>Carrera on a given track instead of a plain one.</summary>
+        /// <summary>A race on the given track, saved as track 1.</summary>
         static GameplayScreen Carrera(ScreenManager manager, ScreenManager.OrderedItem pista)
         {
             string carpeta = Path.Combine(Path.GetTempPath(), "carrera-" + Guid.NewGuid().ToString("N"));
