@@ -107,13 +107,13 @@ namespace NetworkStateManagement
                 {
                     // Online there is one local car per machine. Its index is found by scanning
                     // for local, and the last match wins. It rumbles the first player's pad.
-                    int num2 = 0;
+                    int pos = 0;
                     for (int i = 0; i < Coche.Length; i++)
                     {
                         if (Coche[i].local)
-                            num2 = i;
+                            pos = i;
                     }
-                    gestionVibracion(ScreenManager.Datos.jugadorbase, num2);
+                    gestionVibracion(ScreenManager.Datos.jugadorbase, pos);
                 }
             }
 
@@ -1167,15 +1167,15 @@ namespace NetworkStateManagement
                 {
                     pitido.Stop(AudioStopOptions.Immediate);
                 }
-                int num = Coche.Length;
+                int conSonido = Coche.Length;
                 // Modes 2 and 3 only play car 0's engine offline; online every car has its sound.
                 if (ScreenManager.tipocarrera > 1 && ScreenManager.tipocarrera < 4)
-                    num = 1;
+                    conSonido = 1;
                 if (networkSession != null)
                 {
-                    num = Coche.Length;
+                    conSonido = Coche.Length;
                 }
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < conSonido; i++)
                 {
                     if (cue[i].IsPaused == true)
                     {
