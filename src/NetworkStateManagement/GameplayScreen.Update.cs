@@ -390,8 +390,8 @@ namespace NetworkStateManagement
                             // mode 4, or a single spot 298 from the end.
                             if (ScreenManager.tipocarrera < 2 || ScreenManager.tipocarrera == 5)
                             {
-                                Coche[i].cargar(content, i, colision.containedPolys[colision.containedPolys.Count - 286 - i].verts
-                                    , colision.containedPolys2[colision.containedPolys2.Count - 286 - i].verts, colision.containedPolys2.Count - 286 - i, ScreenManager.GraphicsDevice, ScreenManager.numerojugadores);
+                                Coche[i].cargar(content, i, colision.containedPolys[colision.containedPolys.Count - piniciocarrera - i].verts
+                                    , colision.containedPolys2[colision.containedPolys2.Count - piniciocarrera - i].verts, colision.containedPolys2.Count - piniciocarrera - i, ScreenManager.GraphicsDevice, ScreenManager.numerojugadores);
                             }
                             else
                             {
@@ -675,8 +675,8 @@ namespace NetworkStateManagement
                             {
                                 if (ScreenManager.tipocarrera < 2 || ScreenManager.tipocarrera == 5)
                                 {
-                                    Coche[i].cargar(content, i, colision.containedPolys[colision.containedPolys.Count - 286 - i].verts
-                                    , colision.containedPolys2[colision.containedPolys2.Count - 286 - i].verts, colision.containedPolys2.Count - 286 - i, ScreenManager.GraphicsDevice, ScreenManager.numerojugadores);
+                                    Coche[i].cargar(content, i, colision.containedPolys[colision.containedPolys.Count - piniciocarrera - i].verts
+                                    , colision.containedPolys2[colision.containedPolys2.Count - piniciocarrera - i].verts, colision.containedPolys2.Count - piniciocarrera - i, ScreenManager.GraphicsDevice, ScreenManager.numerojugadores);
                                 }
                                 else
                                 {
