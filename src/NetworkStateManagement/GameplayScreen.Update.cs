@@ -244,7 +244,7 @@ namespace NetworkStateManagement
                                 float resta = 0.0f;
                                 if (Coche[i].puntocercano - Coche[0].puntocercano > 5 || Coche[i].puntocercano - Coche[0].puntocercano < -5)
                                 {
-                                    resta = (float)(Coche[i].puntocercano - Coche[0].puntocercano) * 0.06f;
+                                    resta = (Coche[i].puntocercano - Coche[0].puntocercano) * 0.06f;
                                 }
                                 if (resta < -0.45f)
                                     resta = -0.45f;
@@ -440,7 +440,7 @@ namespace NetworkStateManagement
                             recalculo += colision.containedPolys.Count;
                         if (recalculo >= colision.containedPolys.Count - 1)
                             recalculo -= (colision.containedPolys.Count - 1);
-                        Vector3 modificador = new Vector3(0, (float)aleatorio.Next(70, 300), 0);
+                        Vector3 modificador = new Vector3(0, aleatorio.Next(70, 300), 0);
                         if (lado == 0)
                         {
                             calculovector = colision.containedPolys[recalculo].verts + modificador;
@@ -702,7 +702,7 @@ namespace NetworkStateManagement
                                 recalculo = Coche[0].puntocercano + desplazamiento;
                             else
                                 recalculo = Coche[0].puntocercano - desplazamiento;
-                            Vector3 modificador = new Vector3(0, (float)aleatorio.Next(150, 300), 0);
+                            Vector3 modificador = new Vector3(0, aleatorio.Next(150, 300), 0);
                             Vector3 vectorcamara;
 
                             if (lado == 0)
@@ -826,7 +826,7 @@ namespace NetworkStateManagement
                             if (recalculo >= colision.containedPolys.Count - 1)
                                 recalculo -= colision.containedPolys.Count;
 
-                            Vector3 modificador = new Vector3(0, (float)aleatorio.Next(150, 300), 0);
+                            Vector3 modificador = new Vector3(0, aleatorio.Next(150, 300), 0);
                             calculovector = colision.containedPolys[recalculo].verts + modificador;
 
                             if (colision.direccion)
@@ -1005,7 +1005,7 @@ namespace NetworkStateManagement
                             recalculo -= (colision.containedPolys.Count - 1);
                         // After a jump, the camera is placed 10–39 points ahead at a height of
                         // 150–999, or 100–199 inside tunnels.
-                        Vector3 modificador = new Vector3(0, (float)aleatorio.Next(150, 1000), 0);
+                        Vector3 modificador = new Vector3(0, aleatorio.Next(150, 1000), 0);
                         if (lado == 0)
                         {
                             calculovector = colision.containedPolys[recalculo].verts + modificador;
@@ -1016,7 +1016,7 @@ namespace NetworkStateManagement
                         }
                         if (listatunel[recalculo])
                         {
-                            modificador = new Vector3(0, (float)aleatorio.Next(100, 200), 0);
+                            modificador = new Vector3(0, aleatorio.Next(100, 200), 0);
                             calculovector = modificador + (colision.containedPolys2[recalculo].verts + colision.containedPolys[recalculo].verts) / 2;
                         }
                         if (n == 0)
@@ -1245,7 +1245,7 @@ namespace NetworkStateManagement
                     // is above point 100, so the index stays valid.
                     if (puntopajaro[i] > Coche[posvector].puntocercano + 50)
                     {
-                        Vector3 movimiento = new Vector3((float)random.Next(-1000, 1000), (float)random.Next(0, 500), (float)random.Next(-1000, 1000));
+                        Vector3 movimiento = new Vector3(random.Next(-1000, 1000), random.Next(0, 500), random.Next(-1000, 1000));
                         int desplazamiento = random.Next(200, 800);
                         if (Coche[posvector].puntocercano - desplazamiento > 100)
                         {
