@@ -980,17 +980,17 @@ namespace NetworkStateManagement
 
                 for (int n = 0; n < max; n++)
                 {
-                    // b is just an alias for the current camera; the newly created object is
+                    // camaraactual is just an alias for the current camera; the newly created object is
                     // replaced at once.
-                    b = new carrera.camara();
+                    camaraactual = new carrera.camara();
                     if (n == 0)
-                        b = camera1;
+                        camaraactual = camera1;
                     else if (n == 1)
-                        b = camera2;
+                        camaraactual = camera2;
 
                     // Si el coche llega a menos de 7 puntos del punto de la cámara, o se aleja más de 60
                     // puntos fuera de la zona de meta, se recoloca la cámara
-                    if (!((Coche[n].puntocercano - b.punto >= 7 || Coche[n].puntocercano - b.punto <= -7) && (Coche[n].puntocercano - b.punto >= -60 || Coche[n].puntocercano <= 10 || Coche[n].puntocercano >= colision.containedPolys.Count - 10) && (Coche[n].puntocercano - b.punto <= 60 || Coche[n].puntocercano <= 10 || Coche[n].puntocercano >= colision.containedPolys.Count - 10)))
+                    if (!((Coche[n].puntocercano - camaraactual.punto >= 7 || Coche[n].puntocercano - camaraactual.punto <= -7) && (Coche[n].puntocercano - camaraactual.punto >= -60 || Coche[n].puntocercano <= 10 || Coche[n].puntocercano >= colision.containedPolys.Count - 10) && (Coche[n].puntocercano - camaraactual.punto <= 60 || Coche[n].puntocercano <= 10 || Coche[n].puntocercano >= colision.containedPolys.Count - 10)))
                     {
                         int desplazamiento = aleatorio.Next(10, 40);
                         int lado = aleatorio.Next(0, 2);

@@ -102,7 +102,7 @@ namespace NetworkStateManagement
 
         Vector3 calculovector;
         bool fin = false;
-        camara b;
+        camara camaraactual;
 
         Vector3 luz1 = new Vector3(1, -1, 1);
 
