@@ -224,11 +224,9 @@ namespace NetworkStateManagement
                             continue;
                         }
 
-                        float circlerotation = 0.1f;
-
                         // The model is scaled to 0.1 and raised by altura plus alturawheel so it
                         // sits on the car's body.
-                        instanceTransforms[h] = Matrix.CreateScale(circlerotation)
+                        instanceTransforms[h] = Matrix.CreateScale(0.1f)
                                                  * Coche[u].orientation
                                                  * Matrix.CreateTranslation(Coche[u].posicioncoche + Coche[u].altura + Coche[u].alturawheel);
                         h++;
