@@ -251,7 +251,6 @@ namespace NetworkStateManagement
                 a = listaarboles[Coche[pantalla].puntocercano];
 
             int offset = 5;
-            int offset2 = 0;
             // Shifting back by 5 and wrapping keeps the start index in 0..9.
             a -= offset;
 
