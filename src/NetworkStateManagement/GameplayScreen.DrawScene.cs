@@ -373,8 +373,8 @@ namespace NetworkStateManagement
                         direccionhierba.X *= 0.5f;
                     }
 
-                    float falso = direccionhierba.Length();
-                    direccionhierba.Y += (0.4f * i - falso) * 1.75f;
+                    float longitud = direccionhierba.Length();
+                    direccionhierba.Y += (0.4f * i - longitud) * 1.75f;
                     // Changing i here also changes the layer index stored in poster2.
                     if (i < 18)
                         i += 2;
