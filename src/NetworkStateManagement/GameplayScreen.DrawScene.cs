@@ -243,31 +243,31 @@ namespace NetworkStateManagement
             ScreenManager.GraphicsDevice.SamplerStates[0] = estado2;
 
 
-            int a = 0;
+            int inicioarboles = 0;
             // Past the end of listaarboles, the second-to-last entry is used rather than the last.
             if (Coche[pantalla].puntocercano > listaarboles.Count - 1)
-                a = listaarboles[listaarboles.Count - 2];
+                inicioarboles = listaarboles[listaarboles.Count - 2];
             else
-                a = listaarboles[Coche[pantalla].puntocercano];
+                inicioarboles = listaarboles[Coche[pantalla].puntocercano];
 
             int offset = 5;
             // Shifting back by 5 and wrapping keeps the start index in 0..9.
-            a -= offset;
+            inicioarboles -= offset;
 
-            if (a < 0) a += 10;
-            if (a > 9) a -= 10;
+            if (inicioarboles < 0) inicioarboles += 10;
+            if (inicioarboles > 9) inicioarboles -= 10;
 
             // Builds an order over the 11 transparent tree sets, walking forward or backward from
-            // a, wrapped modulo 11. Example: a = 3 going backward gives 2, 1, 0, 10, 9, and so on.
+            // inicioarboles, wrapped modulo 11. Example: 3 going backward gives 2, 1, 0, 10, 9, and so on.
             // Drawing sets in this order keeps the alpha blending roughly back to front.
             for (int u = 1; u < ordenarboles.Length + 1; u++)
             {
                 if (orden == true)
                 {
-                    ordenarboles[u - 1] = a + u;
+                    ordenarboles[u - 1] = inicioarboles + u;
                 }
                 else
-                    ordenarboles[u - 1] = a - u;
+                    ordenarboles[u - 1] = inicioarboles - u;
 
                 if (ordenarboles[u - 1] < 0) ordenarboles[u - 1] += 11;
                 if (ordenarboles[u - 1] > 10) ordenarboles[u - 1] -= 11;
