@@ -412,13 +412,13 @@ namespace NetworkStateManagement
                 // Prop and tree windows are centred on the car's track point, or on the replay
                 // camera's point, and orden is rederived from which side of the car that camera
                 // sits on.
-                int ok = Coche[pantalla].puntocercano;
+                int centro = Coche[pantalla].puntocercano;
 
                 if (networkSession != null)
                 {
                     if (camera1.perspectiva == 3 && camera1.tiporeplay == 0)
                     {
-                        ok = camera1.puntoculling;
+                        centro = camera1.puntoculling;
                         if (camera1.puntoculling < Coche[pantalla].puntocercano)
                         {
                             orden = false;
@@ -433,7 +433,7 @@ namespace NetworkStateManagement
                     {
                         if (camera1.perspectiva == 3 && camera1.tiporeplay == 0)
                         {
-                            ok = camera1.puntoculling;
+                            centro = camera1.puntoculling;
                             if (camera1.puntoculling < Coche[0].puntocercano)
                             {
                                 orden = false;
@@ -447,7 +447,7 @@ namespace NetworkStateManagement
                     {
                         if (camera2.perspectiva == 3 && camera2.tiporeplay == 0)
                         {
-                            ok = camera2.puntoculling;
+                            centro = camera2.puntoculling;
                             if (camera2.puntoculling < Coche[pantalla].puntocercano)
                             {
                                 orden = false;
@@ -464,20 +464,20 @@ namespace NetworkStateManagement
                 // windows are clamped to the valid range 0 to Count - 2.
                 if (orden == true)
                 {
-                    u0 = ok - 90; 
-                    u1 = ok + 10;
+                    u0 = centro - 90; 
+                    u1 = centro + 10;
 
                     if (ScreenManager.numerojugadores == 2)
                     {
-                        u0 = ok - 60;
+                        u0 = centro - 60;
                     }
 
                     // During the countdown the wide window grows so that more scenery is visible
                     // from the starting grid.
                     if (inicio.TotalMilliseconds > 0)
                     {
-                        u0 = ok - 90;
-                        u1 = ok + 30;
+                        u0 = centro - 90;
+                        u1 = centro + 30;
                     }
 
 
@@ -485,8 +485,8 @@ namespace NetworkStateManagement
 
                     if (u1 > colision.containedPolys.Count - 2) u1 = colision.containedPolys.Count - 2;
 
-                    u2 = ok - 30;
-                    u3 = ok + 10;
+                    u2 = centro - 30;
+                    u3 = centro + 10;
 
                     if (u2 < 0) u2 = 0;
 
@@ -495,18 +495,18 @@ namespace NetworkStateManagement
                 }
                 else
                 {
-                    u0 = ok - 10; 
-                    u1 = ok + 90;
+                    u0 = centro - 10; 
+                    u1 = centro + 90;
 
                     if (ScreenManager.numerojugadores == 2)
                     {
-                        u1 = ok + 60;
+                        u1 = centro + 60;
                     }
 
                     if (inicio.TotalMilliseconds > 0)
                     {
-                        u0 = ok - 50;
-                        u1 = ok + 50;
+                        u0 = centro - 50;
+                        u1 = centro + 50;
                     }
 
 
@@ -514,8 +514,8 @@ namespace NetworkStateManagement
 
                     if (u1 > colision.containedPolys.Count - 2) u1 = colision.containedPolys.Count - 2;
 
-                    u2 = ok - 10;
-                    u3 = ok + 30;
+                    u2 = centro - 10;
+                    u3 = centro + 30;
 
                     if (u2 < 0) u2 = 0;
 
