@@ -690,7 +690,7 @@ namespace NetworkStateManagement
                     }
                     else
                     {
-                        int a1 = objetosarbol[f][u0];
+                        int siguiente = objetosarbol[f][u0];
 
                         for (int t = objetosarbol[f][u1] - 1; t > objetosarbol[f][u0] - 1; t--)
                         {
@@ -707,8 +707,8 @@ namespace NetworkStateManagement
                             {
                                 arboles[f][t].vientoarboles(Vector3.Forward, (float)Math.Cos(t + movhierba * 0.7f) / 20, false);
                             }
-                            instanceTransformsarbol[a1 - objetosarbol[f][u0]] = arboles[f][t].Transform;
-                            a1++;
+                            instanceTransformsarbol[siguiente - objetosarbol[f][u0]] = arboles[f][t].Transform;
+                            siguiente++;
                         }
                     }
 
