@@ -13,13 +13,13 @@ namespace NetworkStateManagement
     {
         void gestionparticulas(GameTime gameTime)
         {
-            int numerocochesnormales = 2;
+            int numeroparticulas = 2;
             int particulasarriba = 1;
             // Spawning is skipped when the frame runs slowly, but the updates at the end of the
             // method still run, so existing particles keep moving.
             if (!gameTime.IsRunningSlowly)
             {
-                for (int i = 0; i < numerocochesnormales; ++i) { 
+                for (int i = 0; i < numeroparticulas; ++i) { 
                 // Each axis excludes its upper bound, so X and Z fall in -300..299 and Y in 0..199
                 // around the anchor point.
                 Vector3 position = new Vector3(random.Next(-300, 300), random.Next(0, 200), random.Next(-300, 300));
