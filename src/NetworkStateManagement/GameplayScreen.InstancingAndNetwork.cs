@@ -358,7 +358,7 @@ namespace NetworkStateManagement
                  
             } 
             // player sends his position 
-            packetWriter.Write(((int)0)); // 0 for movementpacket
+            packetWriter.Write(0); // 0 for movementpacket
             packetWriter.Write(jug);// id of player that sends
 
             packetWriter.Write((float)gameTime.TotalGameTime.TotalSeconds);
@@ -380,7 +380,7 @@ namespace NetworkStateManagement
             {
                 if(Coche[i].local) jug = i;
             } 
-            packetWriter.Write(((int)1)); // 1 for readyforgame
+            packetWriter.Write(1); // 1 for readyforgame
             packetWriter.Write(jug);// id of player that sends
 
             networksession.LocalGamers[0].SendData(packetWriter, SendDataOptions.Reliable);
@@ -401,7 +401,7 @@ namespace NetworkStateManagement
             {
                 if (!Coche[i].avatarrecibido) { spawnea = false; break; }
             }
-            packetWriter.Write(((int)2)); // 2 for readyforgame
+            packetWriter.Write(2); // 2 for readyforgame
             packetWriter.Write(jug);// id of player that sends
             packetWriter.Write(spawnea);
             // The length is written first so the receiver can check it before reading the bytes.
@@ -419,7 +419,7 @@ namespace NetworkStateManagement
                {
                    jug = i;
 
-                   packetWriter.Write(((int)3)); // 3 for end of race
+                   packetWriter.Write(3); // 3 for end of race
                     packetWriter.Write(jug);// id of player that sends
                     networksession.LocalGamers[0].SendData(packetWriter, SendDataOptions.None);
                 }
