@@ -1276,49 +1276,50 @@ namespace NetworkStateManagement
                   {
                     perlon2=2;
                   }
-                  // kkk becomes the sample distance to the nearest lake or forest marker, and r5
-                  // records which kind it was. The draw range grows by 500 per sample of distance,
-                  // so cover thins away from markers. Example: kkk 4 gives a range of 5000.
-                  int kkk = 1000000;
-                  int r5 = 0;
+                  // distanciamarca becomes the sample distance to the nearest lake or forest marker,
+                  // and tipomarca records which kind it was. The draw range grows by 500 per sample
+                  // of distance, so cover thins away from markers. Example: distanciamarca 4 gives a
+                  // range of 5000.
+                  int distanciamarca = 1000000;
+                  int tipomarca = 0;
                   for (int w = 0; w < listalagoacerolluvia.Count; w++)
                   {
-                    int iii = listalagoacerolluvia[w]-i;
-                    if (iii < 0)
-                      iii *= -1;
-                    if (iii < kkk)
+                    int distancia = listalagoacerolluvia[w]-i;
+                    if (distancia < 0)
+                      distancia *= -1;
+                    if (distancia < distanciamarca)
                     {
-                      kkk = iii;
+                      distanciamarca = distancia;
                       
                     }
                   }
                   for (int w = 0; w < listalagoagualluvia.Count; w++)
                   {
-                    int iii = listalagoagualluvia[w] - i;
-                    if (iii < 0)
-                      iii *= -1;
-                    if (iii < kkk)
+                    int distancia = listalagoagualluvia[w] - i;
+                    if (distancia < 0)
+                      distancia *= -1;
+                    if (distancia < distanciamarca)
                     {
-                      kkk = iii;
-                      r5 = 1;
+                      distanciamarca = distancia;
+                      tipomarca = 1;
                     }
                   }
                   for (int w = 0; w < listabosquenocheini.Count; w++)
                   {
-                    int iii = listabosquenocheini[w] - i;
-                    if (iii < 0)
-                      iii *= -1;
-                    if (iii < kkk)
+                    int distancia = listabosquenocheini[w] - i;
+                    if (distancia < 0)
+                      distancia *= -1;
+                    if (distancia < distanciamarca)
                     {
-                      kkk = iii;
-                      r5 = 2;
+                      distanciamarca = distancia;
+                      tipomarca = 2;
                     }
                   }
                   for (int w = 0; w < 40; w++)
                   {
                     for (int w2 = perlon2; w2 < aleblas1; w2++)
                     {
-                      int aleblas2 = 3000+kkk*500;
+                      int aleblas2 = 3000+distanciamarca*500;
                       areasflores(random2, numeroarboles2, listalagoacerolluvia, listalagoagualluvia, listabosquenocheini, listalagoacerolluvia2, listalagoagualluvia2, listabosquenocheini2, listabosquenocheini4, listabosquenocheini5, listabosquenocheini6, i, j, ref mirarsitocaposicion, ref mirarsitocaposicion2, w, w2);
                      
                       int aleblas33 = random2.Next(0, aleblas2);
@@ -1353,9 +1354,9 @@ namespace NetworkStateManagement
                             mirarpos.Normalize();
                             asd /= 100;
                             float regr = MathHelper.ToRadians(random.Next(-20, 20));
-                            // Near a forest marker (r5 2) rocks replace grass. Model 11 and model
+                            // Near a forest marker (tipomarca 2) rocks replace grass. Model 11 and model
                             // 12 each come up with a chance of 1 in 10.
-                            if (r5<2)
+                            if (tipomarca<2)
                             {
                               if (ScreenManager.tipocielo != 5)
                               {
@@ -1363,7 +1364,7 @@ namespace NetworkStateManagement
                                 numeroarboles2[16]++;
                               }
                             }
-                            else if (r5 == 2)
+                            else if (tipomarca == 2)
                             {
 
                               tipo = random.Next(0, 10);
