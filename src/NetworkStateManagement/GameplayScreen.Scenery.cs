@@ -1328,14 +1328,14 @@ namespace NetworkStateManagement
                         int cambiar = random2.Next(0, 10);
                          if( cambiar==0)
                           {
-                        float perlonss = random.Next(50, 200);
-                         Vector3 mirarposs = Vector3.Cross(mirarsitocaposicion, mirarsitocaposicion2);
-                        mirarposs.Normalize();
-                        perlonss /= 100;
-                        float regrennn = MathHelper.ToRadians(random.Next(0,360));
+                        float tamaño = random.Next(50, 200);
+                         Vector3 perpendicular = Vector3.Cross(mirarsitocaposicion, mirarsitocaposicion2);
+                        perpendicular.Normalize();
+                        tamaño /= 100;
+                        float giro = MathHelper.ToRadians(random.Next(0,360));
                         if(ScreenManager.tipocielo!=5)
                         {
-                        arboles[16].Add(new Edificios(new Vector3(perlonss, 1, perlonss), posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2, regrennn, mirarposs));
+                        arboles[16].Add(new Edificios(new Vector3(tamaño, 1, tamaño), posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2, giro, perpendicular));
                         numeroarboles2[16]++;
                         }
                          }
@@ -1347,20 +1347,20 @@ namespace NetworkStateManagement
                           if (ScreenManager.numerojugadores != 2)
                           {
                             int tipo = random.Next(0, 2);
-                            float asd = random.Next(30, 170);
-                            Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                            aletvv /= (float)(random2.Next(2) * 2 - 1) * random2.Next(1, 11);
-                            Vector3 mirarpos = Vector3.Cross(mirarsitocaposicion, mirarsitocaposicion2);
-                            mirarpos.Normalize();
-                            asd /= 100;
-                            float regr = MathHelper.ToRadians(random.Next(-20, 20));
+                            float tamaño = random.Next(30, 170);
+                            Vector3 movimiento = mirarsitocaposicion + mirarsitocaposicion2;
+                            movimiento /= (float)(random2.Next(2) * 2 - 1) * random2.Next(1, 11);
+                            Vector3 perpendicular = Vector3.Cross(mirarsitocaposicion, mirarsitocaposicion2);
+                            perpendicular.Normalize();
+                            tamaño /= 100;
+                            float giro = MathHelper.ToRadians(random.Next(-20, 20));
                             // Near a forest marker (tipomarca 2) rocks replace grass. Model 11 and model
                             // 12 each come up with a chance of 1 in 10.
                             if (tipomarca<2)
                             {
                               if (ScreenManager.tipocielo != 5)
                               {
-                                arboles[16].Add(new Edificios(new Vector3(asd, 1, asd), posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2, nivelagua + regr, mirarpos));
+                                arboles[16].Add(new Edificios(new Vector3(tamaño, 1, tamaño), posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2, nivelagua + giro, perpendicular));
                                 numeroarboles2[16]++;
                               }
                             }
@@ -1370,17 +1370,17 @@ namespace NetworkStateManagement
                               tipo = random.Next(0, 10);
                               if (tipo == 0)
                               {
-                                asd = random.Next(1, 90);
-                                asd = asd / 150;
+                                tamaño = random.Next(1, 90);
+                                tamaño = tamaño / 150;
 
-                                arboles[11].Add(new Edificios(asd, posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + aletvv, regr, mirarpos));
+                                arboles[11].Add(new Edificios(tamaño, posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, perpendicular));
                                 numeroarboles2[11]++;
                               }
                               else if (tipo == 1)
                               {
-                                asd = random.Next(1, 90);
-                                asd = asd / 150;
-                                arboles[12].Add(new Edificios(asd, posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + aletvv, regr, mirarpos));
+                                tamaño = random.Next(1, 90);
+                                tamaño = tamaño / 150;
+                                arboles[12].Add(new Edificios(tamaño, posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, perpendicular));
                                 numeroarboles2[12]++;
                               }
                             }
@@ -1423,12 +1423,12 @@ namespace NetworkStateManagement
                     {
                       if (ScreenManager.numerojugadores != 2)
                       {
-                        float asd = random.Next(80, 200);
-                        Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                        aletvv /= (float)random2.Next(1, 50);
-                        asd /= 100;
-                        float regr = MathHelper.ToRadians(random.Next(0, 360));
-                        arboles[15].Add(new Edificios(asd, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + aletvv, regr, metiriniciospuntosx));
+                        float tamaño = random.Next(80, 200);
+                        Vector3 movimiento = mirarsitocaposicion + mirarsitocaposicion2;
+                        movimiento /= random2.Next(1, 50);
+                        tamaño /= 100;
+                        float giro = MathHelper.ToRadians(random.Next(0, 360));
+                        arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
                         numeroarboles2[15]++;
                       }
                     }
@@ -1441,13 +1441,13 @@ namespace NetworkStateManagement
                     if (ScreenManager.numerojugadores != 2)
                     {
                       int tipo = random.Next(0, 2);
-                      float asd = random.Next(60, 140);
-                      Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                      aletvv /= (float)random2.Next(1, 50);
-                      asd /= 100;
-                      float regr = MathHelper.ToRadians(random.Next(0, 360));
+                      float tamaño = random.Next(60, 140);
+                      Vector3 movimiento = mirarsitocaposicion + mirarsitocaposicion2;
+                      movimiento /= random2.Next(1, 50);
+                      tamaño /= 100;
+                      float giro = MathHelper.ToRadians(random.Next(0, 360));
 
-                      arboles[15].Add(new Edificios(asd, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + aletvv, regr, metiriniciospuntosx));
+                      arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
                       numeroarboles2[15]++;
                     }
                   }
@@ -1458,13 +1458,13 @@ namespace NetworkStateManagement
                   {
                     if (ScreenManager.numerojugadores != 2)
                     {
-                      float asd = random.Next(80, 120);
-                      Vector3 aletvv = mirarsitocaposicion + mirarsitocaposicion2;
-                      aletvv /= (float)random2.Next(1, 50);
+                      float tamaño = random.Next(80, 120);
+                      Vector3 movimiento = mirarsitocaposicion + mirarsitocaposicion2;
+                      movimiento /= random2.Next(1, 50);
 
-                      asd /= 100;
-                      float regr = MathHelper.ToRadians(random.Next(0, 360));
-                      arboles[15].Add(new Edificios(asd, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + aletvv, regr, metiriniciospuntosx));
+                      tamaño /= 100;
+                      float giro = MathHelper.ToRadians(random.Next(0, 360));
+                      arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
                       numeroarboles2[15]++;
                     }
                   }
@@ -1479,19 +1479,19 @@ namespace NetworkStateManagement
                       // middle of the road stays clear.
                       if (w2 < 4 || w2 > 7)
                       {
-                        float regr = MathHelper.ToRadians(random.Next(0, 360));
-                        float perf = random.Next(80, 240);
-                        Vector3 jjj = mirarsitocaposicion + mirarsitocaposicion2;
-                        jjj /= (float)random2.Next(1, 50);
+                        float giro = MathHelper.ToRadians(random.Next(0, 360));
+                        float tamaño = random.Next(80, 240);
+                        Vector3 movimiento = mirarsitocaposicion + mirarsitocaposicion2;
+                        movimiento /= random2.Next(1, 50);
 
-                        // Scale 80 to 240 over 1200 gives 0.067 to 0.2. perlx is that times 15,
-                        // and the collision radius is 22*perlx. Example: 120 gives scale 0.1,
-                        // perlx 1.5 and radius 33.
-                        perf = perf / 1200;
-                        float perlx = perf * 1200 / 80;
-                        arboles[11].Add(new Edificios(perf, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + jjj, regr, metiriniciospuntosx));
+                        // Scale 80 to 240 over 1200 gives 0.067 to 0.2. escalaroca is that times 15,
+                        // and the collision radius is 22*escalaroca. Example: 120 gives scale 0.1,
+                        // escalaroca 1.5 and radius 33.
+                        tamaño = tamaño / 1200;
+                        float escalaroca = tamaño * 1200 / 80;
+                        arboles[11].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
                         numeroarboles2[11]++;
-                        Colisionobjetos.anadirrocas(new BoundingSphere(colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + jjj - new Vector3(0, 20, 0), 22 * perlx), i);
+                        Colisionobjetos.anadirrocas(new BoundingSphere(colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento - new Vector3(0, 20, 0), 22 * escalaroca), i);
                       }
                     }
                   }
@@ -1504,15 +1504,15 @@ namespace NetworkStateManagement
                     {
                       if (w2 < 4 || w2 > 7)
                       {
-                        float regr = MathHelper.ToRadians(random.Next(0, 360));
-                        float perf = random.Next(80, 240);
-                        Vector3 jjj = mirarsitocaposicion + mirarsitocaposicion2;
-                        jjj /= (float)random2.Next(1, 50);
-                        perf = perf / 1200;
-                        float perlx = perf * 1200 / 80;
-                        arboles[12].Add(new Edificios(perf, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + jjj, regr, metiriniciospuntosx));
+                        float giro = MathHelper.ToRadians(random.Next(0, 360));
+                        float tamaño = random.Next(80, 240);
+                        Vector3 movimiento = mirarsitocaposicion + mirarsitocaposicion2;
+                        movimiento /= random2.Next(1, 50);
+                        tamaño = tamaño / 1200;
+                        float escalaroca = tamaño * 1200 / 80;
+                        arboles[12].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
                         numeroarboles2[12]++;
-                        Colisionobjetos.anadirrocas(new BoundingSphere(colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + jjj - new Vector3(0, 20, 0), 22 * perlx), i);
+                        Colisionobjetos.anadirrocas(new BoundingSphere(colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento - new Vector3(0, 20, 0), 22 * escalaroca), i);
                       }
                     }
                   }
