@@ -178,10 +178,10 @@ namespace NetworkStateManagement
 
       Vector3 ultimoarb2 = Vector3.Zero;
       int posicaobs = 0;
-      Vector3 ultimasvocesss = Vector3.Zero;
-      Vector3 ultimoss = Vector3.Zero;
-      Vector3 ultimasvocess = Vector3.Zero;
-      Vector3 ultimoss2 = Vector3.Zero;
+      Vector3 ultimabarrera2 = Vector3.Zero;
+      Vector3 ultimabarrera = Vector3.Zero;
+      Vector3 ultimabandera = Vector3.Zero;
+      Vector3 ultimocentro = Vector3.Zero;
       int cambio8 = 0;
       int cambio9 = 0;
       Vector3 ultimoarb = Vector3.Zero;
@@ -1052,7 +1052,7 @@ namespace NetworkStateManagement
           }
         // A flag every 10000 units. Flags alternate sides at 20% and 80% across the road, or sit
         // in the middle next to side structures.
-        if (Vector3.Distance(ultimasvocess, colision.containedPolys2[i].verts) > 10000f)
+        if (Vector3.Distance(ultimabandera, colision.containedPolys2[i].verts) > 10000f)
         {
           if (!poner17 && !poner16)
           {
@@ -1077,55 +1077,55 @@ namespace NetworkStateManagement
           instances[1].Add(new Edificios(parbol, nivelagua + (float)Math.PI, metiriniciospuntosx, 2000));
 
           numeroarboles[1]++;
-          ultimasvocess = colision.containedPolys2[i].verts;
+          ultimabandera = colision.containedPolys2[i].verts;
         }
 
         // Edge strips every 600 units, rotated toward the previous point. They are scaled to 1.67
         // times the gap, so they overlap. None are placed in type-7 and type-8 stretches.
-        if (Vector3.Distance(ultimasvocesss, colision.containedPolys2[i].verts) > 600f)
+        if (Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) > 600f)
         {
           nivelagua3 = 0;
-          desde1 = ultimasvocesss - colision.containedPolys2[i].verts;
+          desde1 = ultimabarrera2 - colision.containedPolys2[i].verts;
           nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
           if (ScreenManager.tipoterreno[i] != 7 && ScreenManager.tipoterreno[i] != 8)
           {
-            arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimasvocesss, colision.containedPolys2[i].verts) * 1.67f));
+            arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) * 1.67f));
             numeroarboles2[18]++;
           }
-          ultimasvocesss = colision.containedPolys2[i].verts;
+          ultimabarrera2 = colision.containedPolys2[i].verts;
         }
-        if (Vector3.Distance(ultimoss, colision.containedPolys[i].verts) > 600f)
+        if (Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) > 600f)
         {
           nivelagua3 = 0;
-          desde1 = ultimoss - colision.containedPolys[i].verts;
+          desde1 = ultimabarrera - colision.containedPolys[i].verts;
           nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
           if (ScreenManager.tipoterreno[i] != 7 && ScreenManager.tipoterreno[i] != 8)
           {
-            arboles[18].Add(new Edificios(colision.containedPolys[i].verts, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimoss, colision.containedPolys[i].verts) * 1.67f));
+            arboles[18].Add(new Edificios(colision.containedPolys[i].verts, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) * 1.67f));
             numeroarboles2[18]++;
           }
-          ultimoss = colision.containedPolys[i].verts;
+          ultimabarrera = colision.containedPolys[i].verts;
         }
         // Centre strips every 500 units. Type 7 alternates facing for model 20, and type 8 for
         // model 17. Outside those stretches, one more piece is added until the facing flag is back
         // to true.
-        if (Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) > 500f)
+        if (Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) > 500f)
         {
           if (ScreenManager.tipoterreno[i] == 7)
           {
 
             nivelagua3 = 0;
-            desde1 = ultimoss2 - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
+            desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
             nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
             if (girar20)
             {
 
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = false;
             }
             else
             {
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3 + (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3 + (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = true;
             }
             numeroarboles2[20]++;
@@ -1136,9 +1136,9 @@ namespace NetworkStateManagement
             if (!girar20)
             {
               nivelagua3 = 0;
-              desde1 = ultimoss2 - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
+              desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
               nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = true;
               numeroarboles2[20]++;
             }
@@ -1147,16 +1147,16 @@ namespace NetworkStateManagement
           if (ScreenManager.tipoterreno[i] == 8)
           {
             nivelagua3 = 0;
-            desde1 = ultimoss2 - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
+            desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
             nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
             if (girar17)
             {
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = false;
             }
             else
             {
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = true;
             }
             offset = 1000;
@@ -1167,14 +1167,14 @@ namespace NetworkStateManagement
             if (!girar17)
             {
               nivelagua3 = 0;
-              desde1 = ultimoss2 - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
+              desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
               nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimoss2, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = true;
               numeroarboles2[17]++;
             }
           }
-          ultimoss2 = (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
+          ultimocentro = (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
         }
 
         // From here on, type-7 and type-8 polygons count as tunnels for the rest of this step,
