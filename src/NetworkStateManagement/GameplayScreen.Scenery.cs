@@ -177,7 +177,7 @@ namespace NetworkStateManagement
       bool poner3 = false;
 
       Vector3 ultimoarb2 = Vector3.Zero;
-      int posicaobs = 0;
+      int iniciorejilla = 0;
       Vector3 ultimabarrera2 = Vector3.Zero;
       Vector3 ultimabarrera = Vector3.Zero;
       Vector3 ultimabandera = Vector3.Zero;
@@ -484,21 +484,21 @@ namespace NetworkStateManagement
       // it.
       for (i = 0; i < listalagoacerolluvia.Count; i++)
       {
-        int nume5 = random2.Next(5, 25);
-        listalagoacerolluvia2.Add(listalagoacerolluvia[i] - nume5);
-        listabosquenocheini4.Add(listalagoacerolluvia[i] + nume5);
+        int margen = random2.Next(5, 25);
+        listalagoacerolluvia2.Add(listalagoacerolluvia[i] - margen);
+        listabosquenocheini4.Add(listalagoacerolluvia[i] + margen);
       }
       for (i = 0; i < listalagoagualluvia.Count; i++)
       {
-        int nume5 = random2.Next(5, 25);
-        listalagoagualluvia2.Add(listalagoagualluvia[i] - nume5);
-        listabosquenocheini5.Add(listalagoagualluvia[i] + nume5);
+        int margen = random2.Next(5, 25);
+        listalagoagualluvia2.Add(listalagoagualluvia[i] - margen);
+        listabosquenocheini5.Add(listalagoagualluvia[i] + margen);
       }
       for (i = 0; i < listabosquenocheini.Count; i++)
       {
-        int nume5 = random2.Next(5, 25);
-        listabosquenocheini2.Add(listabosquenocheini[i] - nume5);
-        listabosquenocheini6.Add(listabosquenocheini[i] + nume5);
+        int margen = random2.Next(5, 25);
+        listabosquenocheini2.Add(listabosquenocheini[i] - margen);
+        listabosquenocheini6.Add(listabosquenocheini[i] + margen);
       }
 
       // One water body per type-8 entry. listaquitar2 and listaquitar4 are read at the same index,
@@ -1402,7 +1402,7 @@ namespace NetworkStateManagement
           // by 9 grid.
           if (!tuneles)
           {
-            mirarsitocaposicion = colision.containedPolys[posicaobs].verts - colision.containedPolys[i].verts;
+            mirarsitocaposicion = colision.containedPolys[iniciorejilla].verts - colision.containedPolys[i].verts;
             mirarsitocaposicion2 = colision.containedPolys2[i].verts - colision.containedPolys[i].verts;
             
               mirarsitocaposicion /= 40f;
@@ -1522,7 +1522,7 @@ namespace NetworkStateManagement
           }
           ultimoarb2 = colision.containedPolys2[i].verts;
           // Start polygon for the next section's grid.
-          posicaobs = i;
+          iniciorejilla = i;
         }
         // Cumulative model counts up to this polygon, one list entry per polygon.
         for (int j = 0; j < objetos.Length; j++)
