@@ -182,11 +182,11 @@ namespace NetworkStateManagement
       Vector3 ultimabarrera = Vector3.Zero;
       Vector3 ultimabandera = Vector3.Zero;
       Vector3 ultimocentro = Vector3.Zero;
-      int cambio8 = 0;
-      int cambio9 = 0;
+      int seccionarboles = 0;
+      int seccionsuelo = 0;
       Vector3 ultimoarb = Vector3.Zero;
       int poneraunarb = 0;
-      int pparriba = 0;
+      int puntoseccion = 0;
       // Per-model running counts. After every polygon they are copied into objetos and
       // objetosarbol, so those lists hold a cumulative count for each polygon.
       for (i = 0; i < numeroarboles.Length; i++)
@@ -615,10 +615,10 @@ namespace NetworkStateManagement
         {
           if (ScreenManager.tipoterreno[i] == 3)
           {
-            // Offsets inside the current section. Count-1-cambio8*10 is its last point, -3 is the
-            // innermost right point and -6 the innermost left point. cambio8 counts sections used
-            // so far, read from the list end.
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 6], 101, nivelagua));
+            // Offsets inside the current section. Count-1-seccionarboles*10 is its last point, -3
+            // is the innermost right point and -6 the innermost left point. seccionarboles counts
+            // sections used so far, read from the list end.
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 101, nivelagua));
             numeroarboles[3]++;
             tbueno = false;
             poner17 = true;
@@ -631,7 +631,7 @@ namespace NetworkStateManagement
           tbueno = true;
           if (ScreenManager.tipoterreno[i] == 2)
           {
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 3], 100, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 100, nivelagua));
             numeroarboles[3]++;
             tbueno = false;
             poner16 = true;
@@ -644,11 +644,11 @@ namespace NetworkStateManagement
 
           if (ScreenManager.tipoterreno[i] == 4)
           {
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 3], 100, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 100, nivelagua));
             numeroarboles[3]++;
 
 
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 6], 101, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 101, nivelagua));
             numeroarboles[3]++;
             tbueno = false;
             poner16 = true;
@@ -661,18 +661,18 @@ namespace NetworkStateManagement
             int cambiar = random5.Next(0, 30);
             if (cambiar == 0)
             {
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 3], 104, nivelagua + (float)Math.PI));
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 6], 105, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 104, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 105, nivelagua + (float)Math.PI));
             }
             else if (cambiar == 1)
             {
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 3], 103, nivelagua + (float)Math.PI));
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 6], 103, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 103, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 103, nivelagua + (float)Math.PI));
             }
             else
             {
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 3]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(nivelagua)), 102, nivelagua));
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - cambio8 * 10 - 6]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(nivelagua + (float)Math.PI)), 102, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(nivelagua)), 102, nivelagua));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(nivelagua + (float)Math.PI)), 102, nivelagua + (float)Math.PI));
             }
             numeroarboles[3]+=2;
             tbueno = false;
@@ -757,7 +757,7 @@ namespace NetworkStateManagement
           bool colocarfuera = false;
           // Walks the 10 points of the current section, from the outer right (cuenta3 0) to the
           // outer left (cuenta3 9).
-          for (int j = posicionesterreno.Count - 1 - cambio8 * 10; j > posicionesterreno.Count - 1 - cambio8 * 10 - 10; j--)
+          for (int j = posicionesterreno.Count - 1 - seccionarboles * 10; j > posicionesterreno.Count - 1 - seccionarboles * 10 - 10; j--)
           {
             // On early sections the computed index can fall below 0; those points are skipped.
             if (j >= 0)
@@ -909,7 +909,7 @@ namespace NetworkStateManagement
             colocarfuera = false;
             cuenta3++;
           }
-          cambio8++;
+          seccionarboles++;
         }
         // Obstacles only when the menu enables them, and never in race types 2 and 3.
         if(obs)
@@ -1185,14 +1185,14 @@ namespace NetworkStateManagement
         }
         else
           offset = 600;
-        // Ground cover is placed once per 1200-unit section, with its own section counter cambio9.
+        // Ground cover is placed once per 1200-unit section, with its own section counter seccionsuelo.
         if (Vector3.Distance(ultimoarb2, colision.containedPolys2[i].verts) > 1200f)
         {
-          pparriba = 0;
+          puntoseccion = 0;
           int cambiar2 = random.Next(0, 11);
 
 
-          for (int j = posicionesterreno.Count - 1 - cambio9 * 10; j > posicionesterreno.Count - 1 - cambio9 * 10 - 10; j--)
+          for (int j = posicionesterreno.Count - 1 - seccionsuelo * 10; j > posicionesterreno.Count - 1 - seccionsuelo * 10 - 10; j--)
           {
             // In night skies (type 5) one lamp per section goes on point 4 or point 5. The side
             // switches each section, and the rest of the section is skipped.
@@ -1200,7 +1200,7 @@ namespace NetworkStateManagement
             {
               if (cambiarsig)
               {
-                if (pparriba == 4)
+                if (puntoseccion == 4)
                 {
                   
                     arboles[16].Add(new Edificios(posicionesterreno[j], nivelagua + (float)Math.PI/2, metiriniciospuntosx, 400));
@@ -1211,7 +1211,7 @@ namespace NetworkStateManagement
               }
               else
               {
-                if (pparriba == 5)
+                if (puntoseccion == 5)
                 {
                  
                     arboles[16].Add(new Edificios(posicionesterreno[j], nivelagua + (float)Math.PI/2, metiriniciospuntosx, 400));
@@ -1233,7 +1233,7 @@ namespace NetworkStateManagement
               // and across the section (one point, split into 10 steps).
               mirarsitocaposicion = posicionesterreno[j - 10] - posicionesterreno[j];
               mirarsitocaposicion2 = posicionesterreno[j - 1] - posicionesterreno[j];
-              if (pparriba < 4)
+              if (puntoseccion < 4)
               {
                  mirarsitocaposicion = posicionesterreno[j - 11] - posicionesterreno[j - 1];
                 mirarsitocaposicion2 = posicionesterreno[j - 1] - posicionesterreno[j];
@@ -1245,7 +1245,7 @@ namespace NetworkStateManagement
             if (j >= 0)
             {
               Vector3 ppos = posicionesterreno[j];
-              if (pparriba != 0 && pparriba != 9)
+              if (puntoseccion != 0 && puntoseccion != 9)
               {
                 float perror = random.Next(-50, 50);
                 if (perror < 0)
@@ -1261,18 +1261,18 @@ namespace NetworkStateManagement
               if (!tuneles)
               {
                 // Points 0, 4 and 9 and up get no ground cover: the outer ends and one road edge.
-                if (pparriba == 0||pparriba==4||pparriba>=9)
+                if (puntoseccion == 0||puntoseccion==4||puntoseccion>=9)
                 {
                 }
                 else
                 {
                   int aleblas1 = 10;
                   int perlon2 = 1;
-                  if(pparriba==3)
+                  if(puntoseccion==3)
                   {
                     aleblas1=9;
                   }
-                  if(pparriba==5)
+                  if(puntoseccion==5)
                   {
                     perlon2=2;
                   }
@@ -1395,9 +1395,9 @@ namespace NetworkStateManagement
               }
             }
             }
-            pparriba++;
+            puntoseccion++;
           }
-          cambio9++;
+          seccionsuelo++;
           // Fills the road surface between the previous section's polygon and this one with a 40
           // by 9 grid.
           if (!tuneles)
