@@ -809,8 +809,8 @@ namespace NetworkStateManagement
               }
 
               // 3 in 10 points are pushed to the outer ends only.
-              int aleblas1 = random5o.Next(0, 10);
-              if (aleblas1 < 3)
+              int sorteofuera = random5o.Next(0, 10);
+              if (sorteofuera < 3)
                 colocarfuera = true;
               if (!tuneles)
               {
@@ -1266,15 +1266,15 @@ namespace NetworkStateManagement
                 }
                 else
                 {
-                  int aleblas1 = 10;
-                  int perlon2 = 1;
+                  int w2fin = 10;
+                  int w2inicio = 1;
                   if(puntoseccion==3)
                   {
-                    aleblas1=9;
+                    w2fin=9;
                   }
                   if(puntoseccion==5)
                   {
-                    perlon2=2;
+                    w2inicio=2;
                   }
                   // distanciamarca becomes the sample distance to the nearest lake or forest marker,
                   // and tipomarca records which kind it was. The draw range grows by 500 per sample
@@ -1317,12 +1317,12 @@ namespace NetworkStateManagement
                   }
                   for (int w = 0; w < 40; w++)
                   {
-                    for (int w2 = perlon2; w2 < aleblas1; w2++)
+                    for (int w2 = w2inicio; w2 < w2fin; w2++)
                     {
-                      int aleblas2 = 3000+distanciamarca*500;
+                      int rango = 3000+distanciamarca*500;
                       areasflores(random2, numeroarboles2, listalagoacerolluvia, listalagoagualluvia, listabosquenocheini, listalagoacerolluvia2, listalagoagualluvia2, listabosquenocheini2, listabosquenocheini4, listabosquenocheini5, listabosquenocheini6, i, j, ref mirarsitocaposicion, ref mirarsitocaposicion2, w, w2);
                      
-                      int aleblas33 = random2.Next(0, aleblas2);
+                      int sorteo = random2.Next(0, rango);
                       if (ScreenManager.tipoterreno[i] == 9 && ScreenManager.numerojugadores != 2)
                       {
                         int cambiar = random2.Next(0, 10);
@@ -1340,7 +1340,7 @@ namespace NetworkStateManagement
                         }
                          }
                       }
-                      else if (aleblas33 < plantas1)
+                      else if (sorteo < plantas1)
                       {
                         if (ScreenManager.tipohierba != 1)
                         {
@@ -1413,7 +1413,7 @@ namespace NetworkStateManagement
               {
                 // One draw in [0, 60000) picks the cover type by ascending thresholds plantas1,
                 // helechos1, rocas1 and rocas2.
-                int aleblas2 = random2.Next(0, 60000);
+                int sorteo = random2.Next(0, 60000);
                 if (ScreenManager.tipoterreno[i] == 9)
                 {
                   int cambiar = random2.Next(0, 300);
@@ -1434,7 +1434,7 @@ namespace NetworkStateManagement
                     }
                   }
                 }
-                else if (aleblas2 < plantas1)
+                else if (sorteo < plantas1)
                 {
                   if (ScreenManager.tipohierba != 1)
                   {
@@ -1452,7 +1452,7 @@ namespace NetworkStateManagement
                     }
                   }
                 }
-                else if (aleblas2 < helechos1)
+                else if (sorteo < helechos1)
                 {
                   if (ScreenManager.tipohierba != 1)
                   {
@@ -1469,7 +1469,7 @@ namespace NetworkStateManagement
                     }
                   }
                 }
-                else if (aleblas2 < rocas1)
+                else if (sorteo < rocas1)
                 {
                   if (obs)
                   {
@@ -1496,7 +1496,7 @@ namespace NetworkStateManagement
                     }
                   }
                 }
-                else if (aleblas2 < rocas2)
+                else if (sorteo < rocas2)
                 {
                   if (obs)
                   {
