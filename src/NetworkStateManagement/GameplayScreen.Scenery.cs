@@ -531,12 +531,12 @@ namespace NetworkStateManagement
       int aleator;
       int alea;
 
-      float nivelagua;
+      float angulo;
       Vector3 metiriniciospuntosx;
       Vector3 metiriniciospuntos2;
       bool tbueno;
       Vector3 parbol;
-      float nivelagua3;
+      float angulotramo;
       Vector3 desde1;
 
       Vector3 mirarsitocaposicion;
@@ -561,7 +561,7 @@ namespace NetworkStateManagement
       // Stops one polygon short because each step reads polygon i+1.
       for (i = 0; i < colision.containedPolys.Count-1; i++)
       {
-        nivelagua = colision.angulos[i] + (4.712389f);
+        angulo = colision.angulos[i] + (4.712389f);
         if (poneraunarb > 0)
           poneraunarb--;
         // Surface normal of the road polygon from two of its edges. It is flipped to point up
@@ -571,7 +571,7 @@ namespace NetworkStateManagement
           metiriniciospuntosx = metiriniciospuntosx * -1;
         metiriniciospuntosx.Normalize();
         metiriniciospuntos2 = (colision.containedPolys2[i].verts + colision.containedPolys[i].verts)/2;
-         nivelagua = colision.angulos[i];
+         angulo = colision.angulos[i];
         tbueno = true;
         // Type 1 is a tunnel polygon. random.Next(0, 2) only yields 0 or 1, so each tunnel polygon
         // gets both models, facing one way or the other.
@@ -580,21 +580,21 @@ namespace NetworkStateManagement
           int cambiar = random.Next(0, 2);
           if (cambiar == 0)
           {
-            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, nivelagua+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
            numeroarboles[4]++;
-            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, nivelagua+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
             numeroarboles[6]++;
           }
           else if (cambiar == 1)
           {
-            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, nivelagua, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
             numeroarboles[4]++;
-            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, nivelagua, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
             numeroarboles[6]++;
           }
           else if (cambiar == 2)
           {
-            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, nivelagua + (float)Math.PI, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo + (float)Math.PI, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
             numeroarboles[4]++;
           }
           // listatunel gets exactly one entry per polygon, true for tunnels.
@@ -618,7 +618,7 @@ namespace NetworkStateManagement
             // Offsets inside the current section. Count-1-seccionarboles*10 is its last point, -3
             // is the innermost right point and -6 the innermost left point. seccionarboles counts
             // sections used so far, read from the list end.
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 101, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 101, angulo));
             numeroarboles[3]++;
             tbueno = false;
             poner17 = true;
@@ -631,7 +631,7 @@ namespace NetworkStateManagement
           tbueno = true;
           if (ScreenManager.tipoterreno[i] == 2)
           {
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 100, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 100, angulo));
             numeroarboles[3]++;
             tbueno = false;
             poner16 = true;
@@ -644,11 +644,11 @@ namespace NetworkStateManagement
 
           if (ScreenManager.tipoterreno[i] == 4)
           {
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 100, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 100, angulo));
             numeroarboles[3]++;
 
 
-            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 101, nivelagua));
+            instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 101, angulo));
             numeroarboles[3]++;
             tbueno = false;
             poner16 = true;
@@ -661,18 +661,18 @@ namespace NetworkStateManagement
             int cambiar = random5.Next(0, 30);
             if (cambiar == 0)
             {
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 104, nivelagua + (float)Math.PI));
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 105, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 104, angulo + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 105, angulo + (float)Math.PI));
             }
             else if (cambiar == 1)
             {
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 103, nivelagua + (float)Math.PI));
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 103, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3], 103, angulo + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6], 103, angulo + (float)Math.PI));
             }
             else
             {
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(nivelagua)), 102, nivelagua));
-              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(nivelagua + (float)Math.PI)), 102, nivelagua + (float)Math.PI));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 3]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(angulo)), 102, angulo));
+              instances[3].Add(new Edificios(posicionesterreno[posicionesterreno.Count - 1 - seccionarboles * 10 - 6]+Vector3.Transform(new Vector3(900,0,0),Matrix.CreateRotationY(angulo + (float)Math.PI)), 102, angulo + (float)Math.PI));
             }
             numeroarboles[3]+=2;
             tbueno = false;
@@ -919,7 +919,7 @@ namespace NetworkStateManagement
             // -10 marks no object on this polygon in the per-polygon obstacle lists.
             if(ScreenManager.prampa[i]!=-10)
             {
-              instances[0].Add(new Edificios(metiriniciospuntos2+new Vector3(0,20,0), nivelagua + (float)Math.PI, metiriniciospuntosx));
+              instances[0].Add(new Edificios(metiriniciospuntos2+new Vector3(0,20,0), angulo + (float)Math.PI, metiriniciospuntosx));
             numeroarboles[0]++;
 
             Colisionobjetos.anadir(new BoundingBox(metiriniciospuntos2 - new Vector3(60, 10, 60), metiriniciospuntos2 + new Vector3(60, 10, 60)), i);
@@ -931,7 +931,7 @@ namespace NetworkStateManagement
           {
             if(ScreenManager.psalto[i]!=-10)
             {
-            arboles[19].Add(new Edificios(metiriniciospuntos2+ new Vector3(0,20,0), nivelagua, metiriniciospuntosx));
+            arboles[19].Add(new Edificios(metiriniciospuntos2+ new Vector3(0,20,0), angulo, metiriniciospuntosx));
             numeroarboles2[19]++;
 
             Colisionobjetos.anadir(i);
@@ -946,12 +946,12 @@ namespace NetworkStateManagement
             {
               if (cambiar2 == 0)
               {
-                instances[2].Add(new Edificios(metiriniciospuntos2 + new Vector3(0, 0, 0), nivelagua + (float)Math.PI, metiriniciospuntosx));
+                instances[2].Add(new Edificios(metiriniciospuntos2 + new Vector3(0, 0, 0), angulo + (float)Math.PI, metiriniciospuntosx));
                 poneraunarb = 10;
               }
               else
               {
-                instances[2].Add(new Edificios(metiriniciospuntos2 + new Vector3(0, 0, 0), nivelagua, metiriniciospuntosx));
+                instances[2].Add(new Edificios(metiriniciospuntos2 + new Vector3(0, 0, 0), angulo, metiriniciospuntosx));
                 poneraunarb = 10;
               }
               numeroarboles[2]++;
@@ -1074,7 +1074,7 @@ namespace NetworkStateManagement
             parbol = (colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100;
             Colisionobjetos.anadirbandera((colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100, i);
           }
-          instances[1].Add(new Edificios(parbol, nivelagua + (float)Math.PI, metiriniciospuntosx, 2000));
+          instances[1].Add(new Edificios(parbol, angulo + (float)Math.PI, metiriniciospuntosx, 2000));
 
           numeroarboles[1]++;
           ultimabandera = colision.containedPolys2[i].verts;
@@ -1084,24 +1084,24 @@ namespace NetworkStateManagement
         // times the gap, so they overlap. None are placed in type-7 and type-8 stretches.
         if (Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) > 600f)
         {
-          nivelagua3 = 0;
+          angulotramo = 0;
           desde1 = ultimabarrera2 - colision.containedPolys2[i].verts;
-          nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
+          angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
           if (ScreenManager.tipoterreno[i] != 7 && ScreenManager.tipoterreno[i] != 8)
           {
-            arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) * 1.67f));
+            arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) * 1.67f));
             numeroarboles2[18]++;
           }
           ultimabarrera2 = colision.containedPolys2[i].verts;
         }
         if (Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) > 600f)
         {
-          nivelagua3 = 0;
+          angulotramo = 0;
           desde1 = ultimabarrera - colision.containedPolys[i].verts;
-          nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
+          angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
           if (ScreenManager.tipoterreno[i] != 7 && ScreenManager.tipoterreno[i] != 8)
           {
-            arboles[18].Add(new Edificios(colision.containedPolys[i].verts, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) * 1.67f));
+            arboles[18].Add(new Edificios(colision.containedPolys[i].verts, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) * 1.67f));
             numeroarboles2[18]++;
           }
           ultimabarrera = colision.containedPolys[i].verts;
@@ -1114,18 +1114,18 @@ namespace NetworkStateManagement
           if (ScreenManager.tipoterreno[i] == 7)
           {
 
-            nivelagua3 = 0;
+            angulotramo = 0;
             desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
-            nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
+            angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
             if (girar20)
             {
 
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = false;
             }
             else
             {
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3 + (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo + (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = true;
             }
             numeroarboles2[20]++;
@@ -1135,10 +1135,10 @@ namespace NetworkStateManagement
           {
             if (!girar20)
             {
-              nivelagua3 = 0;
+              angulotramo = 0;
               desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
-              nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = true;
               numeroarboles2[20]++;
             }
@@ -1146,17 +1146,17 @@ namespace NetworkStateManagement
 
           if (ScreenManager.tipoterreno[i] == 8)
           {
-            nivelagua3 = 0;
+            angulotramo = 0;
             desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
-            nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
+            angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
             if (girar17)
             {
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = false;
             }
             else
             {
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = true;
             }
             offset = 1000;
@@ -1166,10 +1166,10 @@ namespace NetworkStateManagement
           {
             if (!girar17)
             {
-              nivelagua3 = 0;
+              angulotramo = 0;
               desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
-              nivelagua3 = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, nivelagua3, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = true;
               numeroarboles2[17]++;
             }
@@ -1203,7 +1203,7 @@ namespace NetworkStateManagement
                 if (puntoseccion == 4)
                 {
                   
-                    arboles[16].Add(new Edificios(posicionesterreno[j], nivelagua + (float)Math.PI/2, metiriniciospuntosx, 400));
+                    arboles[16].Add(new Edificios(posicionesterreno[j], angulo + (float)Math.PI/2, metiriniciospuntosx, 400));
                   numeroarboles2[16]++;
                   cambiarsig = false;
                   break;
@@ -1214,7 +1214,7 @@ namespace NetworkStateManagement
                 if (puntoseccion == 5)
                 {
                  
-                    arboles[16].Add(new Edificios(posicionesterreno[j], nivelagua + (float)Math.PI/2, metiriniciospuntosx, 400));
+                    arboles[16].Add(new Edificios(posicionesterreno[j], angulo + (float)Math.PI/2, metiriniciospuntosx, 400));
                   numeroarboles2[16]++;
                   cambiarsig = true;
                   break;
@@ -1360,7 +1360,7 @@ namespace NetworkStateManagement
                             {
                               if (ScreenManager.tipocielo != 5)
                               {
-                                arboles[16].Add(new Edificios(new Vector3(tamaño, 1, tamaño), posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2, nivelagua + giro, perpendicular));
+                                arboles[16].Add(new Edificios(new Vector3(tamaño, 1, tamaño), posicionesterreno[j] + mirarsitocaposicion * w + mirarsitocaposicion2 * w2, angulo + giro, perpendicular));
                                 numeroarboles2[16]++;
                               }
                             }
