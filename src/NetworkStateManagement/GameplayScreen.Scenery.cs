@@ -532,8 +532,8 @@ namespace NetworkStateManagement
       int alea;
 
       float angulo;
-      Vector3 metiriniciospuntosx;
-      Vector3 metiriniciospuntos2;
+      Vector3 normal;
+      Vector3 centrocarretera;
       bool tbueno;
       Vector3 parbol;
       float angulotramo;
@@ -566,11 +566,11 @@ namespace NetworkStateManagement
           poneraunarb--;
         // Surface normal of the road polygon from two of its edges. It is flipped to point up
         // before use as an object's up vector.
-        metiriniciospuntosx = Vector3.Cross(colision.containedPolys[i].verts - colision.containedPolys[i + 1].verts, colision.containedPolys[i].verts - colision.containedPolys2[i].verts);
-        if (metiriniciospuntosx.Y < 0)
-          metiriniciospuntosx = metiriniciospuntosx * -1;
-        metiriniciospuntosx.Normalize();
-        metiriniciospuntos2 = (colision.containedPolys2[i].verts + colision.containedPolys[i].verts)/2;
+        normal = Vector3.Cross(colision.containedPolys[i].verts - colision.containedPolys[i + 1].verts, colision.containedPolys[i].verts - colision.containedPolys2[i].verts);
+        if (normal.Y < 0)
+          normal = normal * -1;
+        normal.Normalize();
+        centrocarretera = (colision.containedPolys2[i].verts + colision.containedPolys[i].verts)/2;
          angulo = colision.angulos[i];
         tbueno = true;
         // Type 1 is a tunnel polygon. random.Next(0, 2) only yields 0 or 1, so each tunnel polygon
@@ -580,21 +580,21 @@ namespace NetworkStateManagement
           int cambiar = random.Next(0, 2);
           if (cambiar == 0)
           {
-            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, normal));
            numeroarboles[4]++;
-            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo+ (float)Math.PI , Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, normal));
             numeroarboles[6]++;
           }
           else if (cambiar == 1)
           {
-            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, normal));
             numeroarboles[4]++;
-            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[6].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, normal));
             numeroarboles[6]++;
           }
           else if (cambiar == 2)
           {
-            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo + (float)Math.PI, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, metiriniciospuntosx));
+            instances[4].Add(new Edificios((colision.containedPolys[i].verts + colision.containedPolys2[i].verts) / 2, angulo + (float)Math.PI, Vector3.Distance(colision.containedPolys[i].verts, colision.containedPolys[i + 1].verts) *0.75f, normal));
             numeroarboles[4]++;
           }
           // listatunel gets exactly one entry per polygon, true for tunnels.
@@ -919,10 +919,10 @@ namespace NetworkStateManagement
             // -10 marks no object on this polygon in the per-polygon obstacle lists.
             if(ScreenManager.prampa[i]!=-10)
             {
-              instances[0].Add(new Edificios(metiriniciospuntos2+new Vector3(0,20,0), angulo + (float)Math.PI, metiriniciospuntosx));
+              instances[0].Add(new Edificios(centrocarretera+new Vector3(0,20,0), angulo + (float)Math.PI, normal));
             numeroarboles[0]++;
 
-            Colisionobjetos.anadir(new BoundingBox(metiriniciospuntos2 - new Vector3(60, 10, 60), metiriniciospuntos2 + new Vector3(60, 10, 60)), i);
+            Colisionobjetos.anadir(new BoundingBox(centrocarretera - new Vector3(60, 10, 60), centrocarretera + new Vector3(60, 10, 60)), i);
             // Blocks trees near the object for the next 10 polygons.
             poneraunarb = 10;
             }
@@ -931,7 +931,7 @@ namespace NetworkStateManagement
           {
             if(ScreenManager.psalto[i]!=-10)
             {
-            arboles[19].Add(new Edificios(metiriniciospuntos2+ new Vector3(0,20,0), angulo, metiriniciospuntosx));
+            arboles[19].Add(new Edificios(centrocarretera+ new Vector3(0,20,0), angulo, normal));
             numeroarboles2[19]++;
 
             Colisionobjetos.anadir(i);
@@ -946,12 +946,12 @@ namespace NetworkStateManagement
             {
               if (cambiar2 == 0)
               {
-                instances[2].Add(new Edificios(metiriniciospuntos2 + new Vector3(0, 0, 0), angulo + (float)Math.PI, metiriniciospuntosx));
+                instances[2].Add(new Edificios(centrocarretera + new Vector3(0, 0, 0), angulo + (float)Math.PI, normal));
                 poneraunarb = 10;
               }
               else
               {
-                instances[2].Add(new Edificios(metiriniciospuntos2 + new Vector3(0, 0, 0), angulo, metiriniciospuntosx));
+                instances[2].Add(new Edificios(centrocarretera + new Vector3(0, 0, 0), angulo, normal));
                 poneraunarb = 10;
               }
               numeroarboles[2]++;
@@ -1074,7 +1074,7 @@ namespace NetworkStateManagement
             parbol = (colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100;
             Colisionobjetos.anadirbandera((colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100, i);
           }
-          instances[1].Add(new Edificios(parbol, angulo + (float)Math.PI, metiriniciospuntosx, 2000));
+          instances[1].Add(new Edificios(parbol, angulo + (float)Math.PI, normal, 2000));
 
           numeroarboles[1]++;
           ultimabandera = colision.containedPolys2[i].verts;
@@ -1089,7 +1089,7 @@ namespace NetworkStateManagement
           angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
           if (ScreenManager.tipoterreno[i] != 7 && ScreenManager.tipoterreno[i] != 8)
           {
-            arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) * 1.67f));
+            arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, angulotramo, normal, Vector3.Distance(ultimabarrera2, colision.containedPolys2[i].verts) * 1.67f));
             numeroarboles2[18]++;
           }
           ultimabarrera2 = colision.containedPolys2[i].verts;
@@ -1101,7 +1101,7 @@ namespace NetworkStateManagement
           angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
           if (ScreenManager.tipoterreno[i] != 7 && ScreenManager.tipoterreno[i] != 8)
           {
-            arboles[18].Add(new Edificios(colision.containedPolys[i].verts, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) * 1.67f));
+            arboles[18].Add(new Edificios(colision.containedPolys[i].verts, angulotramo, normal, Vector3.Distance(ultimabarrera, colision.containedPolys[i].verts) * 1.67f));
             numeroarboles2[18]++;
           }
           ultimabarrera = colision.containedPolys[i].verts;
@@ -1120,12 +1120,12 @@ namespace NetworkStateManagement
             if (girar20)
             {
 
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, normal, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = false;
             }
             else
             {
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo + (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo + (float)Math.PI, normal, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = true;
             }
             numeroarboles2[20]++;
@@ -1138,7 +1138,7 @@ namespace NetworkStateManagement
               angulotramo = 0;
               desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
               angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
-              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[20].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo+ (float)Math.PI, normal, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar20 = true;
               numeroarboles2[20]++;
             }
@@ -1151,12 +1151,12 @@ namespace NetworkStateManagement
             angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
             if (girar17)
             {
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo+ (float)Math.PI, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo+ (float)Math.PI, normal, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = false;
             }
             else
             {
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, normal, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = true;
             }
             offset = 1000;
@@ -1169,7 +1169,7 @@ namespace NetworkStateManagement
               angulotramo = 0;
               desde1 = ultimocentro - (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f;
               angulotramo = (float)Math.Atan2(desde1.X, desde1.Z) + 1.570796f;
-              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, metiriniciospuntosx, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
+              arboles[17].Add(new Edificios((colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f, angulotramo, normal, Vector3.Distance(ultimocentro, (colision.containedPolys2[i].verts + colision.containedPolys[i].verts) / 2f) * 1.67f));
               girar17 = true;
               numeroarboles2[17]++;
             }
@@ -1203,7 +1203,7 @@ namespace NetworkStateManagement
                 if (puntoseccion == 4)
                 {
                   
-                    arboles[16].Add(new Edificios(posicionesterreno[j], angulo + (float)Math.PI/2, metiriniciospuntosx, 400));
+                    arboles[16].Add(new Edificios(posicionesterreno[j], angulo + (float)Math.PI/2, normal, 400));
                   numeroarboles2[16]++;
                   cambiarsig = false;
                   break;
@@ -1214,7 +1214,7 @@ namespace NetworkStateManagement
                 if (puntoseccion == 5)
                 {
                  
-                    arboles[16].Add(new Edificios(posicionesterreno[j], angulo + (float)Math.PI/2, metiriniciospuntosx, 400));
+                    arboles[16].Add(new Edificios(posicionesterreno[j], angulo + (float)Math.PI/2, normal, 400));
                   numeroarboles2[16]++;
                   cambiarsig = true;
                   break;
@@ -1428,7 +1428,7 @@ namespace NetworkStateManagement
                         movimiento /= random2.Next(1, 50);
                         tamaño /= 100;
                         float giro = MathHelper.ToRadians(random.Next(0, 360));
-                        arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
+                        arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, normal));
                         numeroarboles2[15]++;
                       }
                     }
@@ -1447,7 +1447,7 @@ namespace NetworkStateManagement
                       tamaño /= 100;
                       float giro = MathHelper.ToRadians(random.Next(0, 360));
 
-                      arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
+                      arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, normal));
                       numeroarboles2[15]++;
                     }
                   }
@@ -1464,7 +1464,7 @@ namespace NetworkStateManagement
 
                       tamaño /= 100;
                       float giro = MathHelper.ToRadians(random.Next(0, 360));
-                      arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
+                      arboles[15].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, normal));
                       numeroarboles2[15]++;
                     }
                   }
@@ -1489,7 +1489,7 @@ namespace NetworkStateManagement
                         // escalaroca 1.5 and radius 33.
                         tamaño = tamaño / 1200;
                         float escalaroca = tamaño * 1200 / 80;
-                        arboles[11].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
+                        arboles[11].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, normal));
                         numeroarboles2[11]++;
                         Colisionobjetos.anadirrocas(new BoundingSphere(colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento - new Vector3(0, 20, 0), 22 * escalaroca), i);
                       }
@@ -1510,7 +1510,7 @@ namespace NetworkStateManagement
                         movimiento /= random2.Next(1, 50);
                         tamaño = tamaño / 1200;
                         float escalaroca = tamaño * 1200 / 80;
-                        arboles[12].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, metiriniciospuntosx));
+                        arboles[12].Add(new Edificios(tamaño, colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento, giro, normal));
                         numeroarboles2[12]++;
                         Colisionobjetos.anadirrocas(new BoundingSphere(colision.containedPolys[i].verts + mirarsitocaposicion * w + mirarsitocaposicion2 * w2 + movimiento - new Vector3(0, 20, 0), 22 * escalaroca), i);
                       }
