@@ -367,18 +367,18 @@ namespace NetworkStateManagement {
             if (!replay) {
             	
                 #region indicadores
-                // Dibujar divides the vertical positions and heights of the lower bars, and
+                // divisor divides the vertical positions and heights of the lower bars, and
                 // cuadros is how many viewports get a HUD. With two local players, both are 2 and
                 // each viewport is offset by 360 px per cc. For example, the BOOST panel moves
                 // from y 460 to 230 and from 230 + 360 = 590.
-                int Dibujar = 1;
+                int divisor = 1;
 
                 int cuadros = 1;
 
                
                 if (ScreenManager.numerojugadores == 2) {
 
-                    Dibujar = 2;
+                    divisor = 2;
                     cuadros = 2;
                 }
                 for (int cc = 0; cc < cuadros; cc++) {
@@ -386,10 +386,10 @@ namespace NetworkStateManagement {
                     // shifted double edge.
                     for (int i = 0; i < 6; i += 3) {
 
-                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 460 / Dibujar + i, 250, 40/Dibujar), Color.White);
-                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 500 / Dibujar + i, 300, 40/Dibujar), Color.White);
-                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 540 / Dibujar + i, 350, 50/Dibujar), Color.White);
-                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 590 / Dibujar + i, 400, 50/Dibujar), Color.White);
+                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 460 / divisor + i, 250, 40/divisor), Color.White);
+                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 500 / divisor + i, 300, 40/divisor), Color.White);
+                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 540 / divisor + i, 350, 50/divisor), Color.White);
+                        spriteBatch.Draw(interA, new Rectangle(i, 360 * cc + 590 / divisor + i, 400, 50/divisor), Color.White);
                         
                         if (ScreenManager.tipocarrera == 5) {
 							// In points mode the big standings box is drawn only when this rider
@@ -664,9 +664,9 @@ namespace NetworkStateManagement {
                             }
 
 
-                            spriteBatch.DrawString(ScreenManager.Font, "BOOST", new Vector2(80 + x, 360 * cc + 460 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x, 360 * cc + 500 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(280 + x, 360 * cc + 500 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "BOOST", new Vector2(80 + x, 360 * cc + 460 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x, 360 * cc + 500 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(280 + x, 360 * cc + 500 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
 
                             //<< ES PANTALLA DOBLE
                             int tiene = cc;
@@ -681,18 +681,18 @@ namespace NetworkStateManagement {
                             int stamina = System.Convert.ToInt16(Coche[tiene].stamina / 3) / 5;
 
                             for (int i = 0; i < stamina; i++) {
-                                spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x + 5 * i, 360 * cc + 500 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x + 5 * i, 360 * cc + 500 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                             }
-                            spriteBatch.DrawString(ScreenManager.Font, "DISTANCE", new Vector2(80 + x, 360 * cc + 540 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x, 360 * cc + 580 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(325 + x, 360 * cc + 580 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "DISTANCE", new Vector2(80 + x, 360 * cc + 540 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x, 360 * cc + 580 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(325 + x, 360 * cc + 580 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                             // Distance bar: 100 x (N - puntocercano - 290) / (N - 490) / 2, where
                             // N is the polygon count. For example, with N = 1490 and puntocercano
                             // 700 the result is 100 x 500 / 1000 / 2 = 25 dashes. A negative
                             // result draws nothing.
                             stamina = System.Convert.ToInt16(100f * (colision.containedPolys.Count - Coche[tiene].puntocercano - 290) / ((colision.containedPolys.Count - 490)) / 2f);
                             for (int i = 0; i < stamina; i++) {
-                                spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x + 5 * i, 360 * cc + 580 / Dibujar + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                                spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + x + 5 * i, 360 * cc + 580 / divisor + y), azul, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                             }
                         }
                     }
@@ -830,9 +830,9 @@ namespace NetworkStateManagement {
                     }
 
 
-                    spriteBatch.DrawString(ScreenManager.Font, "BOOST", new Vector2(80, 360 * cc + 460 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80, 360 * cc + 500 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(280, 360 * cc + 500 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "BOOST", new Vector2(80, 360 * cc + 460 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80, 360 * cc + 500 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(280, 360 * cc + 500 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
 
 
                     int tiene2 = cc;
@@ -852,33 +852,33 @@ namespace NetworkStateManagement {
                     // When it is lower, the missing span up to the queued value is red.
                     if (staminainferior > staminalisto) {
                         for (int i = 0; i < staminalisto; i++) {
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                         }
                         for (int i = staminalisto; i < staminainferior; i++) {
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / Dibujar), Color.Green, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / divisor), Color.Green, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                         }
                     }
                     else {
                         for (int i = 0; i < staminainferior; i++) {
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                         }
                         for (int i = staminainferior; i < staminalisto; i++) {
-                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / Dibujar), Color.Red, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                            spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 500 / divisor), Color.Red, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                         }
                     }
 
                     // The end caps are drawn again on top of the dashes so they stay visible.
-                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80, 360 * cc + 500 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(280, 360 * cc + 500 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80, 360 * cc + 500 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(280, 360 * cc + 500 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
 
-                    spriteBatch.DrawString(ScreenManager.Font, "DISTANCE", new Vector2(80, 360 * cc + 540 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80, 360 * cc + 580 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
-                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(325, 360 * cc + 580 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "DISTANCE", new Vector2(80, 360 * cc + 540 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80, 360 * cc + 580 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                    spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(325, 360 * cc + 580 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                     // The variable is reused for the distance bar, with the same formula as the
                     // shadow pass.
                     staminainferior = System.Convert.ToInt16(100f * (colision.containedPolys.Count - Coche[tiene2].puntocercano - 290) / ((colision.containedPolys.Count - 490)) / 2f);
                     for (int i = 0; i < staminainferior; i++) {
-                        spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 580 / Dibujar), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
+                        spriteBatch.DrawString(ScreenManager.Font, "-", new Vector2(80 + 5 * i, 360 * cc + 580 / divisor), amarillo, 0, new Vector2(0, 0), 1.3f, SpriteEffects.None, 1);
                     }
                 }
 
