@@ -147,9 +147,9 @@ namespace NetworkStateManagement
                     // one found wins; if none is, bike 0 is used.
                     if (networkSession != null)
                     {
-                        int numeroteclado = 0;
-                        for (int i = 0; i < Coche.Length; i++) { if (Coche[i].local) numeroteclado = i; }
-                        lado = Coche[numeroteclado].puntocercano;
+                        int pos = 0;
+                        for (int i = 0; i < Coche.Length; i++) { if (Coche[i].local) pos = i; }
+                        lado = Coche[pos].puntocercano;
                     }
 
 
@@ -285,18 +285,18 @@ namespace NetworkStateManagement
                 else
                 {
 
-                    int numeroteclado = 0;
-                    for (int i = 0; i < Coche.Length; i++) { if (Coche[i].local) numeroteclado = i; }
+                    int pos = 0;
+                    for (int i = 0; i < Coche.Length; i++) { if (Coche[i].local) pos = i; }
 
 
-                    if (Coche[numeroteclado].caida > 0)//<-- calor por caída.
+                    if (Coche[pos].caida > 0)//<-- calor por caída.
                     {
                         ScreenManager.bloom.blendAmount = 200;
                     }
                     else ScreenManager.bloom.blendAmount = 35;
 
                     // When the local bike has arrived, the finish overlay is enabled.
-                    if (Coche[numeroteclado].llegada)//<-- información llegada.
+                    if (Coche[pos].llegada)//<-- información llegada.
                     {
                         Interfaz.fin = true;
                         interfazon = true;
