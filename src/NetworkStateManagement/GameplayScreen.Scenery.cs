@@ -448,11 +448,7 @@ namespace NetworkStateManagement
           if (ScreenManager.tipoterreno[i] == 8 && ScreenManager.tipoterreno[i - 1] != 8)
           {
 
-            Vector3 derperspec2;
-
-            derperspec2 = derecha[i];
-
-            listaquitar.Add(derperspec2);
+            listaquitar.Add(derecha[i]);
             listaquitar3.Add(i);
           }
         }
@@ -463,11 +459,7 @@ namespace NetworkStateManagement
           if (ScreenManager.tipoterreno[i] == 8)
           {
 
-            Vector3 derperspec2;
-
-            derperspec2 = izquierda[i];
-
-            listaquitar2.Add(derperspec2);
+            listaquitar2.Add(izquierda[i]);
             listaquitar4.Add(i);
           }
         }
