@@ -44,7 +44,7 @@ namespace carrera
         public int esquibarroca = 0;
 
         public float velocimetro = 0;
-        public float h = 0;
+        public float incidencia = 0;
         public float dif = 0;
         public float rotacionfuerzas = 0;
         public Vector3 altura = Vector3.Zero;
@@ -154,7 +154,7 @@ namespace carrera
 
         
         bool cambioanimacion = false;
-        public float var = 0;
+        public float deriva = 0;
 
         private float ultimogiropedal = 0;
         int tiempoboost = 0;
@@ -494,7 +494,7 @@ namespace carrera
                                    
                     sitio.Normalize();
                     dirtotalfuerzas.Normalize();
-                    var = Vector3.Dot(dirtotalfuerzas, sitio);
+                    deriva = Vector3.Dot(dirtotalfuerzas, sitio);
                 }
                 else
                 {
@@ -539,10 +539,10 @@ namespace carrera
 
                     sitio.Normalize();
                     dirtotalfuerzas.Normalize();
-                    var = Vector3.Dot(dirtotalfuerzas, sitio);
+                    deriva = Vector3.Dot(dirtotalfuerzas, sitio);
                     // The sideways component of motion is fed back, ×10, so the computer rider
                     // steers against drift across the road.
-                    dif += var*10;
+                    dif += deriva*10;
                     
                     // The computer rider uses a fixed base divisor of 20 instead of the
                     // trigger-dependent 50, so it turns harder than an untouched player pad.
@@ -1008,9 +1008,9 @@ namespace carrera
                 normal.Y = 0;
                 normal.Normalize();
                 dirfuerzas.Normalize();
-                h = Vector3.Dot(normal, dirfuerzas);
+                incidencia = Vector3.Dot(normal, dirfuerzas);
                 float velocidad = totalfuerzas.Length();
-                if ((h > 0.65f || h < -0.65f) && velocidad > 100)
+                if ((incidencia > 0.65f || incidencia < -0.65f) && velocidad > 100)
                 {
                     caida = 60;
                     fuerzaavatar = totalfuerzas / 4;
@@ -1047,12 +1047,12 @@ namespace carrera
                     }
                     Vector3 dirfuerzas = totalfuerzas;
                     dirfuerzas.Normalize();
-                    h = Vector3.Dot(normal, dirfuerzas);
+                    incidencia = Vector3.Dot(normal, dirfuerzas);
                     float velocidad = totalfuerzas.Length();
                     // A computer rider is always treated as moving at speed 150 when it hits a
                     // tree.
                     if (IA) velocidad = 150;
-                    if ((h > 0.15f || h < -0.15f) && velocidad > 100)
+                    if ((incidencia > 0.15f || incidencia < -0.15f) && velocidad > 100)
                     {
                         caida = 60;
                         fuerzaavatar = totalfuerzas / 4;
