@@ -420,7 +420,7 @@ namespace carrera
                         if (cabeceo < -0.1f || cabeceo > 0.1f)
                         {
                             // While the rider leans past ±0.1 above speed 50, this divides by the
-                            // same factor that line 443 later multiplies by, so the left trigger's
+                            // same factor that the damping below multiplies by, so the left trigger's
                             // horizontal damping cancels out in that state.
                             totalfuerzas.X /= 1-(pad.Triggers.Left*0.04f);
                             totalfuerzas.Z /= 1 - (pad.Triggers.Left * 0.04f);
