@@ -98,8 +98,7 @@ namespace Particle3DSample
                         // along the path move slower.
                         if (velocidad.Length() > 4500)
                         {
-                            Vector3 velogra = Vector3.Lerp(Vector3.Zero, velocidad, mu);
-                            this.particleSystem.AddParticle(pos, velogra);
+                            this.particleSystem.AddParticle(pos, Vector3.Lerp(Vector3.Zero, velocidad, mu));
                         }
                         else this.particleSystem.AddParticle(pos, velocidad);
                         posanterior = pos;

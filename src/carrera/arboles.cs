@@ -31,8 +31,7 @@ namespace carrera
                 // Scaling by 2.54 and swapping Y and Z, with the sign flipped, turns the model's
                 // Z-up coordinates into the game's Y-up world. A vertex at (1,2,3) becomes (2.54,
                 // 7.62, -5.08).
-                Vector3 posici = new Vector3(Datosvertex[i].Position.X * 2.54f, Datosvertex[i].Position.Z * 2.54f, Datosvertex[i].Position.Y * -2.54f);
-                posicionarboles.Add(posici);
+                posicionarboles.Add(new Vector3(Datosvertex[i].Position.X * 2.54f, Datosvertex[i].Position.Z * 2.54f, Datosvertex[i].Position.Y * -2.54f));
             }
 
 
