@@ -509,7 +509,7 @@ namespace carrera
             // The first two points are in the opposite order to the left side, which flips the
             // normals. Swapping them changes which side counts as Front.
             plano = new Plane(derecha1[pun - 1], derecha1[pun], derecha2[pun]);
-            caja = caja = new Plane(derecha1[pun - 1], derecha1[pun], derecha1[pun] + new Vector3(0, 100, 0));
+            caja = new Plane(derecha1[pun - 1], derecha1[pun], derecha1[pun] + new Vector3(0, 100, 0));
             if (caja.Intersects(esf) != PlaneIntersectionType.Front)
             {
                 cajader = true;
