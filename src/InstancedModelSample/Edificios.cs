@@ -211,7 +211,7 @@ namespace InstancedModelSample
             tamano = new Vector3(10, 10, 10);
             // Default yaw is a whole degree from 0 to 359. Some branches below overwrite it with
             // an angle relative to rotac.
-            float alea = MathHelper.ToRadians((float)random.Next(0, 360));
+            float alea = MathHelper.ToRadians(random.Next(0, 360));
 
             // Values not listed keep the base size of 10 on each axis. Random.Next upper bounds
             // are exclusive, so Next(10, 25) adds 10 to 24.
@@ -263,7 +263,7 @@ namespace InstancedModelSample
                 tamano.Z += random.Next(5, 30);
                 tamano /= 1.5f;
                 // Faces opposite rotac (Pi added), within about 15 degrees either way.
-                alea = rotac + MathHelper.Pi + MathHelper.ToRadians((float)random.Next(-15, 15));
+                alea = rotac + MathHelper.Pi + MathHelper.ToRadians(random.Next(-15, 15));
             }
             else if (variedad == 101)
             {
@@ -271,7 +271,7 @@ namespace InstancedModelSample
                 tamano.Y += random.Next(5, 50);
                 tamano.Z += random.Next(5, 30);
                 tamano /= 1.5f;
-                alea = rotac +  MathHelper.ToRadians((float)random.Next(-15, 15));
+                alea = rotac +  MathHelper.ToRadians(random.Next(-15, 15));
             }
             // Converts to model scale. The smallest variedad 0 size, 20, becomes 0.14.
             tamano *= 0.007f;
@@ -286,18 +286,18 @@ namespace InstancedModelSample
                 // Y is negative, so this up vector points below the horizontal and the object is
                 // tipped past lying flat.
                 normal = new Vector3(random.Next(500, 601), random.Next(-200, -190), random.Next(1000, 1201));
-                alea = rotac + MathHelper.ToRadians((float)random.Next(-125, 155));
+                alea = rotac + MathHelper.ToRadians(random.Next(-125, 155));
             }
             else if (variedad == 103) //torre grua pila
             {
                 normal = new Vector3(random.Next(500, 601), random.Next(800, 1000), random.Next(1000, 1201));
-                alea = rotac +  MathHelper.ToRadians((float)random.Next(-25, 25));
+                alea = rotac +  MathHelper.ToRadians(random.Next(-25, 25));
             }
             else if (variedad == 104) //torre grua pila
             {
                 normal = new Vector3(random.Next(-1000, -900), random.Next(800, 1000), random.Next(100, 120));
                 tamano *=2;
-                alea = rotac +  MathHelper.ToRadians((float)random.Next(-25, 25));
+                alea = rotac +  MathHelper.ToRadians(random.Next(-25, 25));
             }
             else if (variedad == 105) //torre grua pila
             {
@@ -307,7 +307,7 @@ namespace InstancedModelSample
                 // result.
                 normal = Vector3.Up;
                 tamano *= 2;
-                alea = rotac +  MathHelper.ToRadians((float)random.Next(-25, 25));
+                alea = rotac +  MathHelper.ToRadians(random.Next(-25, 25));
             }
 
             rotacionrueda = alea;
@@ -331,7 +331,7 @@ namespace InstancedModelSample
         {
             posicion = Posicion;
             tamano = new Vector3(10,10,10);
-            float alea = MathHelper.ToRadians((float)random.Next(0,360));
+            float alea = MathHelper.ToRadians(random.Next(0,360));
 
             if (variedad == 0)
             {
@@ -411,7 +411,7 @@ namespace InstancedModelSample
                 tamano /= 1.5f;
                 // Unlike the other constructor, this yaw is absolute and not relative to a given
                 // rotation.
-                alea = MathHelper.ToRadians((float)random.Next(-10, 10));
+                alea = MathHelper.ToRadians(random.Next(-10, 10));
             }
             else if (variedad == 101)
             {
@@ -419,7 +419,7 @@ namespace InstancedModelSample
                 tamano.Y += random.Next(25, 50);
                 tamano.Z += random.Next(5, 30);
                 tamano /= 1.5f;
-                alea = MathHelper.Pi + MathHelper.ToRadians((float)random.Next(-10, 10));
+                alea = MathHelper.Pi + MathHelper.ToRadians(random.Next(-10, 10));
             }
             tamano *= 0.007f;
             rotacionrueda = alea;
