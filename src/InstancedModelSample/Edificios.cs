@@ -503,9 +503,9 @@ namespace InstancedModelSample
             // The twist is three times the lean.
             orientation = Matrix.CreateRotationY(rotacionrueda - rotacioncaida*3);
 
-            Vector3 in1= Vector3.Transform(normal, Matrix.CreateFromAxisAngle(angulocaida, rotacioncaida));
-            in1.Normalize();
-            orientation.Up = in1;
+            Vector3 arribainclinado= Vector3.Transform(normal, Matrix.CreateFromAxisAngle(angulocaida, rotacioncaida));
+            arribainclinado.Normalize();
+            orientation.Up = arribainclinado;
             orientation.Right = Vector3.Cross(orientation.Forward, orientation.Up);
             orientation.Right = Vector3.Normalize(orientation.Right);
             orientation.Forward = Vector3.Cross(orientation.Up, orientation.Right);
@@ -627,9 +627,9 @@ namespace InstancedModelSample
 
             orientation = Matrix.CreateRotationY(rotacionrueda);
 
-            Vector3 in1 = Vector3.Transform(normal, Matrix.CreateFromAxisAngle(angulocaida, rotacioncaida));
-            in1.Normalize();
-            orientation.Up = in1;
+            Vector3 arribainclinado = Vector3.Transform(normal, Matrix.CreateFromAxisAngle(angulocaida, rotacioncaida));
+            arribainclinado.Normalize();
+            orientation.Up = arribainclinado;
             orientation.Right = Vector3.Cross(orientation.Forward, orientation.Up);
             orientation.Right = Vector3.Normalize(orientation.Right);
             orientation.Forward = Vector3.Cross(orientation.Up, orientation.Right);
