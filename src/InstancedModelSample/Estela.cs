@@ -76,14 +76,14 @@ namespace InstancedModelSample
                 Matrix rotationMatrix1 = Matrix.CreateFromAxisAngle(Vector3.Up, rotacion);
                 Vector3 rotatedPosition1 = Vector3.Transform(posicion1, rotationMatrix1);
                 Vector3 posicion2 = new Vector3(100, 50, 0);
-                Matrix rotationMatrix2 = Matrix.CreateFromAxisAngle(Vector3.Up, rotacion+3.1415927f);
+                Matrix rotationMatrix2 = Matrix.CreateFromAxisAngle(Vector3.Up, rotacion+MathHelper.Pi);
                 Vector3 rotatedPosition2 = Vector3.Transform(posicion2, rotationMatrix2);
                 // para cuadrante 3 4
                 Vector3 posicion3 = new Vector3(100, -50, 0);
                 Matrix rotationMatrix3 = Matrix.CreateFromAxisAngle(Vector3.Up, rotacion);
                 Vector3 rotatedPosition3 = Vector3.Transform(posicion3, rotationMatrix3);
                 Vector3 posicion4 = new Vector3(100, -50, 0);
-                Matrix rotationMatrix4 = Matrix.CreateFromAxisAngle(Vector3.Up, rotacion + 3.1415927f);
+                Matrix rotationMatrix4 = Matrix.CreateFromAxisAngle(Vector3.Up, rotacion + MathHelper.Pi);
                 Vector3 rotatedPosition4 = Vector3.Transform(posicion4, rotationMatrix4);
 
                 // All five lists grow and shrink together, so index i in each refers to the same
