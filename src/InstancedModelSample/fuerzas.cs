@@ -77,15 +77,15 @@ namespace InstancedModelSample
             {
                 posicionbase.Add(nuevaposicion);
                 // Offset rotated about Up by rotacion; for rotacion 0 this gives (100, 50, 0).
-                Vector3 v1 = new Vector3(100, 50, 0);
-                Vector3 vChange1 = Vector3.Transform(v1, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion));
+                Vector3 desplazamiento = new Vector3(100, 50, 0);
+                Vector3 vChange1 = Vector3.Transform(desplazamiento, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion));
                 // Adding pi mirrors the offset to the opposite side; for rotacion 0 this gives
                 // (-100, 50, 0).
-                Vector3 vChange2 = Vector3.Transform(v1, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion+((float)Math.PI)));
+                Vector3 vChange2 = Vector3.Transform(desplazamiento, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion+((float)Math.PI)));
                 // Same pair again with Y at -50, giving the lower two points.
-                v1 = new Vector3(100, -50, 0);
-                Vector3 vChange3 = Vector3.Transform(v1, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion));
-                Vector3 vChange4 = Vector3.Transform(v1, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion + ((float)Math.PI)));
+                desplazamiento = new Vector3(100, -50, 0);
+                Vector3 vChange3 = Vector3.Transform(desplazamiento, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion));
+                Vector3 vChange4 = Vector3.Transform(desplazamiento, Matrix.CreateFromAxisAngle(Vector3.Up, rotacion + ((float)Math.PI)));
                 cuadrante1.Add(nuevaposicion + vChange1);
                 cuadrante2.Add(nuevaposicion + vChange2);
                 cuadrante3.Add(nuevaposicion + vChange3);
