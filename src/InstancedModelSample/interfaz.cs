@@ -57,7 +57,7 @@ namespace InstancedModelSample
         public TimeSpan diferencia;
         TimeSpan tiempointermedio;
 
-        public void cargar(ContentManager content, Vector3[] uno, float[] dos, Vector3[] tres, int[] cuatro, int inicio, int fin, int numero, Plane planoinicio, Plane planofin, int tipocarrera, int nivel)
+        public void cargar(ContentManager content, Vector3[] posicionescontrol, float[] angulos, Vector3[] normales, int[] puntos, int inicio, int fin, int numero, Plane planoinicio, Plane planofin, int tipocarrera, int nivel)
         {
             Inicio = inicio;
             Fin = fin;
@@ -189,18 +189,18 @@ namespace InstancedModelSample
             checkpoint = content.Load<Model>("edificios//meta");
             const float MinScale = 2.0f;
 
-            // The loop runs over uno.Length, so dos and tres must be at least that long and uno
-            // must not exceed numero.
-            for (int a = 0; a < uno.Length; a++)
+            // The loop runs over posicionescontrol.Length, so angulos and normales must be at least
+            // that long and posicionescontrol must not exceed numero.
+            for (int a = 0; a < posicionescontrol.Length; a++)
             {
-                posiciones[a] = uno[a];
-                rotacion[a] = dos[a];
-                orientation[a] = Matrix.CreateRotationY(dos[a]);
+                posiciones[a] = posicionescontrol[a];
+                rotacion[a] = angulos[a];
+                orientation[a] = Matrix.CreateRotationY(angulos[a]);
                 // The up vector is flipped so its Y is never negative, which keeps the gate
                 // upright.
-                if (tres[a].Y<0)
-                    tres[a]*=-1;
-                orientation[a].Up = tres[a];
+                if (normales[a].Y<0)
+                    normales[a]*=-1;
+                orientation[a].Up = normales[a];
                 // Rebuilds an orthonormal basis around the given up vector, keeping the yaw of the
                 // original forward. Both crossings are normalized because the up vector may be
                 // tilted.
@@ -221,7 +221,7 @@ namespace InstancedModelSample
 
             // The checkpoint track points become the caller's array. Index 0 is the start, 1 is
             // the finish, and 2 onward are the intermediate gates.
-            puntocheckpoint =cuatro;
+            puntocheckpoint =puntos;
         }
         public void actualizar(GameTime gametime, carrera.coche[] coche, bool replay, int puntocoche, int numerojugadores, int tipocarrera, NetworkSession network)
         {
