@@ -570,7 +570,7 @@ namespace InstancedModelSample
         public void DrawModelHardwareInstancing(Matrix view, Matrix projection, GraphicsDevice device, int puntocercano)
         {
             Matrix[] sincheckpoints = new Matrix[orientation.Length];
-            int cpsin=0;
+            int checkpointcercano=0;
             int diferencitacheckpoint=1000;
             int objetivo=1000;
             // Picks the gate whose track point is closest to the given point. Ties keep the lower
@@ -582,7 +582,7 @@ namespace InstancedModelSample
                     objetivo *= -1;
                 if (objetivo < diferencitacheckpoint)
                 {
-                    cpsin = a;
+                    checkpointcercano = a;
                     diferencitacheckpoint = objetivo;
                 }
             }
@@ -595,7 +595,7 @@ namespace InstancedModelSample
                 {
                     // The bone transform is applied before the gate's scale, rotation and
                     // position.
-                    effect.World = instancedModelBones[mesh.ParentBone.Index] * orientation[cpsin];
+                    effect.World = instancedModelBones[mesh.ParentBone.Index] * orientation[checkpointcercano];
                     effect.View = view;
                     effect.Projection = projection;
                     effect.EnableDefaultLighting();
