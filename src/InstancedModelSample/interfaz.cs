@@ -525,7 +525,7 @@ namespace InstancedModelSample
                                                     // points at 142.13 ms each, plus a random offset
                                                     // between -100 and about +100 ms. Example: 5 points
                                                     // ahead gives about 710.65 ms ± 100.
-                                                    diferencia = new TimeSpan(0, 0, 0, 0, (int)(((coche[a].puntocercano - coche[b].puntocercano) * 142.13f) + (float)(aleatorio.Next(-10000,10000)/100f)));
+                                                    diferencia = new TimeSpan(0, 0, 0, 0, (int)(((coche[a].puntocercano - coche[b].puntocercano) * 142.13f) + (aleatorio.Next(-10000,10000)/100f)));
                                                     checkpointtiempo[cs] = true;
                                                     break;
                                                 }
