@@ -261,8 +261,7 @@ namespace InstancedModelSample
             }
             vertexBuffer = new VertexBuffer(Graphics, cubeVertexDeclaration, cubeVertices.Length, BufferUsage.None);
             vertexBuffer.SetData(cubeVertices);
-            int todo = cubeVertices.Length;
-            Indices = new int[todo];
+            Indices = new int[cubeVertices.Length];
 
      
                     // Indices are the identity mapping, because the vertex array is already laid
@@ -316,8 +315,7 @@ namespace InstancedModelSample
 
                 vertexBuffer = new VertexBuffer(Graphics, cubeVertexDeclaration, cubeVertices.Length, BufferUsage.None);
                     vertexBuffer.SetData(cubeVertices);
-                    int todo = posiciones.Count/6 * 12;
-                    Indices = new int[todo];
+                    Indices = new int[posiciones.Count/6 * 12];
 
 
                     // Each group gets twelve indices, the triangles (0,1,3), (1,3,4), (1,2,4) and
