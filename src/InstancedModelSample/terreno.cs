@@ -401,7 +401,7 @@ namespace InstancedModelSample
             // This is the fraction of the cycle still ahead: totales 1100 and posicion 600 give
             // 500 / 1000 = 0.5. With 20000 vertices the window starts at 10000, then backs off
             // 2500 or 3000 vertices depending on orden.
-            porcentaje = ((float)totales - (float)posicion) / (totales - 100f);
+            porcentaje = ((float)totales - posicion) / (totales - 100f);
             inicio =(int) (cubeVertices.Length * porcentaje);
             if (orden)
                 inicio -= 2500;
