@@ -51,9 +51,9 @@ namespace InstancedModelSample
         /// The effect and textures load before the mesh is built. noche must already be set here,
         /// because InitializeCube reads it while choosing UVs and no draw method rebuilds the mesh.
         /// </summary>
-        public void LoadContent(ContentManager Content, GraphicsDevice graphics, List<Vector3> posiciones, int i, List<int> tiposombra)
+        public void LoadContent(ContentManager Content, GraphicsDevice graphics, List<Vector3> posiciones, int tipohierba, List<int> tiposombra)
         {
-            InitializeEffect(Content, i, graphics);
+            InitializeEffect(Content, tipohierba, graphics);
 
             // Offsets 0, 12 and 24 follow a 12-byte position, a 12-byte normal and an 8-byte UV, a
             // 32-byte stride that matches VertexPositionNormalTexture.
@@ -63,9 +63,9 @@ namespace InstancedModelSample
                         new VertexElement(12, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
                         new VertexElement(24, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0)
                     );
-            // With i equal to 100 no grid is built. cubeVertices and both buffers stay unset until
-            // InitializeCube or Initializesombrab is called, and every draw method reads them.
-            if (i != 100)
+            // With tipohierba equal to 100 no grid is built. cubeVertices and both buffers stay unset
+            // until InitializeCube or Initializesombrab is called, and every draw method reads them.
+            if (tipohierba != 100)
                 InitializeCube(graphics, posiciones);
         }
         #region malla editor sombra
