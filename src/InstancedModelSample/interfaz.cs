@@ -57,7 +57,7 @@ namespace InstancedModelSample
         public TimeSpan diferencia;
         TimeSpan tiempointermedio;
 
-        public void cargar(ContentManager content, Vector3[] uno, float[] dos, Vector3[] tres, int[] cuatro, int inicio, int fin, int numero, Plane planoinicio, Plane planofin, int tipocarrera, int nivel)
+        public void cargar(ContentManager content, Vector3[] posicionescontrol, float[] angulos, Vector3[] normales, int[] puntos, int inicio, int fin, int numero, Plane planoinicio, Plane planofin, int tipocarrera, int nivel)
         {
             Inicio = inicio;
             Fin = fin;
@@ -189,18 +189,18 @@ namespace InstancedModelSample
             checkpoint = content.Load<Model>("edificios//meta");
             const float MinScale = 2.0f;
 
-            // The loop runs over uno.Length, so dos and tres must be at least that long and uno
-            // must not exceed numero.
-            for (int a = 0; a < uno.Length; a++)
+            // The loop runs over posicionescontrol.Length, so angulos and normales must be at least
+            // that long and posicionescontrol must not exceed numero.
+            for (int a = 0; a < posicionescontrol.Length; a++)
             {
-                posiciones[a] = uno[a];
-                rotacion[a] = dos[a];
-                orientation[a] = Matrix.CreateRotationY(dos[a]);
+                posiciones[a] = posicionescontrol[a];
+                rotacion[a] = angulos[a];
+                orientation[a] = Matrix.CreateRotationY(angulos[a]);
                 // The up vector is flipped so its Y is never negative, which keeps the gate
                 // upright.
-                if (tres[a].Y<0)
-                    tres[a]*=-1;
-                orientation[a].Up = tres[a];
+                if (normales[a].Y<0)
+                    normales[a]*=-1;
+                orientation[a].Up = normales[a];
                 // Rebuilds an orthonormal basis around the given up vector, keeping the yaw of the
                 // original forward. Both crossings are normalized because the up vector may be
                 // tilted.
@@ -221,7 +221,7 @@ namespace InstancedModelSample
 
             // The checkpoint track points become the caller's array. Index 0 is the start, 1 is
             // the finish, and 2 onward are the intermediate gates.
-            puntocheckpoint =cuatro;
+            puntocheckpoint =puntos;
         }
         public void actualizar(GameTime gametime, carrera.coche[] coche, bool replay, int puntocoche, int numerojugadores, int tipocarrera, NetworkSession network)
         {
@@ -525,7 +525,7 @@ namespace InstancedModelSample
                                                     // points at 142.13 ms each, plus a random offset
                                                     // between -100 and about +100 ms. Example: 5 points
                                                     // ahead gives about 710.65 ms ± 100.
-                                                    diferencia = new TimeSpan(0, 0, 0, 0, (int)(((coche[a].puntocercano - coche[b].puntocercano) * 142.13f) + (float)(aleatorio.Next(-10000,10000)/100f)));
+                                                    diferencia = new TimeSpan(0, 0, 0, 0, (int)(((coche[a].puntocercano - coche[b].puntocercano) * 142.13f) + (aleatorio.Next(-10000,10000)/100f)));
                                                     checkpointtiempo[cs] = true;
                                                     break;
                                                 }
@@ -570,7 +570,7 @@ namespace InstancedModelSample
         public void DrawModelHardwareInstancing(Matrix view, Matrix projection, GraphicsDevice device, int puntocercano)
         {
             Matrix[] sincheckpoints = new Matrix[orientation.Length];
-            int cpsin=0;
+            int checkpointcercano=0;
             int diferencitacheckpoint=1000;
             int objetivo=1000;
             // Picks the gate whose track point is closest to the given point. Ties keep the lower
@@ -582,7 +582,7 @@ namespace InstancedModelSample
                     objetivo *= -1;
                 if (objetivo < diferencitacheckpoint)
                 {
-                    cpsin = a;
+                    checkpointcercano = a;
                     diferencitacheckpoint = objetivo;
                 }
             }
@@ -595,7 +595,7 @@ namespace InstancedModelSample
                 {
                     // The bone transform is applied before the gate's scale, rotation and
                     // position.
-                    effect.World = instancedModelBones[mesh.ParentBone.Index] * orientation[cpsin];
+                    effect.World = instancedModelBones[mesh.ParentBone.Index] * orientation[checkpointcercano];
                     effect.View = view;
                     effect.Projection = projection;
                     effect.EnableDefaultLighting();

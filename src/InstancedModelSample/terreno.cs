@@ -51,9 +51,9 @@ namespace InstancedModelSample
         /// The effect and textures load before the mesh is built. noche must already be set here,
         /// because InitializeCube reads it while choosing UVs and no draw method rebuilds the mesh.
         /// </summary>
-        public void LoadContent(ContentManager Content, GraphicsDevice graphics, List<Vector3> posiciones, int i, List<int> tiposombra)
+        public void LoadContent(ContentManager Content, GraphicsDevice graphics, List<Vector3> posiciones, int tipohierba, List<int> tiposombra)
         {
-            InitializeEffect(Content, i, graphics);
+            InitializeEffect(Content, tipohierba, graphics);
 
             // Offsets 0, 12 and 24 follow a 12-byte position, a 12-byte normal and an 8-byte UV, a
             // 32-byte stride that matches VertexPositionNormalTexture.
@@ -63,9 +63,9 @@ namespace InstancedModelSample
                         new VertexElement(12, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
                         new VertexElement(24, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0)
                     );
-            // With i equal to 100 no grid is built. cubeVertices and both buffers stay unset until
-            // InitializeCube or Initializesombrab is called, and every draw method reads them.
-            if (i != 100)
+            // With tipohierba equal to 100 no grid is built. cubeVertices and both buffers stay unset
+            // until InitializeCube or Initializesombrab is called, and every draw method reads them.
+            if (tipohierba != 100)
                 InitializeCube(graphics, posiciones);
         }
         #region malla editor sombra
@@ -261,8 +261,7 @@ namespace InstancedModelSample
             }
             vertexBuffer = new VertexBuffer(Graphics, cubeVertexDeclaration, cubeVertices.Length, BufferUsage.None);
             vertexBuffer.SetData(cubeVertices);
-            int todo = cubeVertices.Length;
-            Indices = new int[todo];
+            Indices = new int[cubeVertices.Length];
 
      
                     // Indices are the identity mapping, because the vertex array is already laid
@@ -316,8 +315,7 @@ namespace InstancedModelSample
 
                 vertexBuffer = new VertexBuffer(Graphics, cubeVertexDeclaration, cubeVertices.Length, BufferUsage.None);
                     vertexBuffer.SetData(cubeVertices);
-                    int todo = posiciones.Count/6 * 12;
-                    Indices = new int[todo];
+                    Indices = new int[posiciones.Count/6 * 12];
 
 
                     // Each group gets twelve indices, the triangles (0,1,3), (1,3,4), (1,2,4) and
@@ -403,7 +401,7 @@ namespace InstancedModelSample
             // This is the fraction of the cycle still ahead: totales 1100 and posicion 600 give
             // 500 / 1000 = 0.5. With 20000 vertices the window starts at 10000, then backs off
             // 2500 or 3000 vertices depending on orden.
-            porcentaje = ((float)totales - (float)posicion) / (totales - 100f);
+            porcentaje = ((float)totales - posicion) / (totales - 100f);
             inicio =(int) (cubeVertices.Length * porcentaje);
             if (orden)
                 inicio -= 2500;
