@@ -90,26 +90,26 @@ namespace CustomAvatarAnimationSample
             {
 
                 // i/3 picks the horizontal column (300 pixels apart) and i%3 the vertical row (123
-                // pixels apart) despite the names.
-                int _renglon = i / 3;
-                int _col = i % 3;
+                // pixels apart).
+                int _col = i / 3;
+                int _renglon = i % 3;
 
-                int Registra = 0;
-                Color c1 = Color.Green;
+                int offsetX = 0;
+                Color color = Color.Green;
                 if (i == _selOption)
                 {
                     // The selected entry is shifted 10 pixels left as well as recoloured.
-                    Registra = -10;
-                    c1 = Color.White;
+                    offsetX = -10;
+                    color = Color.White;
                 }
 
                 if (i == 0)
-                    XNAFont.DrawFontWithShadow("Arial30", "Back", new Vector2(200 + (_renglon * 300) + Registra, _col * 123 + 280), c1, Color.Azure, spriteBatch);
+                    XNAFont.DrawFontWithShadow("Arial30", "Back", new Vector2(200 + (_col * 300) + offsetX, _renglon * 123 + 280), color, Color.Azure, spriteBatch);
                 else
                     if (i <= SaveGameClass.Level + 1)
-                        XNAFont.DrawFontWithShadow("Arial30", "Level " + i, new Vector2(200 + (_renglon * 300) + Registra, _col * 123 + 280), c1, Color.Azure, spriteBatch);
+                        XNAFont.DrawFontWithShadow("Arial30", "Level " + i, new Vector2(200 + (_col * 300) + offsetX, _renglon * 123 + 280), color, Color.Azure, spriteBatch);
                     else
-                        XNAFont.DrawFontWithShadow("Arial30", "Level " + i, new Vector2(200 + (_renglon * 300) + Registra, _col * 123 + 280), Color.Red, Color.Azure, spriteBatch);
+                        XNAFont.DrawFontWithShadow("Arial30", "Level " + i, new Vector2(200 + (_col * 300) + offsetX, _renglon * 123 + 280), Color.Red, Color.Azure, spriteBatch);
             }
         }
 
