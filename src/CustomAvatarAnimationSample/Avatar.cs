@@ -93,14 +93,14 @@ namespace CustomAvatarAnimationSample
             _renderer = new AvatarRenderer(_description);
 
             //load run animation
-            CustomAvatarAnimationData data1 = Content.Load<CustomAvatarAnimationData>(@"run");
-            _walkAnim = new CustomAvatarAnimationPlayer(data1.Name,
-                data1.Length, data1.Keyframes, data1.ExpressionKeyframes);
+            CustomAvatarAnimationData runData = Content.Load<CustomAvatarAnimationData>(@"run");
+            _walkAnim = new CustomAvatarAnimationPlayer(runData.Name,
+                runData.Length, runData.Keyframes, runData.ExpressionKeyframes);
 
             //load fail animation
-            CustomAvatarAnimationData data3 = Content.Load<CustomAvatarAnimationData>(@"faint");
-            _faintAnim = new CustomAvatarAnimationPlayer(data3.Name,
-                data3.Length, data3.Keyframes, data3.ExpressionKeyframes);
+            CustomAvatarAnimationData faintData = Content.Load<CustomAvatarAnimationData>(@"faint");
+            _faintAnim = new CustomAvatarAnimationPlayer(faintData.Name,
+                faintData.Length, faintData.Keyframes, faintData.ExpressionKeyframes);
 
             // Stand Animation
             _standAnimation = new AvatarAnimation(AvatarAnimationPreset.SitIpod);
@@ -115,14 +115,14 @@ namespace CustomAvatarAnimationSample
             _renderer = new AvatarRenderer(_description);
 
             //load run animation
-            CustomAvatarAnimationData data1 = Content.Load<CustomAvatarAnimationData>(@"Walk");
-            _walkAnim = new CustomAvatarAnimationPlayer(data1.Name,
-                data1.Length, data1.Keyframes, data1.ExpressionKeyframes);
+            CustomAvatarAnimationData runData = Content.Load<CustomAvatarAnimationData>(@"Walk");
+            _walkAnim = new CustomAvatarAnimationPlayer(runData.Name,
+                runData.Length, runData.Keyframes, runData.ExpressionKeyframes);
 
             //load fail animation
-            CustomAvatarAnimationData data3 = Content.Load<CustomAvatarAnimationData>(@"faint");
-            _faintAnim = new CustomAvatarAnimationPlayer(data3.Name,
-                data3.Length, data3.Keyframes, data3.ExpressionKeyframes);
+            CustomAvatarAnimationData faintData = Content.Load<CustomAvatarAnimationData>(@"faint");
+            _faintAnim = new CustomAvatarAnimationPlayer(faintData.Name,
+                faintData.Length, faintData.Keyframes, faintData.ExpressionKeyframes);
 
             // Stand Animation
             _standAnimation = new AvatarAnimation(AvatarAnimationPreset.SitIpod);
