@@ -16,14 +16,14 @@ namespace CustomAvatarAnimationSample {
         /// Returns a copy so a level can be played without changing the loaded original.
         /// </summary>
         public char[,] GetCopy(int idMap) {
-            char[,] t = _mapas[idMap];
-            char[,] newA = new char[t.GetLength(0), t.GetLength(1)];
+            char[,] mapa = _mapas[idMap];
+            char[,] copia = new char[mapa.GetLength(0), mapa.GetLength(1)];
 
-            for (int i = 0; i < t.GetLength(0); i++)
-                for (int j = 0; j < t.GetLength(1); j++)
-                    newA[i, j] = t[i, j];
+            for (int i = 0; i < mapa.GetLength(0); i++)
+                for (int j = 0; j < mapa.GetLength(1); j++)
+                    copia[i, j] = mapa[i, j];
 
-            return newA;
+            return copia;
 
         }
 
@@ -33,22 +33,22 @@ namespace CustomAvatarAnimationSample {
         public void LoadFromFile(string file) {
             using TextReader tr = new StreamReader(file);
           
-            string curc;
+            string linea;
             
             char[,] newLevel = new char[1,1];
             int _coord = 0;
-            while ((curc = tr.ReadLine()) != null) {
-                if (curc.Contains("<Level ")) {
+            while ((linea = tr.ReadLine()) != null) {
+                if (linea.Contains("<Level ")) {
                     int c1, c2;
                     // Jumps to the third quote, skipping the first quoted attribute, so the width
                     // is read from the second quoted value and the height from the third.
-                    c1 = curc.IndexOf('"', curc.IndexOf('"', curc.IndexOf('"') + 1) + 1);
-                    c2 = curc.IndexOf('"', c1 + 1);
+                    c1 = linea.IndexOf('"', linea.IndexOf('"', linea.IndexOf('"') + 1) + 1);
+                    c2 = linea.IndexOf('"', c1 + 1);
                     string ancho, alto;
-                    ancho = curc.Substring(c1 + 1, c2 - c1 - 1);
-                    c1 = curc.IndexOf('"', c2 + 1);
-                    c2 = curc.IndexOf('"', c1 + 1);
-                    alto = curc.Substring(c1 + 1, c2 - c1 - 1);
+                    ancho = linea.Substring(c1 + 1, c2 - c1 - 1);
+                    c1 = linea.IndexOf('"', c2 + 1);
+                    c2 = linea.IndexOf('"', c1 + 1);
+                    alto = linea.Substring(c1 + 1, c2 - c1 - 1);
                     newLevel = new char[int.Parse(ancho), int.Parse(alto)];
                     // Cells are filled with spaces, so rows shorter than the width are padded with
                     // blanks.
@@ -56,19 +56,19 @@ namespace CustomAvatarAnimationSample {
                         for (int j = 0; j < newLevel.GetLength(0); j++) newLevel[j, i] = ' ';
                     _coord = 0;
                 }
-                if (curc.Contains("<L>")) {
+                if (linea.Contains("<L>")) {
                     int c1, c2;
-                    c1 = curc.IndexOf("<L>") + 3;
-                    c2 = curc.IndexOf("</L>");
+                    c1 = linea.IndexOf("<L>") + 3;
+                    c2 = linea.IndexOf("</L>");
                     for (int i = 0; i < c2 - c1; i++) {
                         // Each <L> line fills the next row; a row longer than the width or extra
                         // rows beyond the height throw IndexOutOfRangeException.
-                        newLevel[i, _coord] = curc[c1 + i];
+                        newLevel[i, _coord] = linea[c1 + i];
                     }
                     _coord += 1;
 
                 }
-                if (curc.Contains("</Level>")) {
+                if (linea.Contains("</Level>")) {
                     // A level is only added when its closing tag is reached.
                     _mapas.Add(newLevel);
                 }
