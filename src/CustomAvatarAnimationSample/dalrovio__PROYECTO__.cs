@@ -566,18 +566,18 @@ namespace CustomAvatarAnimationSample
 
 				if (_map != null)
 				{
-					char[,] _map_ = null;
+					char[,] drawnMap = null;
 					// During a slide the pre-move board is drawn, because _map already holds the
 					// final layout.
-					if (_transitionTime <= 0) _map_ = _map;
+					if (_transitionTime <= 0) drawnMap = _map;
 					else
-						_map_ = _lastMap;
+						drawnMap = _lastMap;
 
-					for (int y = 0; y < _map_.GetLength(1); y++)
+					for (int y = 0; y < drawnMap.GetLength(1); y++)
 					{
-						for (int x = 0; x < _map_.GetLength(0); x++)
+						for (int x = 0; x < drawnMap.GetLength(0); x++)
 						{
-							switch (_map_[x, y])
+							switch (drawnMap[x, y])
 							{
 								case '#':
 									_wall.Position = new Vector3(x + xOffset, .5f, y + yOffset);
