@@ -623,7 +623,7 @@ namespace CustomAvatarAnimationSample
 						// Share of the slide already done. For example, _transitionTime 19 gives 1
 						// - 19/20 = 0.05, and 1 gives 0.95. The avatar moves from its old cell
 						// (cx, cy) toward the next one.
-						float offset = 1.0f - ((float)_transitionTime / (float)TRANSITION_TIME);
+						float offset = 1.0f - ((float)_transitionTime / TRANSITION_TIME);
 
 						switch (move)
 						{
@@ -747,18 +747,16 @@ namespace CustomAvatarAnimationSample
 
         public static int GetInt(int min, int max)
         {
-            double tmp = _rnd.NextDouble();
             // The result is between min and max, both included. Rounding makes the two end values
             // half as likely as the others. For example, with min 0 and max 2: values below 0.25
             // give 0, values up to 0.75 give 1, and the rest give 2.
-            return min + (int)(System.Math.Round((max - min) * tmp));
+            return min + (int)(System.Math.Round((max - min) * _rnd.NextDouble()));
         }
 
         public static bool GetBinary()
         {
-            double tmp = _rnd.NextDouble();
             // Returns true for values of 0.5 or more, so true and false are about equally likely.
-            if (tmp >= 0.5)
+            if (_rnd.NextDouble() >= 0.5)
                 return true;
             else
                 return false;
@@ -772,7 +770,7 @@ namespace CustomAvatarAnimationSample
         public static double GetDouble(double min, double max)
         {
             // The result is at least min and below max.
-            return min + ((max - min) * (double)_rnd.NextDouble());
+            return min + ((max - min) * _rnd.NextDouble());
         }
     }
 }
