@@ -781,7 +781,7 @@ namespace CustomAvatarAnimationSample
             if (TilesLeftToMatch < 0) TilesLeftToMatch = 0;
             // Hides the top part of the picture in proportion to the work left; for example 300 of
             // 600 left hides the top 288 of 576 rows.
-            int invisibleHeight = (int)(576 * ((double)TilesLeftToMatch / (double)TotalLeftToMatch));
+            int invisibleHeight = (int)(576 * ((double)TilesLeftToMatch / TotalLeftToMatch));
             spriteBatch.Draw(_texChica, new Rectangle(730, 70 + invisibleHeight, _texChica.Width, 576 - invisibleHeight), new Rectangle(0, invisibleHeight, _texChica.Width, 576 - invisibleHeight), Color.White);
 
             if (_levelCompleated)

@@ -28,8 +28,8 @@ namespace CustomAvatarAnimationSample {
         public void DrawImageCentered(Texture2D texture, SpriteBatch spriteBatch) {
             // Centres on a 1280x720 screen; e.g. an 800-pixel-wide image is placed at x = 240. An
             // image larger than the screen gets a negative offset.
-            int x = (int)(1280 - texture.Width) / 2;
-            int y = (int)(720 - texture.Height) / 2;
+            int x = (1280 - texture.Width) / 2;
+            int y = (720 - texture.Height) / 2;
 
             spriteBatch.Draw(texture, new Vector2(x, y), Color.White);
         }

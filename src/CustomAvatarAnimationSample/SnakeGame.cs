@@ -302,7 +302,7 @@ namespace CustomAvatarAnimationSample
                 {
                     // Lets an externally set main avatar replace the player slot while keeping
                     // _avatares[0] as the head drawn at _estela[0].
-                    if ((object)_avatarPrincipal != (object)_avatares[0])
+                    if (_avatarPrincipal != _avatares[0])
                     {
                         _avatares[0] = _avatarPrincipal;
                     }
