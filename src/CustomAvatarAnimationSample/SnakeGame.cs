@@ -213,7 +213,7 @@ namespace CustomAvatarAnimationSample
             _curPos.X = 1;
             _curPos.Y = 1;
 
-            // Head starts one cell right of x 0; _curPos is set but not read by the shown code.
+            // Head starts one cell right of x 0; _curPos is set but never read.
             _estela[0].Position.X = 1;
             _estela[0].Position.Y = 0;
 
