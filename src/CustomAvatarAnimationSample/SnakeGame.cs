@@ -142,7 +142,7 @@ namespace CustomAvatarAnimationSample
         {
             // Grid is 13 by 9, matching map; bounds are checked first so the map index below never
             // goes out of range.
-            if ((_estela[0].Position.X < 0) || (_estela[0].Position.Y < 0) || (_estela[0].Position.X >= 13) || (_estela[0].Position.Y >= 9))
+            if ((_estela[0].Position.X < 0) || (_estela[0].Position.Y < 0) || (_estela[0].Position.X >= GridGround.SizeX) || (_estela[0].Position.Y >= GridGround.SizeZ))
                 return true;
             if (map[(int)_estela[0].Position.X, (int)_estela[0].Position.Y] == 1)
                 return true;
