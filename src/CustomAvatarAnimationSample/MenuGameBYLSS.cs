@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework.Graphics;
 
 namespace CustomAvatarAnimationSample {
     /// <summary>
-    /// Credits screen; B sets Return so the caller can leave it.
+    /// "Games By" screen; B sets Return so the caller can leave it.
     /// </summary>
     public class MenuGameBYLSS {
 
