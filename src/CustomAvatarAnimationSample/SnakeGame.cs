@@ -142,7 +142,7 @@ namespace CustomAvatarAnimationSample
         {
             // Grid is 13 by 9, matching map; bounds are checked first so the map index below never
             // goes out of range.
-            if ((_estela[0].Position.X < 0) || (_estela[0].Position.Y < 0) || (_estela[0].Position.X >= 13) || (_estela[0].Position.Y >= 9))
+            if ((_estela[0].Position.X < 0) || (_estela[0].Position.Y < 0) || (_estela[0].Position.X >= GridGround.SizeX) || (_estela[0].Position.Y >= GridGround.SizeZ))
                 return true;
             if (map[(int)_estela[0].Position.X, (int)_estela[0].Position.Y] == 1)
                 return true;
@@ -213,7 +213,7 @@ namespace CustomAvatarAnimationSample
             _curPos.X = 1;
             _curPos.Y = 1;
 
-            // Head starts one cell right of x 0; _curPos is set but not read by the shown code.
+            // Head starts one cell right of x 0; _curPos is set but never read.
             _estela[0].Position.X = 1;
             _estela[0].Position.Y = 0;
 
@@ -302,7 +302,7 @@ namespace CustomAvatarAnimationSample
                 {
                     // Lets an externally set main avatar replace the player slot while keeping
                     // _avatares[0] as the head drawn at _estela[0].
-                    if ((object)_avatarPrincipal != (object)_avatares[0])
+                    if (_avatarPrincipal != _avatares[0])
                     {
                         _avatares[0] = _avatarPrincipal;
                     }
