@@ -704,18 +704,18 @@ namespace NetworkStateManagement
         /// Keyboard-prompt callback. It serializes the track to &lt;name&gt;.ter in the track
         /// folder, then rescans the folder so the new file appears in the load list.
         /// </summary>
-        public void GetTypedChars(IAsyncResult r)
+        public void GetTypedChars(IAsyncResult result)
         {
-            XmlSerializer s = new XmlSerializer(typeof(OrderedItem));
-            OrderedItem i = new OrderedItem();
-            List<int> pt = new List<int>();
-            List<float> pto = new List<float>();
+            XmlSerializer serial = new XmlSerializer(typeof(OrderedItem));
+            OrderedItem datosterreno = new OrderedItem();
+            List<int> punterreno = new List<int>();
+            List<float> posicterreno = new List<float>();
 
-            List<int> pr = new List<int>();
-            List<float> pa = new List<float>();
-            List<int> ppt = new List<int>();
-            List<int> pp = new List<int>();
-            List<int> ps = new List<int>();
+            List<int> puntarbol = new List<int>();
+            List<float> factarbol = new List<float>();
+            List<int> puntrampa = new List<int>();
+            List<int> punttronco = new List<int>();
+            List<int> puntsalto = new List<int>();
 
 
             // Only nonzero sculpt offsets are saved, as parallel index and height lists. Zero
@@ -724,8 +724,8 @@ namespace NetworkStateManagement
             {
                 if (posicionesterrenocambio[j].Y != 0)
                 {
-                    pt.Add(j);
-                    pto.Add(posicionesterrenocambio[j].Y);
+                    punterreno.Add(j);
+                    posicterreno.Add(posicionesterrenocambio[j].Y);
                 }
             }
             // Props are saved by list index only. The stored marker value is rebuilt on load.
@@ -733,61 +733,61 @@ namespace NetworkStateManagement
             {
                 if (parbol[j] != -10)
                 {
-                    pr.Add(j);
-                    pa.Add(farbol[j]);
+                    puntarbol.Add(j);
+                    factarbol.Add(farbol[j]);
                 }
             }
             for (int j = 0; j < prampa.Count; j++)
             {
                 if (prampa[j] != -10)
                 {
-                    ppt.Add(j);
+                    puntrampa.Add(j);
                 }
             }
             for (int j = 0; j < ptronco.Count; j++)
             {
                 if (ptronco[j] != -10)
                 {
-                    pp.Add(j);
+                    punttronco.Add(j);
                 }
             }
             for (int j = 0; j < psalto.Count; j++)
             {
                 if (psalto[j] != -10)
                 {
-                    ps.Add(j);
+                    puntsalto.Add(j);
                 }
             }
-            i.punterreno = pt;
-            i.posicterreno = pto;
-            i.puntarbol = pr;
-            i.factarbol = pa;
-            i.puntrampa = ppt;
-            i.punttronco = pp;
-            i.puntsalto = ps;
+            datosterreno.punterreno = punterreno;
+            datosterreno.posicterreno = posicterreno;
+            datosterreno.puntarbol = puntarbol;
+            datosterreno.factarbol = factarbol;
+            datosterreno.puntrampa = puntrampa;
+            datosterreno.punttronco = punttronco;
+            datosterreno.puntsalto = puntsalto;
 
-            i.izquierda = izquierda;
-            i.derecha = derecha;
+            datosterreno.izquierda = izquierda;
+            datosterreno.derecha = derecha;
             // The race seeds its left side from ladoderecho and its right side from
             // ladoizquierdo, as cargar does.
-            i.ladoderecho = terizq;
-            i.ladoizquierdo = terder;
-            i.tipohierba = tipohierba;
-            i.tipocielo = tipocielo;
-            i.tipocircuito = tipocircuito;
-            i.tipobosque = tipobosque;
-            i.tipoterreno = tipoterreno;
+            datosterreno.ladoderecho = terizq;
+            datosterreno.ladoizquierdo = terder;
+            datosterreno.tipohierba = tipohierba;
+            datosterreno.tipocielo = tipocielo;
+            datosterreno.tipocircuito = tipocircuito;
+            datosterreno.tipobosque = tipobosque;
+            datosterreno.tipoterreno = tipoterreno;
 
             // EndShowKeyboardInput returns null if the prompt was cancelled, and then nothing is
             // saved.
-            string nombre = Guide.EndShowKeyboardInput(r);
+            string nombre = Guide.EndShowKeyboardInput(result);
             if (nombre == null) return;
             string filename = Path.Combine(path, nombre + ".ter");
 
 
-                Stream f = new FileStream(filename, FileMode.Create);
-                s.Serialize(f, i);
-                f.Close();
+                Stream fs = new FileStream(filename, FileMode.Create);
+                serial.Serialize(fs, datosterreno);
+                fs.Close();
                 path = Directory.GetCurrentDirectory() + "/270512";
                 niveles = Directory.GetFileSystemEntries(path, "*.ter");
         }
@@ -2197,34 +2197,34 @@ namespace NetworkStateManagement
         public void cargar()
         {
 
-            XmlSerializer s = new XmlSerializer(typeof(OrderedItem));
-            FileStream f = new FileStream(niveles[select], FileMode.Open, FileAccess.Read);
-            XmlReader r = XmlReader.Create(f);
-            OrderedItem i = (OrderedItem)s.Deserialize(r);
-            f.Close();
+            XmlSerializer serial = new XmlSerializer(typeof(OrderedItem));
+            FileStream fs = new FileStream(niveles[select], FileMode.Open, FileAccess.Read);
+            XmlReader reader = XmlReader.Create(fs);
+            OrderedItem datosterreno = (OrderedItem)serial.Deserialize(reader);
+            fs.Close();
             izquierda = new List<Vector3>();
             derecha = new List<Vector3>();
-            izquierda = i.izquierda;
-            derecha = i.derecha;
+            izquierda = datosterreno.izquierda;
+            derecha = datosterreno.derecha;
             // The saved ladoderecho is copied into terizq and ladoizquierdo into terder, as the
             // race reads them. Save writes them crosswise too, so the values round-trip.
-            terizq = i.ladoderecho;
-            terder = i.ladoizquierdo;
-            tipohierba = i.tipohierba;
-            tipobosque = i.tipobosque;
-            tipocielo = i.tipocielo;
-            tipocircuito = i.tipocircuito;
-            tipoterreno = i.tipoterreno;
-            tipohierba = i.tipohierba;
-            tipobosque = i.tipobosque;
-            tipocielo = i.tipocielo;
-            tipocircuito = i.tipocircuito;
+            terizq = datosterreno.ladoderecho;
+            terder = datosterreno.ladoizquierdo;
+            tipohierba = datosterreno.tipohierba;
+            tipobosque = datosterreno.tipobosque;
+            tipocielo = datosterreno.tipocielo;
+            tipocircuito = datosterreno.tipocircuito;
+            tipoterreno = datosterreno.tipoterreno;
+            tipohierba = datosterreno.tipohierba;
+            tipobosque = datosterreno.tipobosque;
+            tipocielo = datosterreno.tipocielo;
+            tipocircuito = datosterreno.tipocircuito;
             
 
 
-            izquierda = i.izquierda;
-            derecha = i.derecha;
-            tipoterreno = i.tipoterreno;
+            izquierda = datosterreno.izquierda;
+            derecha = datosterreno.derecha;
+            tipoterreno = datosterreno.tipoterreno;
 
             posicionesterrenocambio = new List<Vector3>();
             parbol = new List<int>();
@@ -2243,30 +2243,30 @@ namespace NetworkStateManagement
                 parbol.Add(-10); farbol.Add(-10); prampa.Add(-10);ptronco.Add(-10);
                 psalto.Add(-10);
             }
-            for (int j = 0; j < i.posicterreno.Count; j++)
+            for (int j = 0; j < datosterreno.posicterreno.Count; j++)
             {
-                posicionesterrenocambio[i.punterreno[j]] = new Vector3(0, i.posicterreno[j], 0);
+                posicionesterrenocambio[datosterreno.punterreno[j]] = new Vector3(0, datosterreno.posicterreno[j], 0);
             }
-            for (int j = 0; j < i.puntarbol.Count; j++)
+            for (int j = 0; j < datosterreno.puntarbol.Count; j++)
             {
-                farbol[i.puntarbol[j]] = i.factarbol[j]; 
+                farbol[datosterreno.puntarbol[j]] = datosterreno.factarbol[j]; 
                 // Loaded markers hold Count - index, not the index that a toggle in Update stores.
-                parbol[i.puntarbol[j]] = izquierda.Count-i.puntarbol[j];
+                parbol[datosterreno.puntarbol[j]] = izquierda.Count-datosterreno.puntarbol[j];
             }
-            for (int j = 0; j < i.puntrampa.Count; j++)
+            for (int j = 0; j < datosterreno.puntrampa.Count; j++)
             {
-                prampa[i.puntrampa[j]] = izquierda.Count - i.puntrampa[j];
+                prampa[datosterreno.puntrampa[j]] = izquierda.Count - datosterreno.puntrampa[j];
             }
-            for (int j = 0; j < i.punttronco.Count; j++)
+            for (int j = 0; j < datosterreno.punttronco.Count; j++)
             {
-                ptronco[i.punttronco[j]] = izquierda.Count - i.punttronco[j];
+                ptronco[datosterreno.punttronco[j]] = izquierda.Count - datosterreno.punttronco[j];
             }
             // Older files may have no jump list, so a missing or out-of-range list is ignored.
             try
             {
-                for (int j = 0; j < i.puntsalto.Count; j++)
+                for (int j = 0; j < datosterreno.puntsalto.Count; j++)
                 {
-                    psalto[i.puntsalto[j]] = izquierda.Count - i.puntsalto[j];
+                    psalto[datosterreno.puntsalto[j]] = izquierda.Count - datosterreno.puntsalto[j];
                 }
             }
             catch { }
