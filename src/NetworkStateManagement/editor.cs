@@ -1260,10 +1260,10 @@ namespace NetworkStateManagement
             int[] sprado = new int[numeroprado];
             int[] rprado = new int[numeroprado];
 
-            List<Vector3> rock = new List<Vector3>();
-            List<Vector3> rock2 = new List<Vector3>();
-            List<int> rock3 = new List<int>();
-            List<int> rock4 = new List<int>();
+            List<Vector3> lagoderecha = new List<Vector3>();
+            List<Vector3> lagoizquierda = new List<Vector3>();
+            List<int> puntolagoderecha = new List<int>();
+            List<int> puntolagoizquierda = new List<int>();
 
             int tamito = colision.containedPolys.Count;
             int espac = 0;
@@ -1453,8 +1453,8 @@ namespace NetworkStateManagement
                                 if (this.ScreenManager.tipoterreno[i] == 8 && this.ScreenManager.tipoterreno[i - 1] != 8)
                                 {
                                     ptoadd = derecha[i];
-                                    rock.Add(ptoadd);
-                                    rock3.Add(i);
+                                    lagoderecha.Add(ptoadd);
+                                    puntolagoderecha.Add(i);
                                 }
                             }
                         }
@@ -1463,8 +1463,8 @@ namespace NetworkStateManagement
                             if (this.ScreenManager.tipoterreno[i + 1] != 8 && this.ScreenManager.tipoterreno[i] == 8)
                             {
                                 ptoadd = izquierda[i];
-                                rock2.Add(ptoadd);
-                                rock4.Add(i);
+                                lagoizquierda.Add(ptoadd);
+                                puntolagoizquierda.Add(i);
                             }
                         }
                     }
@@ -1517,16 +1517,16 @@ namespace NetworkStateManagement
             }
 
             #region lagos
-            // One water surface per lake entry. rock2 and rock4 are read at the same index, which
-            // assumes each entry has a matching exit.
-            water = new WaterI[rock.Count];
+            // One water surface per lake entry. lagoizquierda and puntolagoizquierda are read at the
+            // same index, which assumes each entry has a matching exit.
+            water = new WaterI[lagoderecha.Count];
             for (int i = 0; i < water.Length; i++)
             {
                 water[i] = new WaterI(ScreenManager.Game, "Sunset4");
                 water[i].WaterAmount = 0.6f;
                 water[i].WaveFrequency = 0;
                 water[i].WaveAmplitude = 0;
-                water[i].punto = rock4[i];
+                water[i].punto = puntolagoizquierda[i];
                 water[i].DeepWaterColor = Color.SkyBlue;
                 if (ScreenManager.tipocielo == 5)
                 {
@@ -1536,7 +1536,7 @@ namespace NetworkStateManagement
                 }
                 // The fixed (-15000, -300, -15000) offset moves the water from the lake center to
                 // its corner origin, just below the road.
-                water[i].Position = new Vector3(-15000, -300, -15000) + (rock[i] + rock2[i]) / 2;
+                water[i].Position = new Vector3(-15000, -300, -15000) + (lagoderecha[i] + lagoizquierda[i]) / 2;
                 water[i].LoadContent("sunset" + ScreenManager.tipocielo);
             }
             #endregion
