@@ -1336,7 +1336,7 @@ namespace NetworkStateManagement
             #endregion
             bool roca = false; bool roci = false; bool roper = false; bool roper2 = false; bool roper3 = false;
             Vector3 ptoanterior = Vector3.Zero; int ptoarffn = 0;
-            Vector3 posrock = Vector3.Zero; Vector3 pto2 = Vector3.Zero; Vector3 posadd2 = Vector3.Zero;
+            Vector3 posbarreraderecha = Vector3.Zero; Vector3 posbarreraizquierda = Vector3.Zero; Vector3 posbandera = Vector3.Zero;
             int controck = 0; Vector3 posarb = Vector3.Zero;
             Vector3 ptoadd;
             for (int f = 0; f < contp.Length; f++)
@@ -1802,7 +1802,7 @@ namespace NetworkStateManagement
                 // Flags are placed every 10000 units. On open road they alternate at 20% and 80%
                 // across the road; next to rocks they sit at the center. Each one is also
                 // registered for collision through anadirbandera.
-                if (Vector3.Distance(posadd2, colision.containedPolys2[i].verts) > 10000)
+                if (Vector3.Distance(posbandera, colision.containedPolys2[i].verts) > 10000)
                 {
                     Vector3 ptoarf;
                     if (!roca && !roci)
@@ -1827,32 +1827,32 @@ namespace NetworkStateManagement
                     }
                     instances[1].Add(new Edificios(ptoarf, angulo + MathHelper.Pi, normal, 2000f));
                     contp[1]++;
-                    posadd2 = colision.containedPolys2[i].verts;
+                    posbandera = colision.containedPolys2[i].verts;
                 }
                 #endregion
 
                 #region bordes
                 // Edge barriers are laid in segments of at least 600 units. Each is rotated along
                 // the edge and scaled to the segment length ×1.67.
-                if (Vector3.Distance(posrock, colision.containedPolys2[i].verts) > 600)
+                if (Vector3.Distance(posbarreraderecha, colision.containedPolys2[i].verts) > 600)
                 {
-                    float contador = 0;
+                    float angulobarrera = 0;
 
-                    Vector3 pos = (posrock - colision.containedPolys2[i].verts);
-                    contador = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
-                    arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, contador, normal, Vector3.Distance(posrock, colision.containedPolys2[i].verts) * 1.67f));
+                    Vector3 pos = (posbarreraderecha - colision.containedPolys2[i].verts);
+                    angulobarrera = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
+                    arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, angulobarrera, normal, Vector3.Distance(posbarreraderecha, colision.containedPolys2[i].verts) * 1.67f));
                     conta[18]++;
-                    posrock = colision.containedPolys2[i].verts;
+                    posbarreraderecha = colision.containedPolys2[i].verts;
                 }
-                if (Vector3.Distance(pto2, colision.containedPolys[i].verts) > 600)
+                if (Vector3.Distance(posbarreraizquierda, colision.containedPolys[i].verts) > 600)
                 {
-                    float contador = 0;
+                    float angulobarrera = 0;
 
-                    Vector3 pos = (pto2 - colision.containedPolys[i].verts);
-                    contador = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
-                    arboles[18].Add(new Edificios(colision.containedPolys[i].verts, contador, normal, Vector3.Distance(pto2, colision.containedPolys[i].verts) * 1.67f));
+                    Vector3 pos = (posbarreraizquierda - colision.containedPolys[i].verts);
+                    angulobarrera = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
+                    arboles[18].Add(new Edificios(colision.containedPolys[i].verts, angulobarrera, normal, Vector3.Distance(posbarreraizquierda, colision.containedPolys[i].verts) * 1.67f));
                     conta[18]++;
-                    pto2 = colision.containedPolys[i].verts;
+                    posbarreraizquierda = colision.containedPolys[i].verts;
                 }
                 #endregion
 
