@@ -1334,7 +1334,7 @@ namespace NetworkStateManagement
 
 
             #endregion
-            bool roca = false; bool roci = false; bool roper = false; bool roper2 = false; bool roper3 = false;
+            bool roca = false; bool roci = false; bool entunel = false; bool banderaderecha = false; bool enprado = false;
             Vector3 ptoanterior = Vector3.Zero; int ptoarffn = 0;
             Vector3 posbarreraderecha = Vector3.Zero; Vector3 posbarreraizquierda = Vector3.Zero; Vector3 posbandera = Vector3.Zero;
             int controck = 0; Vector3 posarb = Vector3.Zero;
@@ -1582,13 +1582,13 @@ namespace NetworkStateManagement
                         contp[4]++;
                     }
                     listatunel.Add(true);
-                    roper = true;
+                    entunel = true;
                     noanadirlado = false;
                 }
                 if (noanadirlado)
                 {
                     listatunel.Add(false);
-                    roper = false;
+                    entunel = false;
                 }
                 #endregion
 
@@ -1649,11 +1649,11 @@ namespace NetworkStateManagement
                 if (tipoterreno[i] == 5)
                 {
                     noanadirlado = false;
-                    roper3 = true;
+                    enprado = true;
                 }
                 if (noanadirlado)
                 {
-                    roper3 = false;
+                    enprado = false;
                 }
                 #endregion
 
@@ -1722,7 +1722,7 @@ namespace NetworkStateManagement
                             if (random.Next(0, 4) == 0) noanadir = true;
 
                             bool borde = g2 == 0 || g2 == 9;
-                            if (!roper && (!roper3 || borde || g2 == 1 || g2 == 8) && (!noanadir || borde) && (!roca || borde) && (!roci || borde))
+                            if (!entunel && (!enprado || borde || g2 == 1 || g2 == 8) && (!noanadir || borde) && (!roca || borde) && (!roci || borde))
                             {
                                 if (tipoarbol < densidadtipo1)
                                 {
@@ -1807,17 +1807,17 @@ namespace NetworkStateManagement
                     Vector3 ptoarf;
                     if (!roca && !roci)
                     {
-                        if (roper2)
+                        if (banderaderecha)
                         {
                             ptoarf = (colision.containedPolys[i].verts * 20 + colision.containedPolys2[i].verts * 80) / 100;
                             Colisionobjetos.anadirbandera(ptoarf, i);
-                            roper2 = false;
+                            banderaderecha = false;
                         }
                         else
                         {
                             ptoarf = (colision.containedPolys[i].verts * 80 + colision.containedPolys2[i].verts * 20) / 100;
                             Colisionobjetos.anadirbandera(ptoarf, i);
-                            roper2 = true;
+                            banderaderecha = true;
                         }
                     }
                     else
@@ -1882,7 +1882,7 @@ namespace NetworkStateManagement
                             random.Next(-50, 50);
                         }
 
-                        if (!roper && g2 != 0 && g2 != 4 && g2 < 9)
+                        if (!entunel && g2 != 0 && g2 != 4 && g2 < 9)
                         {
                             int carf = 10;
                             int carj = 1;
@@ -1976,7 +1976,7 @@ namespace NetworkStateManagement
                     // Scatters cover across the road strip between the previous sample point and
                     // this one. Rocks are kept off the middle lanes (d 4-7) and get collision
                     // spheres about 22× their scale.
-                    if (!roper)
+                    if (!entunel)
                     {
                         Vector3 relleno = (colision.containedPolys[ptoarffn].verts - colision.containedPolys[i].verts);
                         Vector3 relleno2 = (colision.containedPolys2[i].verts - colision.containedPolys[i].verts);
