@@ -1221,9 +1221,9 @@ namespace NetworkStateManagement
                 angulo = (float)Math.Atan2(angulocircuito.X, angulocircuito.Y);
                 if (angulo < 0) angulo += MathHelper.TwoPi;
                 colision.angulos.Add(angulo);
-                Vector3 additionInputDirection = ((izquierda[i] + derecha[i]) / 2) - ((izquierda[i + 1] + derecha[i + 1]) / 2);
-                additionInputDirection.Normalize();
-                colision.carretera.Add(additionInputDirection);
+                Vector3 direccioncarretera = ((izquierda[i] + derecha[i]) / 2) - ((izquierda[i + 1] + derecha[i + 1]) / 2);
+                direccioncarretera.Normalize();
+                colision.carretera.Add(direccioncarretera);
             }
 
             #region coordenadas de cada objeto
