@@ -1130,10 +1130,10 @@ namespace NetworkStateManagement
                     // the outer edge levels off.
                     for (int j = 4; j > 0; j--)
                     {
-                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * j, 0);
+                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * j, 0);
                         if (j == 4)
                         {
-                            a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * 3, 0);
+                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * 3, 0);
                         }
                         posiciones.Add(a);
                     }
@@ -1141,10 +1141,10 @@ namespace NetworkStateManagement
                     posiciones.Add(derecha[i]);
                     for (int j = 1; j < 5; j++)
                     {
-                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * j, 0);
+                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * j, 0);
                         if (j == 4)
                         {
-                            a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * 3, 0);
+                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * 3, 0);
                         }
                         posiciones.Add(a);
                     }
@@ -1475,10 +1475,10 @@ namespace NetworkStateManagement
                     for (int j = 4; j > 0; j--)
                     {
 
-                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * j, 0);
+                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * j, 0);
                         if (j == 4)
                         {
-                            a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * 3, 0);
+                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * 3, 0);
                         }
                         posiciones.Add(a + ajusteterreno);
 
@@ -1491,10 +1491,10 @@ namespace NetworkStateManagement
                     for (int j = 1; j < 5; j++)
                     {
 
-                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * j, 0);
+                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * j, 0);
                         if (j == 4)
                         {
-                            a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * 3, 0);
+                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * 3, 0);
                         }
                         posiciones.Add(a + ajusteterreno);
                     }
