@@ -278,28 +278,28 @@ namespace NetworkStateManagement
             Directory.CreateDirectory(path);
             niveles = Directory.GetFileSystemEntries(path, "*.ter");
 
-            float ult = 0; float us = 0;
+            float altura = 0; float objetivo = 0;
             // Builds the start course from the far end. i=300 puts the first point at z=0, and
             // each following point sits 500 units further toward -z and climbs 1 unit. Index 0
             // becomes the growing head of the course.
             for (int i = 300; i > 0; i--)
             {
-                if (ult == us)
+                if (altura == objetivo)
                 {
-                    int ult2 = random.Next(0, 25);
-                    if (ult2 == 0)
+                    int tirada = random.Next(0, 25);
+                    if (tirada == 0)
                     {
-                        us = 0;
-                        us *= 100;
+                        objetivo = 0;
+                        objetivo *= 100;
                     }
                 }
-                else if (ult < us)
+                else if (altura < objetivo)
                 {
-                    ult += 100;
+                    altura += 100;
                 }
                 else
                 {
-                    ult -= 100;
+                    altura -= 100;
                 }
                 // Worked example: with width 1000, the first pair is at x=-500 and x=500, y=45000,
                 // z=0. The last pair, i=1, is at y=45299, z=-149500.
@@ -1060,11 +1060,11 @@ namespace NetworkStateManagement
 
             Random alturabarra;
             Random factoralturabarra;
-            float ult = 100;
-            float us = 100;
+            float objetivoizq = 100;
+            float alturaizq = 100;
 
-            float arb = 100;
-            float arf = 100;
+            float objetivoder = 100;
+            float alturader = 100;
 
             alturabarra = new Random(1);
             factoralturabarra = new Random(2);
@@ -1078,39 +1078,39 @@ namespace NetworkStateManagement
                     // Side height drifts in 100-unit steps toward a target. A new target between
                     // -1100 and 3000 is drawn on average once every 25 rows, and only once the
                     // previous target is reached.
-                    if (us == ult)
+                    if (alturaizq == objetivoizq)
                     {
-                        int ult2 = alturabarra.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = alturabarra.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            ult = alturabarra.Next(-11, 31);
-                            ult *= 100;
+                            objetivoizq = alturabarra.Next(-11, 31);
+                            objetivoizq *= 100;
                         }
                     }
-                    else if (us < ult)
+                    else if (alturaizq < objetivoizq)
                     {
-                        us += 100;
+                        alturaizq += 100;
                     }
                     else
                     {
-                        us -= 100;
+                        alturaizq -= 100;
                     }
-                    if (arf == arb)
+                    if (alturader == objetivoder)
                     {
-                        int ult2 = factoralturabarra.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = factoralturabarra.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            arb = factoralturabarra.Next(-11, 31);
-                            arb *= 100;
+                            objetivoder = factoralturabarra.Next(-11, 31);
+                            objetivoder *= 100;
                         }
                     }
-                    else if (arf < arb)
+                    else if (alturader < objetivoder)
                     {
-                        arf += 100;
+                        alturader += 100;
                     }
                     else
                     {
-                        arf -= 100;
+                        alturader -= 100;
                     }
                 
                     ptoanterior = izquierda[i];
@@ -1130,10 +1130,10 @@ namespace NetworkStateManagement
                     // the outer edge levels off.
                     for (int j = 4; j > 0; j--)
                     {
-                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * j, 0);
+                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * j, 0);
                         if (j == 4)
                         {
-                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * 3, 0);
+                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * 3, 0);
                         }
                         posiciones.Add(a);
                     }
@@ -1141,10 +1141,10 @@ namespace NetworkStateManagement
                     posiciones.Add(derecha[i]);
                     for (int j = 1; j < 5; j++)
                     {
-                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * j, 0);
+                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * j, 0);
                         if (j == 4)
                         {
-                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * 3, 0);
+                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * 3, 0);
                         }
                         posiciones.Add(a);
                     }
@@ -1348,10 +1348,10 @@ namespace NetworkStateManagement
                 conta[f] = 0;
             }
             Vector3 posplantas = Vector3.Zero;
-            float ult = 100;
-            float us = 100;
-            float arb = 100; 
-            float arf= 100;
+            float objetivoizq = 100;
+            float alturaizq = 100;
+            float objetivoder = 100; 
+            float alturader= 100;
             Random alturaplantas = new Random(terizq);
             Random alturaplantas2 = new Random(terder);
             puntoterreno = new List<int>();
@@ -1395,39 +1395,39 @@ namespace NetworkStateManagement
                     separinicio++;
                     #region sumadorplantas
 
-                    if (us == ult)
+                    if (alturaizq == objetivoizq)
                     {
-                        int ult2 = alturaplantas.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = alturaplantas.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            ult = alturaplantas.Next(-11, 31);
-                            ult *= 100;
+                            objetivoizq = alturaplantas.Next(-11, 31);
+                            objetivoizq *= 100;
                         }
                     }
-                    else if (us < ult)
+                    else if (alturaizq < objetivoizq)
                     {
-                        us += 100;
+                        alturaizq += 100;
                     }
                     else
                     {
-                        us -= 100;
+                        alturaizq -= 100;
                     }
-                    if (arf == arb)
+                    if (alturader == objetivoder)
                     {
-                        int ult2 = alturaplantas2.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = alturaplantas2.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            arb = alturaplantas2.Next(-11, 31);
-                            arb *= 100;
+                            objetivoder = alturaplantas2.Next(-11, 31);
+                            objetivoder *= 100;
                         }
                     }
-                    else if (arf < arb)
+                    else if (alturader < objetivoder)
                     {
-                        arf += 100;
+                        alturader += 100;
                     }
                     else
                     {
-                        arf -= 100;
+                        alturader -= 100;
                     }
                     #endregion
 
@@ -1475,10 +1475,10 @@ namespace NetworkStateManagement
                     for (int j = 4; j > 0; j--)
                     {
 
-                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * j, 0);
+                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * j, 0);
                         if (j == 4)
                         {
-                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, us * 3, 0);
+                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * 3, 0);
                         }
                         posiciones.Add(a + ajusteterreno);
 
@@ -1491,10 +1491,10 @@ namespace NetworkStateManagement
                     for (int j = 1; j < 5; j++)
                     {
 
-                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * j, 0);
+                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * j, 0);
                         if (j == 4)
                         {
-                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, arf * 3, 0);
+                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * 3, 0);
                         }
                         posiciones.Add(a + ajusteterreno);
                     }
