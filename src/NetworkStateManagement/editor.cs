@@ -902,9 +902,8 @@ namespace NetworkStateManagement
                     // Trees are hidden in sculpt mode so the terrain stays visible.
                     if (menu != 2)
                     {
-                        for (int h = 0; h < 11; h++)
+                        for (int i = 0; i < 11; i++)
                         {
-                            int i = h;
                             if (i == 10)
                             {
                                 ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
