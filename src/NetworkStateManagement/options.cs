@@ -95,8 +95,7 @@ namespace NetworkStateManagement
                     this.ScreenManager.Datos.volumensonido -= 1;
                     // A sample sound is played on each change of effects volume so the player
                     // hears the new level.
-                    Cue s1 = ScreenManager.soundBank.GetCue("engine_2prueba");
-                    s1.Play();
+                    ScreenManager.soundBank.GetCue("engine_2prueba").Play();
                 }
                 else if (elegido == 2)
                 {
@@ -113,8 +112,7 @@ namespace NetworkStateManagement
                 else if (elegido == 1)
                 {
                     this.ScreenManager.Datos.volumensonido += 1;
-                    Cue s1 = ScreenManager.soundBank.GetCue("engine_2prueba");
-                    s1.Play();
+                    ScreenManager.soundBank.GetCue("engine_2prueba").Play();
                 }
                 else if (elegido == 2)
                 {
@@ -135,8 +133,7 @@ namespace NetworkStateManagement
                         else if (elegido == 1)
                         {
                             this.ScreenManager.Datos.volumensonido += 1;
-                            Cue s1 = ScreenManager.soundBank.GetCue("engine_2prueba");
-                            s1.Play();
+                            ScreenManager.soundBank.GetCue("engine_2prueba").Play();
                         }
                         else if (elegido == 2)
                         {
@@ -152,8 +149,7 @@ namespace NetworkStateManagement
                         else if (elegido == 1)
                         {
                             this.ScreenManager.Datos.volumensonido -= 1;
-                            Cue s1 = ScreenManager.soundBank.GetCue("engine_2prueba");
-                            s1.Play();
+                            ScreenManager.soundBank.GetCue("engine_2prueba").Play();
                         }
                         else if (elegido == 2)
                         {
