@@ -100,13 +100,12 @@ namespace NetworkStateManagement
             fondo = content.Load<Texture2D>("fin");
 
 
-            DateTime DateTime = DateTime.Now;
-            float minute2 = DateTime.Minute % 30;
-            if (minute2 < 5) CieloHora = 1;
-            else if (minute2 < 10) CieloHora = 2;
-            else if (minute2 < 15) CieloHora = 5;
-            else if (minute2 < 20) CieloHora = 3;
-            else if (minute2 < 25) CieloHora = 4;
+            float minuto = DateTime.Now.Minute % 30;
+            if (minuto < 5) CieloHora = 1;
+            else if (minuto < 10) CieloHora = 2;
+            else if (minuto < 15) CieloHora = 5;
+            else if (minuto < 20) CieloHora = 3;
+            else if (minuto < 25) CieloHora = 4;
             else CieloHora = 5;
 
         }
