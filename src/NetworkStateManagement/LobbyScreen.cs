@@ -571,12 +571,12 @@ namespace NetworkStateManagement
                             int messageType = packetReader.ReadInt32();
                             if (messageType == PaqueteAvatar) // paquete con la descripción del avatar
                             {
-                                int ancho = packetReader.ReadInt32();
+                                int longitud = packetReader.ReadInt32();
                                 // A negative length, or one larger than the bytes left in the
                                 // packet, skips the packet instead of reading past its end.
-                                if (ancho >= 0 && ancho <= packetReader.Length - packetReader.Position)
+                                if (longitud >= 0 && longitud <= packetReader.Length - packetReader.Position)
                                 {
-                                    byte[] descripcion = packetReader.ReadBytes(ancho);
+                                    byte[] descripcion = packetReader.ReadBytes(longitud);
 
                                     AvatarDescription descargado = new AvatarDescription(descripcion);
                                     // An invalid description leaves the previously stored avatar
