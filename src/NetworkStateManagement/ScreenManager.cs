@@ -100,6 +100,10 @@ namespace NetworkStateManagement
         /// the stack, hidden ones included.
         /// </summary>
         public int contador = 0;
+        /// <summary>
+        /// Index 0 is the bottom of the screen stack and the last entry is the top; Update walks
+        /// from the top down and Draw from the bottom up.
+        /// </summary>
         List<GameScreen> screens = new List<GameScreen>();
         List<GameScreen> screensToUpdate = new List<GameScreen>();
 
@@ -110,10 +114,6 @@ namespace NetworkStateManagement
         InputState input = new InputState();
 
         public int nivel = 1;
-        /// <summary>
-        /// Index 0 is the bottom of the screen stack and the last entry is the top; Update walks
-        /// from the top down and Draw from the bottom up.
-        /// </summary>
         public int[] listanivel = {2, 0, 3};
         
         public int[] clasificacion = new int[12];
