@@ -25,7 +25,7 @@ namespace NetworkStateManagement
         IAsyncResult result;
         public StorageDevice device;
         AvatarRenderer avatarRenderer;
-        AvatarAnimation avatarAnimations;
+        AvatarAnimation animacionreposo;
 
         AvatarAnimation animacionvictoria;
         AvatarAnimation animacionderrota;
@@ -73,9 +73,9 @@ namespace NetworkStateManagement
         {
             // The three animations are created only once and reused across profile changes, since
             // reiniciar does not clear them.
-            if (avatarAnimations == null)
+            if (animacionreposo == null)
             {
-                avatarAnimations = new AvatarAnimation(AvatarAnimationPreset.Idle1);
+                animacionreposo = new AvatarAnimation(AvatarAnimationPreset.Idle1);
                 animacionvictoria = new AvatarAnimation(AvatarAnimationPreset.Taunt);
                 animacionderrota = new AvatarAnimation(AvatarAnimationPreset.Sit);
             }
@@ -426,7 +426,7 @@ namespace NetworkStateManagement
             {
                 // All three animations advance every frame, not only the one drawn. Switching
                 // between idle, victory and defeat then keeps each one's own running clock.
-                avatarAnimations.Update(tiempo.ElapsedGameTime, true);
+                animacionreposo.Update(tiempo.ElapsedGameTime, true);
                 animacionderrota.Update(tiempo.ElapsedGameTime, true);
                 animacionvictoria.Update(tiempo.ElapsedGameTime, true);
                 if (avatarRenderer != null)
@@ -450,7 +450,7 @@ namespace NetworkStateManagement
                     // 0 draws the idle animation, 1 the victory taunt, and any other value the
                     // defeat sit.
                     if (ganador == 0)
-                        avatarRenderer.Draw(avatarAnimations);
+                        avatarRenderer.Draw(animacionreposo);
                     else if (ganador == 1)
                         avatarRenderer.Draw(animacionvictoria);
                     else
