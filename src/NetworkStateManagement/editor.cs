@@ -1194,7 +1194,7 @@ namespace NetworkStateManagement
             Random random5 = new Random(0);
             random = new Random(1);
 
-            int g = 0;
+            int filaplantas = 0;
 
             // Must run before the feature split below, because it sets the density and count
             // fields that split uses.
@@ -1336,7 +1336,7 @@ namespace NetworkStateManagement
             bool roca = false; bool roci = false; bool entunel = false; bool banderaderecha = false; bool enprado = false;
             Vector3 ptoanterior = Vector3.Zero; int ptoarffn = 0;
             Vector3 posbarreraderecha = Vector3.Zero; Vector3 posbarreraizquierda = Vector3.Zero; Vector3 posbandera = Vector3.Zero;
-            int controck = 0; Vector3 posarb = Vector3.Zero;
+            int filaarboles = 0; Vector3 posarb = Vector3.Zero;
             Vector3 ptoadd;
             for (int f = 0; f < contp.Length; f++)
             {
@@ -1594,13 +1594,13 @@ namespace NetworkStateManagement
                 #region rocas
                 noanadirlado = true;
                 // Side rocks are spaced about 1200 units apart. They take terrain vertex 3 (left
-                // side) or 6 (right side) of the row found through controck, counted back from the
-                // end of posiciones.
+                // side) or 6 (right side) of the row found through filaarboles, counted back from
+                // the end of posiciones.
                 if (Vector3.Distance(posarb, colision.containedPolys2[i].verts) > 1200)
                 {
                     if (tipoterreno[i] == 3)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 6], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 6], 100));
                         contp[3]++;
                         noanadirlado = false;
                         roca = true;
@@ -1613,7 +1613,7 @@ namespace NetworkStateManagement
                     noanadirlado = true;
                     if (tipoterreno[i] == 2)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 3], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 3], 100));
                         contp[3]++;
                         noanadirlado = false;
                         roci = true;
@@ -1625,9 +1625,9 @@ namespace NetworkStateManagement
 
                     if (tipoterreno[i] == 4)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 3], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 3], 100));
                         contp[3]++;
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 6], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 6], 100));
                         contp[3] += 1;
                         noanadirlado = false;
                         roci = true;
@@ -1635,9 +1635,9 @@ namespace NetworkStateManagement
                     }
                     if (tipoterreno[i] == 6)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 3], 102));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 3], 102));
                         contp[3]++;
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 6], 102));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 6], 102));
                         contp[3] += 1;
                         noanadirlado = false;
                         roci = true;
@@ -1684,7 +1684,7 @@ namespace NetworkStateManagement
 
                     int g2 = 0;
                     bool noanadir = false;
-                    for (int j = posiciones.Count - 1 - (controck * 10); j > posiciones.Count - 1 - (controck * 10) - 10; j--)
+                    for (int j = posiciones.Count - 1 - (filaarboles * 10); j > posiciones.Count - 1 - (filaarboles * 10) - 10; j--)
                     {
                         if (j >= 0)
                         {
@@ -1793,7 +1793,7 @@ namespace NetworkStateManagement
                         noanadir = false;
                         g2++;
                     }
-                    controck++;
+                    filaarboles++;
                 }
                 #endregion
 
@@ -1864,9 +1864,9 @@ namespace NetworkStateManagement
                     int g2 = 0;
                     int tipoplanta = random.Next(0, 11);
 
-                    // g counts the rows consumed here, separately from controck, so each row is
-                    // read back from the end of posiciones.
-                    int poscontp = (posiciones.Count - 1 - (g * 10));
+                    // filaplantas counts the rows consumed here, separately from filaarboles, so each
+                    // row is read back from the end of posiciones.
+                    int poscontp = (posiciones.Count - 1 - (filaplantas * 10));
                     for (int j = poscontp; j > poscontp - 10; j--)
                     {
                         if (j < 10) { break; }
@@ -1971,7 +1971,7 @@ namespace NetworkStateManagement
                         }
                         g2++;
                     }
-                    g++;
+                    filaplantas++;
                     // Scatters cover across the road strip between the previous sample point and
                     // this one. Rocks are kept off the middle lanes (d 4-7) and get collision
                     // spheres about 22× their scale.
