@@ -1682,7 +1682,7 @@ namespace NetworkStateManagement
                     }
                     posarb = colision.containedPolys2[i].verts;
 
-                    int g2 = 0;
+                    int vertice = 0;
                     bool noanadir = false;
                     for (int j = posiciones.Count - 1 - (filaarboles * 10); j > posiciones.Count - 1 - (filaarboles * 10) - 10; j--)
                     {
@@ -1691,7 +1691,7 @@ namespace NetworkStateManagement
                             Vector3 posa = posiciones[j];
                             // Inner vertices are jittered up to 50% toward a neighbour. The edge
                             // vertices 0 and 9 stay put because j±1 would leave the row.
-                            if (g2 != 0 && g2 != 9)
+                            if (vertice != 0 && vertice != 9)
                             {
                                 float desplazamiento = random.Next(-50, 50);
                                 if (desplazamiento < 0)
@@ -1706,22 +1706,22 @@ namespace NetworkStateManagement
                             if (tipoarbol > 5) posa.Y -= 200;
                             // Road vertices 4 and 5 are skipped. Rocky sides and random 1-in-4
                             // gaps remove inner trees, but the outer border trees always stay.
-                            if (g2 < 4)
+                            if (vertice < 4)
                             {
                                 if (roca)
                                 {
                                     noanadir = true;
                                 }
                             }
-                            else if (g2 == 4 || g2 == 5)
+                            else if (vertice == 4 || vertice == 5)
                             {
-                                g2++;
+                                vertice++;
                                 continue;
                             }
                             if (random.Next(0, 4) == 0) noanadir = true;
 
-                            bool borde = g2 == 0 || g2 == 9;
-                            if (!entunel && (!enprado || borde || g2 == 1 || g2 == 8) && (!noanadir || borde) && (!roca || borde) && (!roci || borde))
+                            bool borde = vertice == 0 || vertice == 9;
+                            if (!entunel && (!enprado || borde || vertice == 1 || vertice == 8) && (!noanadir || borde) && (!roca || borde) && (!roci || borde))
                             {
                                 if (tipoarbol < densidadtipo1)
                                 {
@@ -1791,7 +1791,7 @@ namespace NetworkStateManagement
                             }
                         }
                         noanadir = false;
-                        g2++;
+                        vertice++;
                     }
                     filaarboles++;
                 }
@@ -1861,7 +1861,7 @@ namespace NetworkStateManagement
                 // are skipped in split-screen and for grass style 1.
                 if (Vector3.Distance(ptoanterior, colision.containedPolys2[i].verts) > 1200)
                 {
-                    int g2 = 0;
+                    int vertice = 0;
                     int tipoplanta = random.Next(0, 11);
 
                     // filaplantas counts the rows consumed here, separately from filaarboles, so each
@@ -1874,19 +1874,19 @@ namespace NetworkStateManagement
                         Vector3 dz = posiciones[j - 1] - posiciones[j];
                         dx /= 40;
                         dz /= 10;
-                        if (g2 != 0 && g2 != 9)
+                        if (vertice != 0 && vertice != 9)
                         {
                             // Draws and discards a number only to keep the random sequence in
                             // step.
                             random.Next(-50, 50);
                         }
 
-                        if (!entunel && g2 != 0 && g2 != 4 && g2 < 9)
+                        if (!entunel && vertice != 0 && vertice != 4 && vertice < 9)
                         {
                             int carf = 10;
                             int carj = 1;
-                            if (g2 == 3) { carf = 9; }
-                            if (g2 == 5) { carj = 2; }
+                            if (vertice == 3) { carf = 9; }
+                            if (vertice == 5) { carj = 2; }
 
                             for (int o = 0; o < 40; o++)
                             {
@@ -1969,7 +1969,7 @@ namespace NetworkStateManagement
                                 }
                             }
                         }
-                        g2++;
+                        vertice++;
                     }
                     filaplantas++;
                     // Scatters cover across the road strip between the previous sample point and
