@@ -1334,7 +1334,7 @@ namespace NetworkStateManagement
 
             #endregion
             bool roca = false; bool roci = false; bool entunel = false; bool banderaderecha = false; bool enprado = false;
-            Vector3 ptoanterior = Vector3.Zero; int ptoarffn = 0;
+            Vector3 ptoanterior = Vector3.Zero; int indiceanterior = 0;
             Vector3 posbarreraderecha = Vector3.Zero; Vector3 posbarreraizquierda = Vector3.Zero; Vector3 posbandera = Vector3.Zero;
             int filaarboles = 0; Vector3 posarb = Vector3.Zero;
             Vector3 ptoadd;
@@ -1803,28 +1803,28 @@ namespace NetworkStateManagement
                 // registered for collision through anadirbandera.
                 if (Vector3.Distance(posbandera, colision.containedPolys2[i].verts) > 10000)
                 {
-                    Vector3 ptoarf;
+                    Vector3 puntobandera;
                     if (!roca && !roci)
                     {
                         if (banderaderecha)
                         {
-                            ptoarf = (colision.containedPolys[i].verts * 20 + colision.containedPolys2[i].verts * 80) / 100;
-                            Colisionobjetos.anadirbandera(ptoarf, i);
+                            puntobandera = (colision.containedPolys[i].verts * 20 + colision.containedPolys2[i].verts * 80) / 100;
+                            Colisionobjetos.anadirbandera(puntobandera, i);
                             banderaderecha = false;
                         }
                         else
                         {
-                            ptoarf = (colision.containedPolys[i].verts * 80 + colision.containedPolys2[i].verts * 20) / 100;
-                            Colisionobjetos.anadirbandera(ptoarf, i);
+                            puntobandera = (colision.containedPolys[i].verts * 80 + colision.containedPolys2[i].verts * 20) / 100;
+                            Colisionobjetos.anadirbandera(puntobandera, i);
                             banderaderecha = true;
                         }
                     }
                     else
                     {
-                        ptoarf = (colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100;
-                        Colisionobjetos.anadirbandera(ptoarf, i);
+                        puntobandera = (colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100;
+                        Colisionobjetos.anadirbandera(puntobandera, i);
                     }
-                    instances[1].Add(new Edificios(ptoarf, angulo + MathHelper.Pi, normal, 2000f));
+                    instances[1].Add(new Edificios(puntobandera, angulo + MathHelper.Pi, normal, 2000f));
                     contp[1]++;
                     posbandera = colision.containedPolys2[i].verts;
                 }
@@ -1977,7 +1977,7 @@ namespace NetworkStateManagement
                     // spheres about 22× their scale.
                     if (!entunel)
                     {
-                        Vector3 relleno = (colision.containedPolys[ptoarffn].verts - colision.containedPolys[i].verts);
+                        Vector3 relleno = (colision.containedPolys[indiceanterior].verts - colision.containedPolys[i].verts);
                         Vector3 relleno2 = (colision.containedPolys2[i].verts - colision.containedPolys[i].verts);
                         relleno /= 40;
                         relleno2 /= 10;
@@ -2080,7 +2080,7 @@ namespace NetworkStateManagement
                     }
 
                     ptoanterior = colision.containedPolys2[i].verts;
-                    ptoarffn = i;
+                    indiceanterior = i;
                 }
                 #endregion
                 // One count per collision point is added here. Draw uses these as slice bounds,
