@@ -119,7 +119,7 @@ namespace NetworkStateManagement
         /// </summary>
         int terizq;
         int terder;
-        Random terb = new Random();
+        Random aleatoriolados = new Random();
         List<int> puntoterreno = new List<int>();
         /// <summary>
         /// Per-type lists of static props. The index matches Modelinstanced: 0 ramp, 1 flags, 2
@@ -215,8 +215,8 @@ namespace NetworkStateManagement
             if (content == null)
                 content = new ContentManager(ScreenManager.Game.Services, "Content");
 
-            terizq = terb.Next(0, 1000);
-            terder = terb.Next(0, 1000);
+            terizq = aleatoriolados.Next(0, 1000);
+            terder = aleatoriolados.Next(0, 1000);
             // Every list array must be allocated before calculararboles or Draw touches it.
             for (int i = 0; i < instancedModel.Length; i++)
             {
