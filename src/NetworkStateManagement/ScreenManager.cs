@@ -642,20 +642,20 @@ namespace NetworkStateManagement
             {
                 for (int y = -1; y < 2; y+=2)
                 {
-                    Color otro = Color.Black;
+                    Color colorcontorno = Color.Black;
 
                     if(tipoevento[i][0]!=1)
-                        sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0]-1], new Vector2(10 + x, 25 + y), otro, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                        sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0]-1], new Vector2(10 + x, 25 + y), colorcontorno, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
                     else
-                            sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count)+" races", new Vector2(15 + x, 25 + y), otro, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                            sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count)+" races", new Vector2(15 + x, 25 + y), colorcontorno, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
                     
                 }
             }
-            Color neg = Color.Yellow;
+            Color colortexto = Color.Yellow;
             if (tipoevento[i][0] != 1)
-                sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0] - 1], new Vector2(10, 25), neg, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0] - 1], new Vector2(10, 25), colortexto, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
             else
-                sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count) + " races", new Vector2(15, 25), neg, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count) + " races", new Vector2(15, 25), colortexto, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
 
         }
        
