@@ -54,7 +54,7 @@ namespace NetworkStateManagement
             get { return datosjugador2; }
         }
 
-        public void rein()
+        public void reiniciarperfil2()
         {
             datosjugador2 = new perfil();
         }
