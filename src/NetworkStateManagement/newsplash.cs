@@ -18,8 +18,8 @@ namespace NetworkStateManagement
         bool inicio = true;
         
         
-        GamePadState[] pad = new GamePadState[4];
-        GamePadState[] oldpad = new GamePadState[4];
+        GamePadState[] pad = new GamePadState[InputState.MaxInputs];
+        GamePadState[] oldpad = new GamePadState[InputState.MaxInputs];
         /// <summary>
         /// This is the controller that last pressed A, Start or Back. The menu or profile load is
         /// opened for it.

@@ -25,8 +25,8 @@ namespace NetworkStateManagement
         /// These hold this frame's and last frame's state for each controller. Comparing the two
         /// turns a held button into a single press.
         /// </summary>
-        GamePadState[] pad = new GamePadState[4];
-        GamePadState[] oldpad = new GamePadState[4];
+        GamePadState[] pad = new GamePadState[InputState.MaxInputs];
+        GamePadState[] oldpad = new GamePadState[InputState.MaxInputs];
 
         #endregion
 
@@ -66,7 +66,7 @@ namespace NetworkStateManagement
           
                 // Each pass handles one controller, so every controller that presses A in the same
                 // frame acts, and each can add its own screen or start a profile load.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < InputState.MaxInputs; i++)
                 {
                     if (i == 0)
                     {
