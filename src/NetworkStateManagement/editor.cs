@@ -1883,14 +1883,14 @@ namespace NetworkStateManagement
 
                         if (!entunel && vertice != 0 && vertice != 4 && vertice < 9)
                         {
-                            int carf = 10;
-                            int carj = 1;
-                            if (vertice == 3) { carf = 9; }
-                            if (vertice == 5) { carj = 2; }
+                            int hasta = 10;
+                            int desde = 1;
+                            if (vertice == 3) { hasta = 9; }
+                            if (vertice == 5) { desde = 2; }
 
                             for (int o = 0; o < 40; o++)
                             {
-                                for (int d = carj; d < carf; d++)
+                                for (int d = desde; d < hasta; d++)
                                 {
                                     int r = 32000;
                                     int rand = random5.Next(0, r);
