@@ -34,7 +34,7 @@ namespace NetworkStateManagement
             creditsMenuEntry.Selected += creditsEntrySelected;
             upsellMenuEntry.Selected += upsellMenuEntrySelected;
             // Exit only opens a confirmation box. The game ends only when that box is accepted.
-            exitMenuEntry.Selected += atras;
+            exitMenuEntry.Selected += exitMenuEntrySelected;
         
 
             // Add entries to the menu.
@@ -164,7 +164,7 @@ namespace NetworkStateManagement
         /// <summary>
         /// When the user selects the exit entry, ask if they want to exit the game.
         /// </summary>
-        private void atras(object sender, PlayerIndexEventArgs e)
+        private void exitMenuEntrySelected(object sender, PlayerIndexEventArgs e)
         {
             MessageBoxScreen confirmExitMessageBox = new MessageBoxScreen(CustomAvatarAnimationSample.Resources.ConfirmQuitGame);
             confirmExitMessageBox.Accepted += ConfirmExitMessageBoxAccepted;
@@ -178,7 +178,7 @@ namespace NetworkStateManagement
         /// </summary>
         void ConfirmExitMessageBoxAccepted(object sender, PlayerIndexEventArgs e)
         {
-            // Reached only from the accepted confirmation box that atras opens.
+            // Reached only from the accepted confirmation box that exitMenuEntrySelected opens.
             ScreenManager.Game.Exit();
         }
 
