@@ -54,7 +54,7 @@ namespace NetworkStateManagement
             get { return datosjugador2; }
         }
 
-        public void rein()
+        public void reiniciarperfil2()
         {
             datosjugador2 = new perfil();
         }
@@ -100,6 +100,10 @@ namespace NetworkStateManagement
         /// the stack, hidden ones included.
         /// </summary>
         public int contador = 0;
+        /// <summary>
+        /// Index 0 is the bottom of the screen stack and the last entry is the top; Update walks
+        /// from the top down and Draw from the bottom up.
+        /// </summary>
         List<GameScreen> screens = new List<GameScreen>();
         List<GameScreen> screensToUpdate = new List<GameScreen>();
 
@@ -110,10 +114,6 @@ namespace NetworkStateManagement
         InputState input = new InputState();
 
         public int nivel = 1;
-        /// <summary>
-        /// Index 0 is the bottom of the screen stack and the last entry is the top; Update walks
-        /// from the top down and Draw from the bottom up.
-        /// </summary>
         public int[] listanivel = {2, 0, 3};
         
         public int[] clasificacion = new int[12];
@@ -642,20 +642,20 @@ namespace NetworkStateManagement
             {
                 for (int y = -1; y < 2; y+=2)
                 {
-                    Color otro = Color.Black;
+                    Color colorcontorno = Color.Black;
 
                     if(tipoevento[i][0]!=1)
-                        sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0]-1], new Vector2(10 + x, 25 + y), otro, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                        sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0]-1], new Vector2(10 + x, 25 + y), colorcontorno, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
                     else
-                            sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count)+" races", new Vector2(15 + x, 25 + y), otro, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                            sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count)+" races", new Vector2(15 + x, 25 + y), colorcontorno, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
                     
                 }
             }
-            Color neg = Color.Yellow;
+            Color colortexto = Color.Yellow;
             if (tipoevento[i][0] != 1)
-                sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0] - 1], new Vector2(10, 25), neg, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                sprite.DrawString(Font, nombrecircuito[numerocircuito[i][0] - 1], new Vector2(10, 25), colortexto, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
             else
-                sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count) + " races", new Vector2(15, 25), neg, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
+                sprite.DrawString(Font, Convert.ToString(numerocircuito[i].Count) + " races", new Vector2(15, 25), colortexto, 0, Vector2.Zero, 0.8f, SpriteEffects.None, 0);
 
         }
        

@@ -119,7 +119,7 @@ namespace NetworkStateManagement
         /// </summary>
         int terizq;
         int terder;
-        Random terb = new Random();
+        Random aleatoriolados = new Random();
         List<int> puntoterreno = new List<int>();
         /// <summary>
         /// Per-type lists of static props. The index matches Modelinstanced: 0 ramp, 1 flags, 2
@@ -215,8 +215,8 @@ namespace NetworkStateManagement
             if (content == null)
                 content = new ContentManager(ScreenManager.Game.Services, "Content");
 
-            terizq = terb.Next(0, 1000);
-            terder = terb.Next(0, 1000);
+            terizq = aleatoriolados.Next(0, 1000);
+            terder = aleatoriolados.Next(0, 1000);
             // Every list array must be allocated before calculararboles or Draw touches it.
             for (int i = 0; i < instancedModel.Length; i++)
             {
@@ -278,28 +278,28 @@ namespace NetworkStateManagement
             Directory.CreateDirectory(path);
             niveles = Directory.GetFileSystemEntries(path, "*.ter");
 
-            float ult = 0; float us = 0;
+            float altura = 0; float objetivo = 0;
             // Builds the start course from the far end. i=300 puts the first point at z=0, and
             // each following point sits 500 units further toward -z and climbs 1 unit. Index 0
             // becomes the growing head of the course.
             for (int i = 300; i > 0; i--)
             {
-                if (ult == us)
+                if (altura == objetivo)
                 {
-                    int ult2 = random.Next(0, 25);
-                    if (ult2 == 0)
+                    int tirada = random.Next(0, 25);
+                    if (tirada == 0)
                     {
-                        us = 0;
-                        us *= 100;
+                        objetivo = 0;
+                        objetivo *= 100;
                     }
                 }
-                else if (ult < us)
+                else if (altura < objetivo)
                 {
-                    ult += 100;
+                    altura += 100;
                 }
                 else
                 {
-                    ult -= 100;
+                    altura -= 100;
                 }
                 // Worked example: with width 1000, the first pair is at x=-500 and x=500, y=45000,
                 // z=0. The last pair, i=1, is at y=45299, z=-149500.
@@ -704,18 +704,18 @@ namespace NetworkStateManagement
         /// Keyboard-prompt callback. It serializes the track to &lt;name&gt;.ter in the track
         /// folder, then rescans the folder so the new file appears in the load list.
         /// </summary>
-        public void GetTypedChars(IAsyncResult r)
+        public void GetTypedChars(IAsyncResult result)
         {
-            XmlSerializer s = new XmlSerializer(typeof(OrderedItem));
-            OrderedItem i = new OrderedItem();
-            List<int> pt = new List<int>();
-            List<float> pto = new List<float>();
+            XmlSerializer serial = new XmlSerializer(typeof(OrderedItem));
+            OrderedItem datosterreno = new OrderedItem();
+            List<int> punterreno = new List<int>();
+            List<float> posicterreno = new List<float>();
 
-            List<int> pr = new List<int>();
-            List<float> pa = new List<float>();
-            List<int> ppt = new List<int>();
-            List<int> pp = new List<int>();
-            List<int> ps = new List<int>();
+            List<int> puntarbol = new List<int>();
+            List<float> factarbol = new List<float>();
+            List<int> puntrampa = new List<int>();
+            List<int> punttronco = new List<int>();
+            List<int> puntsalto = new List<int>();
 
 
             // Only nonzero sculpt offsets are saved, as parallel index and height lists. Zero
@@ -724,8 +724,8 @@ namespace NetworkStateManagement
             {
                 if (posicionesterrenocambio[j].Y != 0)
                 {
-                    pt.Add(j);
-                    pto.Add(posicionesterrenocambio[j].Y);
+                    punterreno.Add(j);
+                    posicterreno.Add(posicionesterrenocambio[j].Y);
                 }
             }
             // Props are saved by list index only. The stored marker value is rebuilt on load.
@@ -733,61 +733,61 @@ namespace NetworkStateManagement
             {
                 if (parbol[j] != -10)
                 {
-                    pr.Add(j);
-                    pa.Add(farbol[j]);
+                    puntarbol.Add(j);
+                    factarbol.Add(farbol[j]);
                 }
             }
             for (int j = 0; j < prampa.Count; j++)
             {
                 if (prampa[j] != -10)
                 {
-                    ppt.Add(j);
+                    puntrampa.Add(j);
                 }
             }
             for (int j = 0; j < ptronco.Count; j++)
             {
                 if (ptronco[j] != -10)
                 {
-                    pp.Add(j);
+                    punttronco.Add(j);
                 }
             }
             for (int j = 0; j < psalto.Count; j++)
             {
                 if (psalto[j] != -10)
                 {
-                    ps.Add(j);
+                    puntsalto.Add(j);
                 }
             }
-            i.punterreno = pt;
-            i.posicterreno = pto;
-            i.puntarbol = pr;
-            i.factarbol = pa;
-            i.puntrampa = ppt;
-            i.punttronco = pp;
-            i.puntsalto = ps;
+            datosterreno.punterreno = punterreno;
+            datosterreno.posicterreno = posicterreno;
+            datosterreno.puntarbol = puntarbol;
+            datosterreno.factarbol = factarbol;
+            datosterreno.puntrampa = puntrampa;
+            datosterreno.punttronco = punttronco;
+            datosterreno.puntsalto = puntsalto;
 
-            i.izquierda = izquierda;
-            i.derecha = derecha;
+            datosterreno.izquierda = izquierda;
+            datosterreno.derecha = derecha;
             // The race seeds its left side from ladoderecho and its right side from
             // ladoizquierdo, as cargar does.
-            i.ladoderecho = terizq;
-            i.ladoizquierdo = terder;
-            i.tipohierba = tipohierba;
-            i.tipocielo = tipocielo;
-            i.tipocircuito = tipocircuito;
-            i.tipobosque = tipobosque;
-            i.tipoterreno = tipoterreno;
+            datosterreno.ladoderecho = terizq;
+            datosterreno.ladoizquierdo = terder;
+            datosterreno.tipohierba = tipohierba;
+            datosterreno.tipocielo = tipocielo;
+            datosterreno.tipocircuito = tipocircuito;
+            datosterreno.tipobosque = tipobosque;
+            datosterreno.tipoterreno = tipoterreno;
 
             // EndShowKeyboardInput returns null if the prompt was cancelled, and then nothing is
             // saved.
-            string nombre = Guide.EndShowKeyboardInput(r);
+            string nombre = Guide.EndShowKeyboardInput(result);
             if (nombre == null) return;
             string filename = Path.Combine(path, nombre + ".ter");
 
 
-                Stream f = new FileStream(filename, FileMode.Create);
-                s.Serialize(f, i);
-                f.Close();
+                Stream fs = new FileStream(filename, FileMode.Create);
+                serial.Serialize(fs, datosterreno);
+                fs.Close();
                 path = Directory.GetCurrentDirectory() + "/270512";
                 niveles = Directory.GetFileSystemEntries(path, "*.ter");
         }
@@ -902,9 +902,8 @@ namespace NetworkStateManagement
                     // Trees are hidden in sculpt mode so the terrain stays visible.
                     if (menu != 2)
                     {
-                        for (int h = 0; h < 11; h++)
+                        for (int i = 0; i < 11; i++)
                         {
-                            int i = h;
                             if (i == 10)
                             {
                                 ScreenManager.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
@@ -1060,11 +1059,11 @@ namespace NetworkStateManagement
 
             Random alturabarra;
             Random factoralturabarra;
-            float ult = 100;
-            float us = 100;
+            float objetivoizq = 100;
+            float alturaizq = 100;
 
-            float arb = 100;
-            float arf = 100;
+            float objetivoder = 100;
+            float alturader = 100;
 
             alturabarra = new Random(1);
             factoralturabarra = new Random(2);
@@ -1078,39 +1077,39 @@ namespace NetworkStateManagement
                     // Side height drifts in 100-unit steps toward a target. A new target between
                     // -1100 and 3000 is drawn on average once every 25 rows, and only once the
                     // previous target is reached.
-                    if (us == ult)
+                    if (alturaizq == objetivoizq)
                     {
-                        int ult2 = alturabarra.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = alturabarra.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            ult = alturabarra.Next(-11, 31);
-                            ult *= 100;
+                            objetivoizq = alturabarra.Next(-11, 31);
+                            objetivoizq *= 100;
                         }
                     }
-                    else if (us < ult)
+                    else if (alturaizq < objetivoizq)
                     {
-                        us += 100;
+                        alturaizq += 100;
                     }
                     else
                     {
-                        us -= 100;
+                        alturaizq -= 100;
                     }
-                    if (arf == arb)
+                    if (alturader == objetivoder)
                     {
-                        int ult2 = factoralturabarra.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = factoralturabarra.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            arb = factoralturabarra.Next(-11, 31);
-                            arb *= 100;
+                            objetivoder = factoralturabarra.Next(-11, 31);
+                            objetivoder *= 100;
                         }
                     }
-                    else if (arf < arb)
+                    else if (alturader < objetivoder)
                     {
-                        arf += 100;
+                        alturader += 100;
                     }
                     else
                     {
-                        arf -= 100;
+                        alturader -= 100;
                     }
                 
                     ptoanterior = izquierda[i];
@@ -1130,10 +1129,10 @@ namespace NetworkStateManagement
                     // the outer edge levels off.
                     for (int j = 4; j > 0; j--)
                     {
-                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * j, 0);
+                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * j, 0);
                         if (j == 4)
                         {
-                            a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * 3, 0);
+                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * 3, 0);
                         }
                         posiciones.Add(a);
                     }
@@ -1141,10 +1140,10 @@ namespace NetworkStateManagement
                     posiciones.Add(derecha[i]);
                     for (int j = 1; j < 5; j++)
                     {
-                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * j, 0);
+                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * j, 0);
                         if (j == 4)
                         {
-                            a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * 3, 0);
+                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * 3, 0);
                         }
                         posiciones.Add(a);
                     }
@@ -1195,7 +1194,7 @@ namespace NetworkStateManagement
             Random random5 = new Random(0);
             random = new Random(1);
 
-            int g = 0;
+            int filaplantas = 0;
 
             // Must run before the feature split below, because it sets the density and count
             // fields that split uses.
@@ -1221,9 +1220,9 @@ namespace NetworkStateManagement
                 angulo = (float)Math.Atan2(angulocircuito.X, angulocircuito.Y);
                 if (angulo < 0) angulo += MathHelper.TwoPi;
                 colision.angulos.Add(angulo);
-                Vector3 additionInputDirection = ((izquierda[i] + derecha[i]) / 2) - ((izquierda[i + 1] + derecha[i + 1]) / 2);
-                additionInputDirection.Normalize();
-                colision.carretera.Add(additionInputDirection);
+                Vector3 direccioncarretera = ((izquierda[i] + derecha[i]) / 2) - ((izquierda[i + 1] + derecha[i + 1]) / 2);
+                direccioncarretera.Normalize();
+                colision.carretera.Add(direccioncarretera);
             }
 
             #region coordenadas de cada objeto
@@ -1260,10 +1259,10 @@ namespace NetworkStateManagement
             int[] sprado = new int[numeroprado];
             int[] rprado = new int[numeroprado];
 
-            List<Vector3> rock = new List<Vector3>();
-            List<Vector3> rock2 = new List<Vector3>();
-            List<int> rock3 = new List<int>();
-            List<int> rock4 = new List<int>();
+            List<Vector3> lagoderecha = new List<Vector3>();
+            List<Vector3> lagoizquierda = new List<Vector3>();
+            List<int> puntolagoderecha = new List<int>();
+            List<int> puntolagoizquierda = new List<int>();
 
             int tamito = colision.containedPolys.Count;
             int espac = 0;
@@ -1334,10 +1333,10 @@ namespace NetworkStateManagement
 
 
             #endregion
-            bool roca = false; bool roci = false; bool roper = false; bool roper2 = false; bool roper3 = false;
-            Vector3 ptoanterior = Vector3.Zero; int ptoarffn = 0;
-            Vector3 posrock = Vector3.Zero; Vector3 pto2 = Vector3.Zero; Vector3 posadd2 = Vector3.Zero;
-            int controck = 0; Vector3 posarb = Vector3.Zero;
+            bool roca = false; bool roci = false; bool entunel = false; bool banderaderecha = false; bool enprado = false;
+            Vector3 ptoanterior = Vector3.Zero; int indiceanterior = 0;
+            Vector3 posbarreraderecha = Vector3.Zero; Vector3 posbarreraizquierda = Vector3.Zero; Vector3 posbandera = Vector3.Zero;
+            int filaarboles = 0; Vector3 posarb = Vector3.Zero;
             Vector3 ptoadd;
             for (int f = 0; f < contp.Length; f++)
             {
@@ -1348,10 +1347,10 @@ namespace NetworkStateManagement
                 conta[f] = 0;
             }
             Vector3 posplantas = Vector3.Zero;
-            float ult = 100;
-            float us = 100;
-            float arb = 100; 
-            float arf= 100;
+            float objetivoizq = 100;
+            float alturaizq = 100;
+            float objetivoder = 100; 
+            float alturader= 100;
             Random alturaplantas = new Random(terizq);
             Random alturaplantas2 = new Random(terder);
             puntoterreno = new List<int>();
@@ -1395,39 +1394,39 @@ namespace NetworkStateManagement
                     separinicio++;
                     #region sumadorplantas
 
-                    if (us == ult)
+                    if (alturaizq == objetivoizq)
                     {
-                        int ult2 = alturaplantas.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = alturaplantas.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            ult = alturaplantas.Next(-11, 31);
-                            ult *= 100;
+                            objetivoizq = alturaplantas.Next(-11, 31);
+                            objetivoizq *= 100;
                         }
                     }
-                    else if (us < ult)
+                    else if (alturaizq < objetivoizq)
                     {
-                        us += 100;
+                        alturaizq += 100;
                     }
                     else
                     {
-                        us -= 100;
+                        alturaizq -= 100;
                     }
-                    if (arf == arb)
+                    if (alturader == objetivoder)
                     {
-                        int ult2 = alturaplantas2.Next(0, 25);
-                        if (ult2 == 0)
+                        int tirada = alturaplantas2.Next(0, 25);
+                        if (tirada == 0)
                         {
-                            arb = alturaplantas2.Next(-11, 31);
-                            arb *= 100;
+                            objetivoder = alturaplantas2.Next(-11, 31);
+                            objetivoder *= 100;
                         }
                     }
-                    else if (arf < arb)
+                    else if (alturader < objetivoder)
                     {
-                        arf += 100;
+                        alturader += 100;
                     }
                     else
                     {
-                        arf -= 100;
+                        alturader -= 100;
                     }
                     #endregion
 
@@ -1453,8 +1452,8 @@ namespace NetworkStateManagement
                                 if (this.ScreenManager.tipoterreno[i] == 8 && this.ScreenManager.tipoterreno[i - 1] != 8)
                                 {
                                     ptoadd = derecha[i];
-                                    rock.Add(ptoadd);
-                                    rock3.Add(i);
+                                    lagoderecha.Add(ptoadd);
+                                    puntolagoderecha.Add(i);
                                 }
                             }
                         }
@@ -1463,8 +1462,8 @@ namespace NetworkStateManagement
                             if (this.ScreenManager.tipoterreno[i + 1] != 8 && this.ScreenManager.tipoterreno[i] == 8)
                             {
                                 ptoadd = izquierda[i];
-                                rock2.Add(ptoadd);
-                                rock4.Add(i);
+                                lagoizquierda.Add(ptoadd);
+                                puntolagoizquierda.Add(i);
                             }
                         }
                     }
@@ -1475,10 +1474,10 @@ namespace NetworkStateManagement
                     for (int j = 4; j > 0; j--)
                     {
 
-                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * j, 0);
+                        Vector3 a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * j, 0);
                         if (j == 4)
                         {
-                            a = izquierda[i] - (precalc * (float)Math.Pow((float)j, 1.5)) + new Vector3(0, us * 3, 0);
+                            a = izquierda[i] - (precalc * (float)Math.Pow(j, 1.5)) + new Vector3(0, alturaizq * 3, 0);
                         }
                         posiciones.Add(a + ajusteterreno);
 
@@ -1491,10 +1490,10 @@ namespace NetworkStateManagement
                     for (int j = 1; j < 5; j++)
                     {
 
-                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * j, 0);
+                        Vector3 a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * j, 0);
                         if (j == 4)
                         {
-                            a = derecha[i] + (precalc * (float)Math.Pow((float)j, 1.5)) - new Vector3(0, arf * 3, 0);
+                            a = derecha[i] + (precalc * (float)Math.Pow(j, 1.5)) - new Vector3(0, alturader * 3, 0);
                         }
                         posiciones.Add(a + ajusteterreno);
                     }
@@ -1517,16 +1516,16 @@ namespace NetworkStateManagement
             }
 
             #region lagos
-            // One water surface per lake entry. rock2 and rock4 are read at the same index, which
-            // assumes each entry has a matching exit.
-            water = new WaterI[rock.Count];
+            // One water surface per lake entry. lagoizquierda and puntolagoizquierda are read at the
+            // same index, which assumes each entry has a matching exit.
+            water = new WaterI[lagoderecha.Count];
             for (int i = 0; i < water.Length; i++)
             {
                 water[i] = new WaterI(ScreenManager.Game, "Sunset4");
                 water[i].WaterAmount = 0.6f;
                 water[i].WaveFrequency = 0;
                 water[i].WaveAmplitude = 0;
-                water[i].punto = rock4[i];
+                water[i].punto = puntolagoizquierda[i];
                 water[i].DeepWaterColor = Color.SkyBlue;
                 if (ScreenManager.tipocielo == 5)
                 {
@@ -1536,7 +1535,7 @@ namespace NetworkStateManagement
                 }
                 // The fixed (-15000, -300, -15000) offset moves the water from the lake center to
                 // its corner origin, just below the road.
-                water[i].Position = new Vector3(-15000, -300, -15000) + (rock[i] + rock2[i]) / 2;
+                water[i].Position = new Vector3(-15000, -300, -15000) + (lagoderecha[i] + lagoizquierda[i]) / 2;
                 water[i].LoadContent("sunset" + ScreenManager.tipocielo);
             }
             #endregion
@@ -1582,26 +1581,26 @@ namespace NetworkStateManagement
                         contp[4]++;
                     }
                     listatunel.Add(true);
-                    roper = true;
+                    entunel = true;
                     noanadirlado = false;
                 }
                 if (noanadirlado)
                 {
                     listatunel.Add(false);
-                    roper = false;
+                    entunel = false;
                 }
                 #endregion
 
                 #region rocas
                 noanadirlado = true;
                 // Side rocks are spaced about 1200 units apart. They take terrain vertex 3 (left
-                // side) or 6 (right side) of the row found through controck, counted back from the
-                // end of posiciones.
+                // side) or 6 (right side) of the row found through filaarboles, counted back from
+                // the end of posiciones.
                 if (Vector3.Distance(posarb, colision.containedPolys2[i].verts) > 1200)
                 {
                     if (tipoterreno[i] == 3)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 6], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 6], 100));
                         contp[3]++;
                         noanadirlado = false;
                         roca = true;
@@ -1614,7 +1613,7 @@ namespace NetworkStateManagement
                     noanadirlado = true;
                     if (tipoterreno[i] == 2)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 3], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 3], 100));
                         contp[3]++;
                         noanadirlado = false;
                         roci = true;
@@ -1626,9 +1625,9 @@ namespace NetworkStateManagement
 
                     if (tipoterreno[i] == 4)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 3], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 3], 100));
                         contp[3]++;
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 6], 100));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 6], 100));
                         contp[3] += 1;
                         noanadirlado = false;
                         roci = true;
@@ -1636,9 +1635,9 @@ namespace NetworkStateManagement
                     }
                     if (tipoterreno[i] == 6)
                     {
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 3], 102));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 3], 102));
                         contp[3]++;
-                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (controck * 10) - 6], 102));
+                        instances[3].Add(new Edificios(posiciones[posiciones.Count - 1 - (filaarboles * 10) - 6], 102));
                         contp[3] += 1;
                         noanadirlado = false;
                         roci = true;
@@ -1649,11 +1648,11 @@ namespace NetworkStateManagement
                 if (tipoterreno[i] == 5)
                 {
                     noanadirlado = false;
-                    roper3 = true;
+                    enprado = true;
                 }
                 if (noanadirlado)
                 {
-                    roper3 = false;
+                    enprado = false;
                 }
                 #endregion
 
@@ -1683,16 +1682,16 @@ namespace NetworkStateManagement
                     }
                     posarb = colision.containedPolys2[i].verts;
 
-                    int g2 = 0;
+                    int vertice = 0;
                     bool noanadir = false;
-                    for (int j = posiciones.Count - 1 - (controck * 10); j > posiciones.Count - 1 - (controck * 10) - 10; j--)
+                    for (int j = posiciones.Count - 1 - (filaarboles * 10); j > posiciones.Count - 1 - (filaarboles * 10) - 10; j--)
                     {
                         if (j >= 0)
                         {
                             Vector3 posa = posiciones[j];
                             // Inner vertices are jittered up to 50% toward a neighbour. The edge
                             // vertices 0 and 9 stay put because j±1 would leave the row.
-                            if (g2 != 0 && g2 != 9)
+                            if (vertice != 0 && vertice != 9)
                             {
                                 float desplazamiento = random.Next(-50, 50);
                                 if (desplazamiento < 0)
@@ -1707,22 +1706,22 @@ namespace NetworkStateManagement
                             if (tipoarbol > 5) posa.Y -= 200;
                             // Road vertices 4 and 5 are skipped. Rocky sides and random 1-in-4
                             // gaps remove inner trees, but the outer border trees always stay.
-                            if (g2 < 4)
+                            if (vertice < 4)
                             {
                                 if (roca)
                                 {
                                     noanadir = true;
                                 }
                             }
-                            else if (g2 == 4 || g2 == 5)
+                            else if (vertice == 4 || vertice == 5)
                             {
-                                g2++;
+                                vertice++;
                                 continue;
                             }
                             if (random.Next(0, 4) == 0) noanadir = true;
 
-                            bool borde = g2 == 0 || g2 == 9;
-                            if (!roper && (!roper3 || borde || g2 == 1 || g2 == 8) && (!noanadir || borde) && (!roca || borde) && (!roci || borde))
+                            bool borde = vertice == 0 || vertice == 9;
+                            if (!entunel && (!enprado || borde || vertice == 1 || vertice == 8) && (!noanadir || borde) && (!roca || borde) && (!roci || borde))
                             {
                                 if (tipoarbol < densidadtipo1)
                                 {
@@ -1792,9 +1791,9 @@ namespace NetworkStateManagement
                             }
                         }
                         noanadir = false;
-                        g2++;
+                        vertice++;
                     }
-                    controck++;
+                    filaarboles++;
                 }
                 #endregion
 
@@ -1802,57 +1801,57 @@ namespace NetworkStateManagement
                 // Flags are placed every 10000 units. On open road they alternate at 20% and 80%
                 // across the road; next to rocks they sit at the center. Each one is also
                 // registered for collision through anadirbandera.
-                if (Vector3.Distance(posadd2, colision.containedPolys2[i].verts) > 10000)
+                if (Vector3.Distance(posbandera, colision.containedPolys2[i].verts) > 10000)
                 {
-                    Vector3 ptoarf;
+                    Vector3 puntobandera;
                     if (!roca && !roci)
                     {
-                        if (roper2)
+                        if (banderaderecha)
                         {
-                            ptoarf = (colision.containedPolys[i].verts * 20 + colision.containedPolys2[i].verts * 80) / 100;
-                            Colisionobjetos.anadirbandera(ptoarf, i);
-                            roper2 = false;
+                            puntobandera = (colision.containedPolys[i].verts * 20 + colision.containedPolys2[i].verts * 80) / 100;
+                            Colisionobjetos.anadirbandera(puntobandera, i);
+                            banderaderecha = false;
                         }
                         else
                         {
-                            ptoarf = (colision.containedPolys[i].verts * 80 + colision.containedPolys2[i].verts * 20) / 100;
-                            Colisionobjetos.anadirbandera(ptoarf, i);
-                            roper2 = true;
+                            puntobandera = (colision.containedPolys[i].verts * 80 + colision.containedPolys2[i].verts * 20) / 100;
+                            Colisionobjetos.anadirbandera(puntobandera, i);
+                            banderaderecha = true;
                         }
                     }
                     else
                     {
-                        ptoarf = (colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100;
-                        Colisionobjetos.anadirbandera(ptoarf, i);
+                        puntobandera = (colision.containedPolys[i].verts * 50 + colision.containedPolys2[i].verts * 50) / 100;
+                        Colisionobjetos.anadirbandera(puntobandera, i);
                     }
-                    instances[1].Add(new Edificios(ptoarf, angulo + MathHelper.Pi, normal, 2000f));
+                    instances[1].Add(new Edificios(puntobandera, angulo + MathHelper.Pi, normal, 2000f));
                     contp[1]++;
-                    posadd2 = colision.containedPolys2[i].verts;
+                    posbandera = colision.containedPolys2[i].verts;
                 }
                 #endregion
 
                 #region bordes
                 // Edge barriers are laid in segments of at least 600 units. Each is rotated along
                 // the edge and scaled to the segment length ×1.67.
-                if (Vector3.Distance(posrock, colision.containedPolys2[i].verts) > 600)
+                if (Vector3.Distance(posbarreraderecha, colision.containedPolys2[i].verts) > 600)
                 {
-                    float contador = 0;
+                    float angulobarrera = 0;
 
-                    Vector3 pos = (posrock - colision.containedPolys2[i].verts);
-                    contador = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
-                    arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, contador, normal, Vector3.Distance(posrock, colision.containedPolys2[i].verts) * 1.67f));
+                    Vector3 pos = (posbarreraderecha - colision.containedPolys2[i].verts);
+                    angulobarrera = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
+                    arboles[18].Add(new Edificios(colision.containedPolys2[i].verts, angulobarrera, normal, Vector3.Distance(posbarreraderecha, colision.containedPolys2[i].verts) * 1.67f));
                     conta[18]++;
-                    posrock = colision.containedPolys2[i].verts;
+                    posbarreraderecha = colision.containedPolys2[i].verts;
                 }
-                if (Vector3.Distance(pto2, colision.containedPolys[i].verts) > 600)
+                if (Vector3.Distance(posbarreraizquierda, colision.containedPolys[i].verts) > 600)
                 {
-                    float contador = 0;
+                    float angulobarrera = 0;
 
-                    Vector3 pos = (pto2 - colision.containedPolys[i].verts);
-                    contador = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
-                    arboles[18].Add(new Edificios(colision.containedPolys[i].verts, contador, normal, Vector3.Distance(pto2, colision.containedPolys[i].verts) * 1.67f));
+                    Vector3 pos = (posbarreraizquierda - colision.containedPolys[i].verts);
+                    angulobarrera = ((float)Math.Atan2(pos.X, pos.Z)) + (MathHelper.PiOver2);
+                    arboles[18].Add(new Edificios(colision.containedPolys[i].verts, angulobarrera, normal, Vector3.Distance(posbarreraizquierda, colision.containedPolys[i].verts) * 1.67f));
                     conta[18]++;
-                    pto2 = colision.containedPolys[i].verts;
+                    posbarreraizquierda = colision.containedPolys[i].verts;
                 }
                 #endregion
 
@@ -1862,12 +1861,12 @@ namespace NetworkStateManagement
                 // are skipped in split-screen and for grass style 1.
                 if (Vector3.Distance(ptoanterior, colision.containedPolys2[i].verts) > 1200)
                 {
-                    int g2 = 0;
+                    int vertice = 0;
                     int tipoplanta = random.Next(0, 11);
 
-                    // g counts the rows consumed here, separately from controck, so each row is
-                    // read back from the end of posiciones.
-                    int poscontp = (posiciones.Count - 1 - (g * 10));
+                    // filaplantas counts the rows consumed here, separately from filaarboles, so each
+                    // row is read back from the end of posiciones.
+                    int poscontp = (posiciones.Count - 1 - (filaplantas * 10));
                     for (int j = poscontp; j > poscontp - 10; j--)
                     {
                         if (j < 10) { break; }
@@ -1875,23 +1874,23 @@ namespace NetworkStateManagement
                         Vector3 dz = posiciones[j - 1] - posiciones[j];
                         dx /= 40;
                         dz /= 10;
-                        if (g2 != 0 && g2 != 9)
+                        if (vertice != 0 && vertice != 9)
                         {
                             // Draws and discards a number only to keep the random sequence in
                             // step.
                             random.Next(-50, 50);
                         }
 
-                        if (!roper && g2 != 0 && g2 != 4 && g2 < 9)
+                        if (!entunel && vertice != 0 && vertice != 4 && vertice < 9)
                         {
-                            int carf = 10;
-                            int carj = 1;
-                            if (g2 == 3) { carf = 9; }
-                            if (g2 == 5) { carj = 2; }
+                            int hasta = 10;
+                            int desde = 1;
+                            if (vertice == 3) { hasta = 9; }
+                            if (vertice == 5) { desde = 2; }
 
                             for (int o = 0; o < 40; o++)
                             {
-                                for (int d = carj; d < carf; d++)
+                                for (int d = desde; d < hasta; d++)
                                 {
                                     int r = 32000;
                                     int rand = random5.Next(0, r);
@@ -1970,15 +1969,15 @@ namespace NetworkStateManagement
                                 }
                             }
                         }
-                        g2++;
+                        vertice++;
                     }
-                    g++;
+                    filaplantas++;
                     // Scatters cover across the road strip between the previous sample point and
                     // this one. Rocks are kept off the middle lanes (d 4-7) and get collision
                     // spheres about 22× their scale.
-                    if (!roper)
+                    if (!entunel)
                     {
-                        Vector3 relleno = (colision.containedPolys[ptoarffn].verts - colision.containedPolys[i].verts);
+                        Vector3 relleno = (colision.containedPolys[indiceanterior].verts - colision.containedPolys[i].verts);
                         Vector3 relleno2 = (colision.containedPolys2[i].verts - colision.containedPolys[i].verts);
                         relleno /= 40;
                         relleno2 /= 10;
@@ -2081,7 +2080,7 @@ namespace NetworkStateManagement
                     }
 
                     ptoanterior = colision.containedPolys2[i].verts;
-                    ptoarffn = i;
+                    indiceanterior = i;
                 }
                 #endregion
                 // One count per collision point is added here. Draw uses these as slice bounds,
@@ -2197,34 +2196,34 @@ namespace NetworkStateManagement
         public void cargar()
         {
 
-            XmlSerializer s = new XmlSerializer(typeof(OrderedItem));
-            FileStream f = new FileStream(niveles[select], FileMode.Open, FileAccess.Read);
-            XmlReader r = XmlReader.Create(f);
-            OrderedItem i = (OrderedItem)s.Deserialize(r);
-            f.Close();
+            XmlSerializer serial = new XmlSerializer(typeof(OrderedItem));
+            FileStream fs = new FileStream(niveles[select], FileMode.Open, FileAccess.Read);
+            XmlReader reader = XmlReader.Create(fs);
+            OrderedItem datosterreno = (OrderedItem)serial.Deserialize(reader);
+            fs.Close();
             izquierda = new List<Vector3>();
             derecha = new List<Vector3>();
-            izquierda = i.izquierda;
-            derecha = i.derecha;
+            izquierda = datosterreno.izquierda;
+            derecha = datosterreno.derecha;
             // The saved ladoderecho is copied into terizq and ladoizquierdo into terder, as the
             // race reads them. Save writes them crosswise too, so the values round-trip.
-            terizq = i.ladoderecho;
-            terder = i.ladoizquierdo;
-            tipohierba = i.tipohierba;
-            tipobosque = i.tipobosque;
-            tipocielo = i.tipocielo;
-            tipocircuito = i.tipocircuito;
-            tipoterreno = i.tipoterreno;
-            tipohierba = i.tipohierba;
-            tipobosque = i.tipobosque;
-            tipocielo = i.tipocielo;
-            tipocircuito = i.tipocircuito;
+            terizq = datosterreno.ladoderecho;
+            terder = datosterreno.ladoizquierdo;
+            tipohierba = datosterreno.tipohierba;
+            tipobosque = datosterreno.tipobosque;
+            tipocielo = datosterreno.tipocielo;
+            tipocircuito = datosterreno.tipocircuito;
+            tipoterreno = datosterreno.tipoterreno;
+            tipohierba = datosterreno.tipohierba;
+            tipobosque = datosterreno.tipobosque;
+            tipocielo = datosterreno.tipocielo;
+            tipocircuito = datosterreno.tipocircuito;
             
 
 
-            izquierda = i.izquierda;
-            derecha = i.derecha;
-            tipoterreno = i.tipoterreno;
+            izquierda = datosterreno.izquierda;
+            derecha = datosterreno.derecha;
+            tipoterreno = datosterreno.tipoterreno;
 
             posicionesterrenocambio = new List<Vector3>();
             parbol = new List<int>();
@@ -2243,30 +2242,30 @@ namespace NetworkStateManagement
                 parbol.Add(-10); farbol.Add(-10); prampa.Add(-10);ptronco.Add(-10);
                 psalto.Add(-10);
             }
-            for (int j = 0; j < i.posicterreno.Count; j++)
+            for (int j = 0; j < datosterreno.posicterreno.Count; j++)
             {
-                posicionesterrenocambio[i.punterreno[j]] = new Vector3(0, i.posicterreno[j], 0);
+                posicionesterrenocambio[datosterreno.punterreno[j]] = new Vector3(0, datosterreno.posicterreno[j], 0);
             }
-            for (int j = 0; j < i.puntarbol.Count; j++)
+            for (int j = 0; j < datosterreno.puntarbol.Count; j++)
             {
-                farbol[i.puntarbol[j]] = i.factarbol[j]; 
+                farbol[datosterreno.puntarbol[j]] = datosterreno.factarbol[j]; 
                 // Loaded markers hold Count - index, not the index that a toggle in Update stores.
-                parbol[i.puntarbol[j]] = izquierda.Count-i.puntarbol[j];
+                parbol[datosterreno.puntarbol[j]] = izquierda.Count-datosterreno.puntarbol[j];
             }
-            for (int j = 0; j < i.puntrampa.Count; j++)
+            for (int j = 0; j < datosterreno.puntrampa.Count; j++)
             {
-                prampa[i.puntrampa[j]] = izquierda.Count - i.puntrampa[j];
+                prampa[datosterreno.puntrampa[j]] = izquierda.Count - datosterreno.puntrampa[j];
             }
-            for (int j = 0; j < i.punttronco.Count; j++)
+            for (int j = 0; j < datosterreno.punttronco.Count; j++)
             {
-                ptronco[i.punttronco[j]] = izquierda.Count - i.punttronco[j];
+                ptronco[datosterreno.punttronco[j]] = izquierda.Count - datosterreno.punttronco[j];
             }
             // Older files may have no jump list, so a missing or out-of-range list is ignored.
             try
             {
-                for (int j = 0; j < i.puntsalto.Count; j++)
+                for (int j = 0; j < datosterreno.puntsalto.Count; j++)
                 {
-                    psalto[i.puntsalto[j]] = izquierda.Count - i.puntsalto[j];
+                    psalto[datosterreno.puntsalto[j]] = izquierda.Count - datosterreno.puntsalto[j];
                 }
             }
             catch { }
